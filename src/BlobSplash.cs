@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+public class BlobSplash : ItemSplash {
+	public AudioSource[] splashSoundSource;
+	
+	/// <summary>
+	/// Plays one of the splash sounds at random when the splash appears.
+	/// </summary>
+	private void Start() {
+		splashSoundSource[UnityEngine.Random.Range(0, splashSoundSource.Length)].Play();
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CrossPromotionManager : MonoBehaviour {
+	
+	/// <summary> Your AppID. </summary>
+	public string	appID;
+
+}

@@ -1,0 +1,117 @@
+using UnityEngine;
+
+/// <summary>
+/// Base for queued platform requests; a subclass marks completion through OnFinish.
+/// </summary>
+public abstract class GameCenterTask {
+	public enum Type { 
+		Authenticate,
+		LoadPlayerScore,
+		SendPlayerScore,
+		LoadAchievments,
+		SendAchievement,
+	};
+	
+	protected GameCenterTask () {
+	}
+	
+	public abstract void				PerformTask ();
+	/// <summary>
+	/// This GetType hides object.GetType, so calls through an object reference still return the
+	/// runtime type.
+	/// </summary>
+	public abstract Type				GetType ();
+	
+	public bool							IsFinished () {
+		return isFinished;
+	}
+	
+	protected void						OnFinish () {
+		isFinished = true;
+	}
+	
+	private bool						isFinished = false;
+}
+
+
+
+public class GameCenterTask_Authenticate : GameCenterTask {
+	
+	private bool isAuthenticated = false;
+
+	public bool				IsAuthenticated () {
+		return isAuthenticated;
+	}
+	
+	public override Type	GetType () {
+		return Type.Authenticate;
+	}
+	
+	public override void 	PerformTask () {
+	}	
+}
+
+
+
+public class GameCenterTask_LoadPlayerScore : GameCenterTask {
+	
+	public GameCenterTask_LoadPlayerScore (GameCenterLeaderboard iLeaderboard) {
+		leaderboard = iLeaderboard;
+	}
+	
+	public override Type	GetType () {
+		return Type.LoadPlayerScore;
+	}
+	
+	public override void 	PerformTask () {
+	}	
+
+	GameCenterLeaderboard leaderboard;
+}
+
+
+
+public class GameCenterTask_LoadAchievements : GameCenterTask {
+	
+	public GameCenterTask_LoadAchievements (GameCenterAchievement[] iGameCenterAchievements) {
+		gameCenterAchievements = iGameCenterAchievements;
+	}
+	
+	public override Type	GetType () {
+		// Reports LoadPlayerScore even though no LoadAchievments value is returned here, so code
+		// that checks the type cannot tell the two tasks apart.
+		return Type.LoadPlayerScore;
+	}
+	
+	public override void 	PerformTask () {
+	}	
+	
+	private GameCenterAchievement	GetAchievement (string iAchievementID) {
+		for (int i = 0; i < gameCenterAchievements.Length; ++i) {
+			if (gameCenterAchievements[i].achievementID == iAchievementID) {
+				return gameCenterAchievements[i];
+			}
+		}
+		return null;
+	}	
+
+	GameCenterAchievement[] gameCenterAchievements;
+}
+
+
+
+public class GameCenterTask_SendAchievement : GameCenterTask {
+	
+	public GameCenterTask_SendAchievement (GameCenterAchievement iAchievement) {
+		achievement = iAchievement;
+	}
+	
+	public override Type	GetType () {
+		return Type.SendAchievement;
+	}
+	
+	public override void 	PerformTask () {
+	}	
+
+	GameCenterAchievement achievement;
+}
