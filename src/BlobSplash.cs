@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public class BlobSplash : ItemSplash {
+public class BlobSplash : CC_ItemSplash {
 	public AudioSource[] splashSoundSource;
 	
 	/// <summary>

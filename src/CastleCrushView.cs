@@ -462,7 +462,7 @@ public class CastleCrushView : GameBaseView
 							// balloon is released at infinite force and destroyed, and all
 							// remaining finger processing for this frame is skipped.
 							iPlayer2.Release(float.PositiveInfinity);
-							Destroy(iPlayer.hits.transform.parent.gameObject);
+							Object.Destroy(iPlayer.hits.transform.parent.gameObject);
 							return;
 						}
 					}

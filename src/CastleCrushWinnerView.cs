@@ -11,7 +11,7 @@ public class CastleCrushWinnerView : GameWinnerBaseView
     /// </summary>
     public void ShowView(bool iWinnerBlue, bool iWinnerRed, bool iIsWave)
     {
-        ShowView(iWinnerBlue, iWinnerRed);
+        ShowView(iWinnerBlue, iWinnerRed, Color.white, Color.white);
 
         //play non-wave particles
         if (iWinnerBlue && !iIsWave)

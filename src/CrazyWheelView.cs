@@ -232,12 +232,12 @@ public class CrazyWheelView : GameBaseView
                 // leftover traffic.
                 foreach(GameObject lCar in carList)
                 {
-                    Destroy(lCar);
+                    Object.Destroy(lCar);
                 }
 
                 foreach(GameObject lHighway in highwayArray)
                 {
-                    Destroy(lHighway);
+                    Object.Destroy(lHighway);
                 }
 
                 carList.Clear();
@@ -416,7 +416,7 @@ public class CrazyWheelView : GameBaseView
         while(lastHighwayPosition + highwayRoot.transform.localPosition.x < 90)
         {
             lastHighwayPosition += 40;
-            GameObject lHighway = Instantiate(highwayPrefab);
+            GameObject lHighway = Object.Instantiate(highwayPrefab);
             lHighway.transform.parent = highwayRoot.transform;
             lHighway.transform.localPosition = new Vector3(lastHighwayPosition, 0.0f ,0.0f);
             highwayArray.Add(lHighway);
@@ -428,7 +428,7 @@ public class CrazyWheelView : GameBaseView
         {
             GameObject lHighway = highwayArray[0] as GameObject;
             highwayArray.Remove(lHighway);
-            Destroy(lHighway.gameObject);
+            Object.Destroy(lHighway.gameObject);
         }
     }
 

@@ -262,7 +262,7 @@ public class EdgeRunnerView : GameBaseView
 				SharedFunctions.LogFlurryEvent("ER_Enter_EndGame", "RunDistance", roundDistance.ToString(), "Time", Mathf.RoundToInt(time).ToString());
 				foreach (ER_Tile t in spawnedTiles)
 				{
-					Destroy(t.gameObject);
+					UnityEngine.Object.Destroy(t.gameObject);
 				}
 				spawnedTiles.Clear();
 				// Clearing this lets CreateStartingTile build a new starting tile on the next
@@ -447,7 +447,7 @@ public class EdgeRunnerView : GameBaseView
 			{
 				ER_Tile oldTile = spawnedTiles[0] as ER_Tile;
 				spawnedTiles.Remove(oldTile);
-				Destroy(oldTile.gameObject);
+				UnityEngine.Object.Destroy(oldTile.gameObject);
 			}
 		}
 	}

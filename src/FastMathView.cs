@@ -503,7 +503,7 @@ public class FastMathView : GameBaseView
 				// Removing while indexing forward skips the element that slides into slot i; it is
 				// caught on a later frame.
 				tiles.Remove(tile);
-				Destroy(tile);
+				Object.Destroy(tile);
 			}
 		}
 		
@@ -668,7 +668,7 @@ public class FastMathView : GameBaseView
 		{
 			OnAnswer(rightAnswer == 0);
 			
-			activeTile.SetTileType(rightAnswer == 0 ? FM_TrackTile.Type.AnsweredCorrect : FM_TrackTile.Type.AnsweredWrong);
+			activeTile.SetTileType(rightAnswer == 0 ? FM_TrackTile.Type.Correct : FM_TrackTile.Type.Incorrect);
 			answerGiven = true;
 			tutorial.SetActive(false);
 			
@@ -691,7 +691,7 @@ public class FastMathView : GameBaseView
 		{
 			OnAnswer(rightAnswer == 1);
 			
-			activeTile.SetTileType(rightAnswer == 1 ? FM_TrackTile.Type.AnsweredCorrect : FM_TrackTile.Type.AnsweredWrong);
+			activeTile.SetTileType(rightAnswer == 1 ? FM_TrackTile.Type.Correct : FM_TrackTile.Type.Incorrect);
 			answerGiven = true;
 			tutorial.SetActive(false);
 

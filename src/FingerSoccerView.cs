@@ -142,7 +142,7 @@ public class FingerSoccerView : GameBaseView
 	
 		foreach( GameObject itemSplash in itemSplashes )
 		{
-			Destroy( itemSplash );	
+			Object.Destroy( itemSplash );	
 		}
 	}
 	

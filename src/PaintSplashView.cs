@@ -247,7 +247,7 @@ public class PaintSplashView: GameBaseView
 						if(fingerData.hits.tag == "Bomb" && fingerData.hits.GetComponent<PS_Bomb>().IsAlive())
 						{
 							fingerData.hits.GetComponent<PS_Bomb>().Splash();
-							Instantiate(bombShockwavePrefab, fingerData.hits.transform.position + new Vector3(0.0f, -0.5f, 0.0f), Quaternion.identity);
+							Object.Instantiate(bombShockwavePrefab, fingerData.hits.transform.position + new Vector3(0.0f, -0.5f, 0.0f), Quaternion.identity);
 							// Touching a live bomb ends the round at once; the shockwave spawned
 							// above can still splash nearby blobs and bombs.
 							EnterState(State.EndGame);

@@ -412,7 +412,7 @@ public class PritaVanView : GameBaseView
 	{
 		if(path != null)
 		{
-			Destroy(path);
+			UnityEngine.Object.Destroy(path);
 			path = null;
 			redBoiler.Destroy();
 			blueBoiler.Destroy();

@@ -398,11 +398,11 @@ public class SmartApplesView : GameBaseView
 
                                             usedInput = true;
                                             GameObject tmp =
-                                                Instantiate(takeCoinPrefab,
+                                                Object.Instantiate(takeCoinPrefab,
                                                             new Vector3(currentChip.GetPositionX() - 0.5f, 1.0f,
                                                                         currentChip.GetPositionZ() + 0.5f),
                                                             Quaternion.identity) as GameObject;
-                                            Destroy(tmp, 2.0f);
+                                            Object.Destroy(tmp, 2.0f);
 
                                             break;
                                         }
@@ -440,7 +440,7 @@ public class SmartApplesView : GameBaseView
                                         {
                                             usedInput = true;
                                             closestAIObject.GetComponent<SA_AI>().SetBoost(30f);
-                                            Instantiate(lightningPrefab, closestAIObject.transform.position,
+                                            Object.Instantiate(lightningPrefab, closestAIObject.transform.position,
                                                         Quaternion.identity);
 
                                             // Tapping a virus also sends the nearest available
@@ -564,7 +564,7 @@ public class SmartApplesView : GameBaseView
 
                 tmpD.SetHealth(0);
                 droids.Remove(tmpD.gameObject);
-                Destroy(tmpD.gameObject);
+                Object.Destroy(tmpD.gameObject);
             }
             else
             {
@@ -614,7 +614,7 @@ public class SmartApplesView : GameBaseView
     public void DeployVirus(int iPositionX, int iPositionZ)
     {
         Vector3 spawnPoint = new Vector3(iPositionX, 0, iPositionZ);
-        GameObject tmp = Instantiate(virusPrefab, spawnPoint, Quaternion.identity) as GameObject;
+        GameObject tmp = Object.Instantiate(virusPrefab, spawnPoint, Quaternion.identity) as GameObject;
         tmp.GetComponent<SA_AI>().SetPosition(spawnPoint);
         viruses.Add(tmp);
         tmp.transform.parent = root.transform;
@@ -626,7 +626,7 @@ public class SmartApplesView : GameBaseView
     public void DeployDroid(int iPositionX, int iPositionZ)
     {
         Vector3 spawnPoint = new Vector3(iPositionX, 0, iPositionZ);
-        GameObject tmp = Instantiate(droidPrefab, spawnPoint, Quaternion.identity) as GameObject;
+        GameObject tmp = Object.Instantiate(droidPrefab, spawnPoint, Quaternion.identity) as GameObject;
         tmp.GetComponent<SA_AI>().SetPosition(new Vector3(iPositionX, 0, iPositionZ));
         droids.Add(tmp);
         tmp.transform.parent = root.transform;
@@ -645,7 +645,7 @@ public class SmartApplesView : GameBaseView
         {
             if (PlayerPrefs.GetFloat("SA_" + iAIType + "_" + i + "_Health", 0) > 0)
             {
-                GameObject tmp = Instantiate(iPrefab) as GameObject;
+                GameObject tmp = Object.Instantiate(iPrefab) as GameObject;
                 iList.Add(tmp);
 
                 tmp.transform.parent = root.transform;

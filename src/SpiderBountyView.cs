@@ -475,8 +475,8 @@ public partial class SpiderBountyView : GameBaseView {
 		for(int i = 0; i < links.Length; i++) {
 			if(links[i].IsActive() && links[i].HasNode(iNode)) {
 				links[i].SetActive(false);
-				GameObject effect = (GameObject)Instantiate(linkBrokenEffectPrefab, (links[i].GetNodeA().GetPosition() + links[i].GetNodeB().GetPosition()) / 2, Quaternion.identity);
-				Destroy(effect, 2);
+				GameObject effect = (GameObject)Object.Instantiate(linkBrokenEffectPrefab, (links[i].GetNodeA().GetPosition() + links[i].GetNodeB().GetPosition()) / 2, Quaternion.identity);
+				Object.Destroy(effect, 2);
 				if(!linkBrokenAudioSource.isPlaying) {
 					linkBrokenAudioSource.Play();
 				}
@@ -535,15 +535,15 @@ public partial class SpiderBountyView : GameBaseView {
 					if(isGreenPlayerTurn) {
 						destinationGreenNode = GetNode(hit.collider.gameObject.name);
 						greenGold += destinationGreenNode.OnCollectCoin();
-						GameObject effect = (GameObject)Instantiate(takeCoinPrefab, destinationGreenNode.GetPosition(), Quaternion.identity);
-						Destroy(effect, 2);
+						GameObject effect = (GameObject)Object.Instantiate(takeCoinPrefab, destinationGreenNode.GetPosition(), Quaternion.identity);
+						Object.Destroy(effect, 2);
 						takeCoinGreen.Play();
 					}
 					else {
 						destinationYellowNode = GetNode(hit.collider.gameObject.name);
 						yellowGold += destinationYellowNode.OnCollectCoin();
-						GameObject effect = (GameObject)Instantiate(takeCoinPrefab, destinationYellowNode.GetPosition(), Quaternion.identity);
-						Destroy(effect, 2);
+						GameObject effect = (GameObject)Object.Instantiate(takeCoinPrefab, destinationYellowNode.GetPosition(), Quaternion.identity);
+						Object.Destroy(effect, 2);
 						takeCoinYellow.Play();
 					}
 				}

@@ -62,7 +62,7 @@ public class ToyBomberView : GameBaseView
 		endGameView.Init(this);
 		toyShopView.Init(this);
 
-		worldGenerator = FindObjectOfType(typeof(WorldGenerator)) as WorldGenerator;
+		worldGenerator = Object.FindObjectOfType(typeof(WorldGenerator)) as WorldGenerator;
 	}
 
 	protected override void internalShowView()

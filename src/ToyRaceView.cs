@@ -122,11 +122,11 @@ public class ToyRaceView : GameBaseView
     // The track is destroyed here and rebuilt on the next show by ResetTrack.
     if (track != null)
     {
-      Destroy(track);
+      Object.Destroy(track);
     }
     if (background != null)
     {
-      Destroy(background);
+      Object.Destroy(background);
     }
 
     track = null;
@@ -373,11 +373,11 @@ public class ToyRaceView : GameBaseView
   {
     if (track != null)
     {
-      Destroy(track);
+      Object.Destroy(track);
     }
     if (background != null)
     {
-      Destroy(background);
+      Object.Destroy(background);
     }
 
     // Balls from the previous round are cleared before the new track goes in.

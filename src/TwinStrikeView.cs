@@ -271,11 +271,11 @@ public class TwinStrikeView : GameBaseView
 				// Destroy gold pickups
 				GameObject[] goldObjects = GameObject.FindGameObjectsWithTag("GoldPickup");
 				for (int i = 0; i < goldObjects.Length; ++i)	{
-					Destroy(goldObjects[i]);
+					UnityEngine.Object.Destroy(goldObjects[i]);
 				}
 				goldObjects = GameObject.FindGameObjectsWithTag("TS_HealthPickup");
 				for (int i = 0; i < goldObjects.Length; ++i)	{
-					Destroy(goldObjects[i]);
+					UnityEngine.Object.Destroy(goldObjects[i]);
 				}
 
 				SharedFunctions.LogFlurryEvent("TS_Enter_EndGame", "Time", Mathf.RoundToInt(this.time).ToString(), "Score", Mathf.RoundToInt(this.score).ToString());
@@ -599,7 +599,7 @@ public class TwinStrikeView : GameBaseView
 		// The path ID is read from a child component because the object passed in is the path
 		// instance, with the enemy under it.
 		this.usedPaths.Remove(iEnemy.GetComponentInChildren<TS_BaseEnemy>().selectedPathID);
-		Destroy(iEnemy);
+		UnityEngine.Object.Destroy(iEnemy);
 	}
 	
 	private bool IsPathAvailable(string iPathName)	{

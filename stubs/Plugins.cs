@@ -1,0 +1,40 @@
+// Stand-ins for the Android plugins that the game calls: the alert dialog (EtceteraAndroid and its
+// manager's button event) and the analytics agent (FlurryAndroid), which writes each event and its
+// parameters to the log. Also the Game Center namespace that PaintSplashView names and calls nothing in.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public static class EtceteraAndroid
+{
+	/// <summary>Shows a native alert; here it is written to the log, and a button is pressed with
+	/// EtceteraAndroidManager.OnAlertButtonClicked.</summary>
+	public static void showAlert(string title, string message, string positiveButton, string negativeButton)
+	{
+		Debug.Log("[Alert] " + title + ": " + message + " [" + positiveButton + "] [" + negativeButton + "]");
+	}
+}
+
+public static class EtceteraAndroidManager
+{
+	public static event Action<string> alertButtonClickedEvent;
+	/// <summary>The user presses an alert's button: its text reaches the listeners.</summary>
+	public static void OnAlertButtonClicked(string button)
+	{
+		if (alertButtonClickedEvent != null) alertButtonClickedEvent(button);
+	}
+}
+
+public static class FlurryAndroid
+{
+	public static void logEvent(string eventName) { logEvent(eventName, null); }
+	public static void logEvent(string eventName, Dictionary<string, string> parameters)
+	{
+		string args = parameters == null || parameters.Count == 0 ? "" : " {" + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)) + "}";
+		Debug.Log("[Analytics] " + eventName + args);
+	}
+	public static void setAge(int age) { Debug.Log("[Analytics] setAge " + age); }
+}
+
+namespace GameCenter { }
