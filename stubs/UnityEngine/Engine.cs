@@ -35,7 +35,7 @@ namespace UnityEngine
 		public static IEnumerable<GameObject> Objects { get { return objects.Where(g => !g.destroyed).ToList(); } }
 		internal static void Register(GameObject g) { objects.Add(g); }
 
-		internal static bool IsEngineComponent(Type t)
+		public static bool IsEngineComponent(Type t)
 		{
 			return typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
 		}
@@ -595,7 +595,12 @@ namespace UnityEngine
 		public static void Log(object message) { Engine.Out.WriteLine("[Log] " + message); }
 		public static void LogWarning(object message) { Engine.Out.WriteLine("[Warning] " + message); }
 		public static void LogError(object message) { Engine.Out.WriteLine("[Error] " + message); }
-		public static void LogException(Exception e) { Engine.ExceptionCount++; Engine.Out.WriteLine("[Exception] " + e); }
+		/// <summary>The exception with the game's frames, up to where the engine called it.</summary>
+		public static void LogException(Exception e)
+		{
+			Engine.ExceptionCount++;
+			Engine.Out.WriteLine("[Exception] " + string.Join("\n", e.ToString().Split('\n').TakeWhile(l => !l.Contains("System.Reflection") && !l.Contains("InvokeStub_"))));
+		}
 		public static void DrawLine(Vector3 a, Vector3 b) { }
 		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
 		public static void DrawRay(Vector3 a, Vector3 d) { }

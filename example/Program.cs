@@ -1,0 +1,102 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// The engine's part: opens the first scene, runs the frames and reads typed commands from standard
+/// input, one a line (see README). What the program does is printed by the stand-ins' log.
+/// </summary>
+public static class Program
+{
+	const float kFrame = 1 / 30f;
+
+	public static void Main()
+	{
+		Scenes.Register();
+		Engine.LoadScene("Start");
+		Engine.Step(kFrame);
+		Engine.Step(kFrame);
+		string line;
+		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			try { Run(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)); }
+			catch (Exception e) { Console.WriteLine("? " + e.Message); }
+		}
+		Engine.Quit();
+	}
+
+	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	static void Run(string[] c)
+	{
+		if (c.Length == 0 || c[0].StartsWith("#")) return;
+		switch (c[0])
+		{
+		case "tap": Touch(new Vector2(F(c[1]), F(c[2])), new Vector2(F(c[1]), F(c[2])), 0); break;
+		case "drag": Touch(new Vector2(F(c[1]), F(c[2])), new Vector2(F(c[3]), F(c[4])), c.Length > 5 ? F(c[5]) : 0.3f); break;
+		case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), c[1])); Engine.Step(kFrame); break;
+		case "call": Call(c[1], c[2], c.Skip(3).ToArray()); break;
+		case "physics": Engine.SendPhysicsMessage(Find(c[1]), c[2], Find(c[3]).GetComponent<Collider>()); break;
+		case "frames": for (int i = 0; i < int.Parse(c[1]); i++) Engine.Step(kFrame); break;
+		case "seconds": for (float t = 0; t < F(c[1]); t += kFrame) Engine.Step(kFrame); break;
+		case "pause": Engine.Pause(true); break;
+		case "resume": Engine.Pause(false); break;
+		case "state": PrintState(c.Skip(1).ToArray()); break;
+		case "quit": Application.Quit(); break;
+		default: Console.WriteLine("? unknown command " + c[0]); break;
+		}
+	}
+
+	/// <summary>A touch from one point to another over the given seconds: it begins in one frame,
+	/// moves (or stays) in the frames between, and ends in the last one.</summary>
+	static void Touch(Vector2 from, Vector2 to, float seconds)
+	{
+		int frames = Mathf.Max(1, Mathf.RoundToInt(seconds / kFrame));
+		Vector2 last = from;
+		for (int i = 0; i <= frames + 1; i++)
+		{
+			Vector2 at = i == 0 ? from : Vector2.Lerp(from, to, (float)i / frames);
+			TouchPhase phase = i == 0 ? TouchPhase.Began : i == frames + 1 ? TouchPhase.Ended : at == last ? TouchPhase.Stationary : TouchPhase.Moved;
+			Input.SetTouches(new Touch { fingerId = 0, position = at, deltaPosition = at - last, phase = phase, tapCount = 1 });
+			Engine.Step(kFrame);
+			last = at;
+		}
+		Input.SetTouches();
+	}
+
+	static GameObject Find(string name)
+	{
+		GameObject found = Engine.Objects.FirstOrDefault(g => g.name == name);
+		if (found == null) throw new ArgumentException("no object " + name);
+		return found;
+	}
+
+	/// <summary>A UI callback, as a Button's OnClick calls it: the named method of a behaviour on
+	/// the named object, with its argument.</summary>
+	static void Call(string objectName, string method, string[] args)
+	{
+		foreach (MonoBehaviour behaviour in Find(objectName).GetComponents<MonoBehaviour>())
+		{
+			MethodInfo m = behaviour.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public);
+			if (m == null || m.GetParameters().Length != args.Length) continue;
+			object[] values = m.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+			m.Invoke(behaviour, values);
+			Engine.Step(kFrame);
+			return;
+		}
+		throw new ArgumentException("no method " + method + " on " + objectName);
+	}
+
+	static void PrintState(string[] prefs)
+	{
+		MainController main = GameObject.FindGameObjectWithTag("MainController").GetComponent<MainController>();
+		object state = typeof(MainController).GetField("state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
+		GameBaseView view = main.GetBaseView((MainController.State)state) as GameBaseView;
+		Console.WriteLine("state " + state + (view != null ? " view " + view.GetState() : "") + (main.IsInTransition() ? " (in transition)" : ""));
+		foreach (string key in prefs)
+			Console.WriteLine("pref " + key + " = " + (!PlayerPrefs.HasKey(key) ? "(none)" : PlayerPrefs.GetString(key, null)
+				?? (PlayerPrefs.GetInt(key, int.MinValue) != int.MinValue ? PlayerPrefs.GetInt(key).ToString() : PlayerPrefs.GetFloat(key).ToString(CultureInfo.InvariantCulture))));
+	}
+}

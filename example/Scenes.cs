@@ -1,0 +1,170 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// The scene data that Unity would load, as blank placeholders: the first scene holds LoadMainScene;
+/// "Main" holds the objects that the game's code finds or that the scene holds, and one generic fill
+/// gives every null serialized field a blank object of its type. What a job needs beyond that (the
+/// animators' states, where the buttons sit) is set here.
+/// </summary>
+public static class Scenes
+{
+	/// <summary>The menu's camera is orthographic, 100 pixels to a world unit, so a button at
+	/// world (x, y) sits at screen (540 + 100x, 960 + 100y) in portrait.</summary>
+	public static readonly Dictionary<string, Vector2> MenuButtons = new Dictionary<string, Vector2>
+	{
+		{ "castleCrushCollider", new Vector2(-3, 4) }, { "pritaVanCollider", new Vector2(0, 4) },
+		{ "fingerSoccerCollider", new Vector2(3, 4) }, { "twinStrikeCollider", new Vector2(-3, 1) },
+		{ "spiderBountyCollider", new Vector2(0, 1) }, { "toyRaceCollider", new Vector2(3, 1) },
+		{ "mathReactorCollider", new Vector2(-3, -2) }, { "crazyWheelCollider", new Vector2(-3, 4) },
+		{ "edgeRunnerCollider", new Vector2(0, 4) }, { "toyBomberCollider", new Vector2(3, 4) },
+		{ "fastMathCollider", new Vector2(-3, 1) }, { "smartApplesCollider", new Vector2(0, 1) },
+		{ "paintSplashCollider", new Vector2(3, 1) }, { "babyEggCollider", new Vector2(-3, -2) },
+		{ "gameModeCollider", new Vector2(0, -6) },
+	};
+	/// <summary>Each game's quit button sits at the top left of its camera's view.</summary>
+	public static readonly Vector2 QuitButton = new Vector2(-4, 8);
+
+	public static void Register()
+	{
+		Engine.RegisterScene("Start", () => new GameObject("LoadMainScene").AddComponent<LoadMainScene>());
+		Engine.RegisterScene("Main", BuildMain);
+	}
+
+	static T Add<T>(string name, string tag = "Untagged") where T : MonoBehaviour
+	{
+		return new GameObject(name) { tag = tag }.AddComponent<T>();
+	}
+
+	static void BuildMain()
+	{
+		MainController main = Add<MainController>("MainController", "MainController");
+		Add<AdWrapper>("AdWrapper", "AdWrapper");
+		Add<GameCenterWrapper>("GameCenterWrapper", "GameCenterWrapper");
+		Add<StoreKitWrapper>("StoreKitWrapper", "StoreKitWrapper");
+		main.ageGate = Add<AgeGating>("AgeGate").gameObject;
+		Add<SurveyManager>("SurveyManager");
+		Add<AppVersion>("AppVersion");
+		Add<SharedFunctions_Mono>("SharedFunctions_Mono");
+		Add<MasterAudioMixer>("MasterAudioMixer");
+		Add<PurchasePopup>("PurchasePopup");
+
+		HashSet<object> filled = new HashSet<object>(ReferenceEqualityComparer.Instance);
+		foreach (MonoBehaviour behaviour in Engine.Objects.SelectMany(g => g.GetComponents<MonoBehaviour>()).ToList())
+			Fill(behaviour, filled);
+
+		// Paint Splash spawns blobs (entry 0) and bombs (entry 1).
+		main.paintSplashView.ballSpawner.ballInfo = new[] { new BallSpawner.BallInfo(), new BallSpawner.BallInfo() };
+
+		main.transitionEffectAnimator.runtimeAnimatorController = TransitionController();
+		foreach (GameEndGameBaseView endGame in filled.OfType<GameEndGameBaseView>())
+			endGame.endGame.GetComponent<Animator>().runtimeAnimatorController = EndGameController();
+
+		Camera menuCamera = main.mainMenuView.mainCamera;
+		menuCamera.orthographic = true;
+		menuCamera.orthographicSize = 9.6f;
+		foreach (KeyValuePair<string, Vector2> button in MenuButtons)
+		{
+			Collider collider = (Collider)typeof(MainMenuView).GetField(button.Key).GetValue(main.mainMenuView);
+			collider.transform.position = new Vector3(button.Value.x, button.Value.y, 10);
+		}
+		foreach (GameBaseView view in filled.OfType<GameBaseView>().Where(v => v.mainCamera != null && v.appQuitButton != null))
+		{
+			view.mainCamera.orthographic = true;
+			view.mainCamera.orthographicSize = 9.6f;
+			view.appQuitButton.transform.position = view.mainCamera.transform.position + new Vector3(QuitButton.x, QuitButton.y, 10);
+		}
+	}
+
+	/// <summary>Menu to game and back: the first half of the effect hands over to the second, which
+	/// swaps the views as it starts, and the effect comes to rest in "Hidden".</summary>
+	static RuntimeAnimatorController TransitionController()
+	{
+		RuntimeAnimatorController controller = new RuntimeAnimatorController();
+		controller.AddState("Hidden", 1, null);
+		controller.AddState("TransitionMenuGame1", 0.5f, "TransitionMenuGame2");
+		controller.AddState("TransitionMenuGame2", 0.5f, "Hidden", new OnCompleteTransition());
+		controller.AddState("TransitionGameMenu1", 0.5f, "TransitionGameMenu2");
+		controller.AddState("TransitionGameMenu2", 0.5f, "Hidden", new OnCompleteTransition());
+		return controller;
+	}
+
+	/// <summary>The end screen: its intro ends in "idle", which reports the intro complete; its
+	/// outro ends in "OutroComplete", which reports that.</summary>
+	static RuntimeAnimatorController EndGameController()
+	{
+		RuntimeAnimatorController controller = new RuntimeAnimatorController();
+		controller.AddState("Hidden", 1, null);
+		controller.AddState("Intro", 1, "idle");
+		controller.AddState("idle", 1, null, new OnEndGameIntroComplete());
+		controller.AddState("Outro", 1, "OutroComplete");
+		controller.AddState("OutroComplete", 1, null, new OnEndGameOutroComplete());
+		controller.transitions["Idle"] = "idle";
+		return controller;
+	}
+
+	/// <summary>The game's own components that the scene's objects carry, where the views name them.</summary>
+	static readonly Type[] SceneComponents =
+	{
+		typeof(BallSpawner), typeof(FingerManager), typeof(MS_Boiler), typeof(PS_Blob), typeof(ER_Player),
+		typeof(TB_Player), typeof(WorldGenerator), typeof(SA_Motherbase), typeof(TS_TwinSpaceship),
+	};
+
+	// ---- the generic fill ----------------------------------------------------------------------
+
+	/// <summary>Gives each null serialized field a blank object of its type: a GameObject, an engine
+	/// component on a blank GameObject, an asset, a [Serializable] class (filled in turn), an empty
+	/// array or list, or "". Components of the game's own code are not made up.</summary>
+	static void Fill(object target, HashSet<object> filled)
+	{
+		filled.Add(target);
+		for (Type t = target.GetType(); t != null && t.Namespace == null; t = t.BaseType)
+			foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (field.IsInitOnly || field.IsNotSerialized || !(field.IsPublic || field.IsDefined(typeof(SerializeField), false))) continue;
+				object value = field.GetValue(target);
+				if (value == null && SceneComponents.Contains(field.FieldType))
+				{
+					value = new GameObject(field.Name) { isPlaceholder = true }.AddComponent(field.FieldType);
+					field.SetValue(target, value);
+					Fill(value, filled);
+				}
+				if (value == null || (value is UnityEngine.Object && !(UnityEngine.Object)value))
+				{
+					value = Blank(field.FieldType, field.Name);
+					if (value != null) field.SetValue(target, value);
+				}
+				if (value != null && !(value is UnityEngine.Object) && value.GetType().IsSerializable && value.GetType().Namespace == null
+					&& value.GetType().IsClass && !filled.Contains(value))
+					Fill(value, filled);
+			}
+	}
+
+	static object Blank(Type type, string name)
+	{
+		if (type == typeof(string)) return "";
+		if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+		if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+		if (type == typeof(GameObject)) return new GameObject(name) { isPlaceholder = true };
+		if (typeof(Component).IsAssignableFrom(type))
+		{
+			if (!Engine.IsEngineComponent(type)) return null;
+			GameObject holder = new GameObject(name) { isPlaceholder = true };
+			return type == typeof(Transform) ? holder.transform : holder.GetComponent(type);
+		}
+		if (type == typeof(Texture2D)) return new Texture2D(1, 1) { name = name };
+		if (type == typeof(Material)) return new Material((Shader)null) { name = name };
+		if (typeof(UnityEngine.Object).IsAssignableFrom(type) || (type.IsSerializable && type.IsClass && type.Namespace == null))
+		{
+			if (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null) return null;
+			object blank = Activator.CreateInstance(type);
+			if (blank is UnityEngine.Object) ((UnityEngine.Object)blank).name = name;
+			return blank;
+		}
+		return null;
+	}
+}
