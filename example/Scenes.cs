@@ -33,6 +33,8 @@ public static class Scenes
 	{
 		Engine.RegisterScene("Start", () => new GameObject("LoadMainScene").AddComponent<LoadMainScene>());
 		Engine.RegisterScene("Main", BuildMain);
+		// MainController wakes after the scene's other objects, whose Awake its views rely on.
+		Engine.ExecutionOrder[typeof(MainController)] = 100;
 	}
 
 	static T Add<T>(string name, string tag = "Untagged") where T : MonoBehaviour
@@ -40,8 +42,19 @@ public static class Scenes
 		return new GameObject(name) { tag = tag }.AddComponent<T>();
 	}
 
+	static readonly HashSet<object> filled = new HashSet<object>(ReferenceEqualityComparer.Instance);
+
+	/// <summary>A scene object or prefab that carries one of the game's components.</summary>
+	static T Carry<T>(GameObject holder) where T : MonoBehaviour
+	{
+		T component = holder.AddComponent<T>();
+		Fill(component, filled);
+		return component;
+	}
+
 	static void BuildMain()
 	{
+		filled.Clear();
 		MainController main = Add<MainController>("MainController", "MainController");
 		Add<AdWrapper>("AdWrapper", "AdWrapper");
 		Add<GameCenterWrapper>("GameCenterWrapper", "GameCenterWrapper");
@@ -52,13 +65,38 @@ public static class Scenes
 		Add<SharedFunctions_Mono>("SharedFunctions_Mono");
 		Add<MasterAudioMixer>("MasterAudioMixer");
 		Add<PurchasePopup>("PurchasePopup");
+		// Paint Splash spawns blobs (entry 0) and bombs (entry 1).
+		main.paintSplashView = new PaintSplashView { ballSpawner = new GameObject("ballSpawner").AddComponent<BallSpawner>() };
+		main.paintSplashView.ballSpawner.ballInfo = new[] { new BallSpawner.BallInfo(), new BallSpawner.BallInfo() };
+		// Fast Math starts with the first runner selected.
+		main.fastMathView = new FastMathView { runners = new[] { new FastMathView.Runner() } };
 
-		HashSet<object> filled = new HashSet<object>(ReferenceEqualityComparer.Instance);
 		foreach (MonoBehaviour behaviour in Engine.Objects.SelectMany(g => g.GetComponents<MonoBehaviour>()).ToList())
 			Fill(behaviour, filled);
 
-		// Paint Splash spawns blobs (entry 0) and bombs (entry 1).
-		main.paintSplashView.ballSpawner.ballInfo = new[] { new BallSpawner.BallInfo(), new BallSpawner.BallInfo() };
+		Color[] paintColors = { Color.red, Color.green, Color.blue, Color.yellow };
+		PS_Blob blob = Carry<PS_Blob>(main.paintSplashView.ballSpawner.ballInfo[0].prefab);
+		foreach (PS_Blob each in new[] { blob, main.mainMenuView.paintSplashBlob })
+		{
+			each.colors = paintColors;
+			each.spawnSoundSource = new[] { new GameObject("spawnSound").AddComponent<AudioSource>() };
+		}
+		Carry<SA_Droid>(main.smartApplesView.droidPrefab);
+		Carry<SA_Virus>(main.smartApplesView.virusPrefab);
+		Carry<FM_TrackTile>(main.fastMathView.trackTilePrefab);
+		Carry<TR_ToyCar>(main.toyRaceView.carRed);
+		Carry<TR_ToyCar>(main.toyRaceView.carYellow);
+
+		// The games as the menu lists them, each under its view's name.
+		string[] twoPlayer = GameNames(main, MainController.State.CastleCrush, MainController.State.PritaVan, MainController.State.FingerSoccer,
+			MainController.State.TwinStrike, MainController.State.SpiderBounty, MainController.State.ToyRace, MainController.State.MathReactor);
+		string[] onePlayer = GameNames(main, MainController.State.CrazyWheel, MainController.State.EdgeRunner, MainController.State.ToyBomber,
+			MainController.State.FastMath, MainController.State.SmartApples, MainController.State.PaintSplash, MainController.State.BabyEgg);
+		main.gamesInformation.twoPlayerGames = twoPlayer;
+		main.gamesInformation.onePlayerGames = onePlayer;
+		main.gamesInformation.gamesInformation = Enum.GetValues(typeof(MainController.State)).Cast<MainController.State>().Skip(1)
+			.Select(state => new GamesInformation.GameData { gameName = GameNames(main, state)[0], nextGameState = state, nextGameTexture = new Texture2D(1, 1) }).ToArray();
+		main.fastMathView.stepAudioSource = new[] { new GameObject("stepAudioSource").AddComponent<AudioSource>() };
 
 		main.transitionEffectAnimator.runtimeAnimatorController = TransitionController();
 		foreach (GameEndGameBaseView endGame in filled.OfType<GameEndGameBaseView>())
@@ -78,6 +116,11 @@ public static class Scenes
 			view.mainCamera.orthographicSize = 9.6f;
 			view.appQuitButton.transform.position = view.mainCamera.transform.position + new Vector3(QuitButton.x, QuitButton.y, 10);
 		}
+	}
+
+	static string[] GameNames(MainController main, params MainController.State[] states)
+	{
+		return states.Select(state => ((GameBaseView)main.GetBaseView(state)).GetGameName()).ToArray();
 	}
 
 	/// <summary>Menu to game and back: the first half of the effect hands over to the second, which
@@ -138,9 +181,10 @@ public static class Scenes
 					value = Blank(field.FieldType, field.Name);
 					if (value != null) field.SetValue(target, value);
 				}
-				if (value != null && !(value is UnityEngine.Object) && value.GetType().IsSerializable && value.GetType().Namespace == null
-					&& value.GetType().IsClass && !filled.Contains(value))
-					Fill(value, filled);
+				foreach (object item in value is IList ? (IList)value : new[] { value })
+					if (item != null && !(item is UnityEngine.Object) && item.GetType().IsSerializable && item.GetType().Namespace == null
+						&& item.GetType().IsClass && !filled.Contains(item))
+						Fill(item, filled);
 			}
 	}
 
@@ -149,7 +193,14 @@ public static class Scenes
 		if (type == typeof(string)) return "";
 		if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
 		if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-		if (type == typeof(GameObject)) return new GameObject(name) { isPlaceholder = true };
+		if (type == typeof(GameObject))
+		{
+			GameObject blank = new GameObject(name) { isPlaceholder = true };
+			// A blank prefab is an asset, tagged with its own name so that a search by its tag finds
+			// only its copies.
+			if (name.ToLower().Contains("prefab")) { Engine.MakeAsset(blank); blank.tag = name; }
+			return blank;
+		}
 		if (typeof(Component).IsAssignableFrom(type))
 		{
 			if (!Engine.IsEngineComponent(type)) return null;

@@ -41,7 +41,7 @@ namespace GoogleMobileAds.Api
 		public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
 		public void LoadAd(AdRequest request)
 		{
-			Debug.Log("[Ads] interstitial " + adUnitId + " LoadAd childDirected=" + request.ChildDirected);
+			Engine.Out.WriteLine("[Ads] interstitial " + adUnitId + " LoadAd childDirected=" + request.ChildDirected);
 			if (adUnitId == "") { if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "no ad unit" }); }
 			else loaded = true;
 		}
@@ -49,11 +49,11 @@ namespace GoogleMobileAds.Api
 		public void Show()
 		{
 			if (!loaded) return;
-			Debug.Log("[Ads] interstitial " + adUnitId + " Show");
+			Engine.Out.WriteLine("[Ads] interstitial " + adUnitId + " Show");
 			loaded = false;
 			if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
 		}
-		public void Destroy() { Debug.Log("[Ads] interstitial " + adUnitId + " Destroy"); loaded = false; }
+		public void Destroy() { Engine.Out.WriteLine("[Ads] interstitial " + adUnitId + " Destroy"); loaded = false; }
 	}
 
 	public class BannerView
@@ -66,12 +66,12 @@ namespace GoogleMobileAds.Api
 		public BannerView(string adUnitId, AdSize size, AdPosition position) { this.adUnitId = adUnitId; this.position = position; }
 		public void LoadAd(AdRequest request)
 		{
-			Debug.Log("[Ads] banner " + adUnitId + " at " + position + " LoadAd childDirected=" + request.ChildDirected);
+			Engine.Out.WriteLine("[Ads] banner " + adUnitId + " at " + position + " LoadAd childDirected=" + request.ChildDirected);
 			if (adUnitId == "") { if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "no ad unit" }); }
 			else if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
 		}
-		public void Hide() { Debug.Log("[Ads] banner " + adUnitId + " Hide"); }
-		public void Destroy() { Debug.Log("[Ads] banner " + adUnitId + " Destroy"); }
+		public void Hide() { Engine.Out.WriteLine("[Ads] banner " + adUnitId + " Hide"); }
+		public void Destroy() { Engine.Out.WriteLine("[Ads] banner " + adUnitId + " Destroy"); }
 	}
 
 	public enum PurchaseResolutionType

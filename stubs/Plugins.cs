@@ -12,7 +12,7 @@ public static class EtceteraAndroid
 	/// EtceteraAndroidManager.OnAlertButtonClicked.</summary>
 	public static void showAlert(string title, string message, string positiveButton, string negativeButton)
 	{
-		Debug.Log("[Alert] " + title + ": " + message + " [" + positiveButton + "] [" + negativeButton + "]");
+		Engine.Out.WriteLine("[Alert] " + title + ": " + message + " [" + positiveButton + "] [" + negativeButton + "]");
 	}
 }
 
@@ -32,9 +32,9 @@ public static class FlurryAndroid
 	public static void logEvent(string eventName, Dictionary<string, string> parameters)
 	{
 		string args = parameters == null || parameters.Count == 0 ? "" : " {" + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)) + "}";
-		Debug.Log("[Analytics] " + eventName + args);
+		Engine.Out.WriteLine("[Analytics] " + eventName + args);
 	}
-	public static void setAge(int age) { Debug.Log("[Analytics] setAge " + age); }
+	public static void setAge(int age) { Engine.Out.WriteLine("[Analytics] setAge " + age); }
 }
 
 namespace GameCenter { }

@@ -519,10 +519,12 @@ namespace UnityEngine
 		void Enter(RuntimeAnimatorController.State s)
 		{
 			RuntimeAnimatorController.State old = current;
-			if (old != null) foreach (StateMachineBehaviour b in old.behaviours) b.OnStateExit(this, Info(), 0);
+			if (old != null) foreach (StateMachineBehaviour b in old.behaviours) Guard(() => b.OnStateExit(this, Info(), 0));
 			current = s; time = 0;
-			foreach (StateMachineBehaviour b in s.behaviours) b.OnStateEnter(this, Info(), 0);
+			foreach (StateMachineBehaviour b in s.behaviours) Guard(() => b.OnStateEnter(this, Info(), 0));
 		}
+		/// <summary>A behaviour's exception is logged, and the frame goes on, as in Unity.</summary>
+		static void Guard(Action call) { try { call(); } catch (Exception e) { Debug.LogException(e); } }
 		AnimatorStateInfo Info()
 		{
 			return current == null ? new AnimatorStateInfo { stateName = "" }
@@ -531,12 +533,15 @@ namespace UnityEngine
 
 		/// <summary>Plays a state from its start; a state the controller lacks is added blank, so that a
 		/// blank placeholder animator follows what the game plays.</summary>
-		public void Play(string name) { Play(name, -1, 0); }
-		public void Play(string name, int layer) { Play(name, layer, 0); }
+		public void Play(string name) { Play(name, -1, float.NegativeInfinity); }
+		public void Play(string name, int layer) { Play(name, layer, float.NegativeInfinity); }
+		/// <summary>With no time given, a state that is already playing goes on where it is.</summary>
 		public void Play(string name, int layer, float normalizedTime)
 		{
-			Enter(StateNamed(name));
-			time = normalizedTime * current.length;
+			RuntimeAnimatorController.State s = StateNamed(name);
+			if (float.IsNegativeInfinity(normalizedTime) && s == current) return;
+			Enter(s);
+			time = float.IsNegativeInfinity(normalizedTime) ? 0 : normalizedTime * current.length;
 		}
 		public void CrossFade(string name, float duration) { Play(name); }
 		public void SetTrigger(string name)
@@ -562,7 +567,7 @@ namespace UnityEngine
 		{
 			if (current == null) return;
 			time += dt * speed;
-			foreach (StateMachineBehaviour b in current.behaviours.ToList()) b.OnStateUpdate(this, Info(), 0);
+			foreach (StateMachineBehaviour b in current.behaviours.ToList()) Guard(() => b.OnStateUpdate(this, Info(), 0));
 			if (time >= current.length && current.next != null) Enter(StateNamed(current.next));
 		}
 		internal override void CopyFrom(Component source)
@@ -586,7 +591,7 @@ namespace UnityEngine
 
 	public static class Handheld
 	{
-		public static void Vibrate() { Debug.Log("[Device] Vibrate"); }
+		public static void Vibrate() { Engine.Out.WriteLine("[Device] Vibrate"); }
 	}
 
 	public class AndroidJavaObject : IDisposable

@@ -32,7 +32,12 @@ namespace UnityEngine
 
 		internal class Invocation { public string method; public float time; public float repeat; }
 
-		public static IEnumerable<GameObject> Objects { get { return objects.Where(g => !g.destroyed).ToList(); } }
+		/// <summary>The scene's objects: prefab assets and their children are not among them.</summary>
+		public static IEnumerable<GameObject> Objects { get { return objects.Where(g => !g.destroyed && !g.transform.root.gameObject.isAsset).ToList(); } }
+
+		/// <summary>Takes an object out of the scene as a prefab asset: it gets no messages and no
+		/// search finds it; Instantiate makes live copies of it.</summary>
+		public static void MakeAsset(GameObject g) { g.isAsset = true; }
 		internal static void Register(GameObject g) { objects.Add(g); }
 
 		public static bool IsEngineComponent(Type t)
@@ -41,6 +46,11 @@ namespace UnityEngine
 		}
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
+
+		/// <summary>The project's script execution order: a type with a higher number gets each
+		/// message after those with lower ones (0 by default), as Unity's project settings say.</summary>
+		public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
+		static int Order(MonoBehaviour mb) { int o; return ExecutionOrder.TryGetValue(mb.GetType(), out o) ? o : 0; }
 
 		/// <summary>Clears everything: objects, scenes, time, input and the stored quit request.</summary>
 		public static void Reset()
@@ -74,23 +84,22 @@ namespace UnityEngine
 			int count = objects.Count;
 			suspended++;
 			try { build(); } finally { suspended--; }
-			if (suspended == 0) WakeAll(objects.Skip(count).ToList());
+			if (suspended == 0) WakeAll(objects.Skip(count).Where(g => !g.destroyed && !g.transform.root.gameObject.isAsset).ToList());
 		}
 
 		static void WakeAll(List<GameObject> made)
 		{
-			foreach (GameObject g in made)
-				foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToList())
-					if (!mb.awoken && g.activeInHierarchy) { mb.awoken = true; Message(mb, "Awake", null, false); }
-			foreach (GameObject g in made)
-				foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToList())
-					if (mb.isActiveAndEnabled) Message(mb, "OnEnable", null, false);
+			List<MonoBehaviour> behaviours = made.SelectMany(g => g.components.OfType<MonoBehaviour>()).OrderBy(Order).ToList();
+			foreach (MonoBehaviour mb in behaviours)
+				if (!mb.awoken && mb.gameObject.activeInHierarchy) { mb.awoken = true; Message(mb, "Awake", null, false); }
+			foreach (MonoBehaviour mb in behaviours)
+				if (mb.isActiveAndEnabled) Message(mb, "OnEnable", null, false);
 		}
 
 		internal static void OnComponentAdded(Component c)
 		{
 			MonoBehaviour mb = c as MonoBehaviour;
-			if (suspended > 0 || mb == null || !c.gameObject.activeInHierarchy) return;
+			if (suspended > 0 || mb == null || !c.gameObject.activeInHierarchy || c.transform.root.gameObject.isAsset) return;
 			mb.awoken = true;
 			Message(mb, "Awake", null, false);
 			if (mb.isActiveAndEnabled) Message(mb, "OnEnable", null, false);
@@ -116,7 +125,7 @@ namespace UnityEngine
 
 		internal static void OnActivationChanged(GameObject g, List<Behaviour> before)
 		{
-			if (suspended > 0) return;
+			if (suspended > 0 || g.transform.root.gameObject.isAsset) return;
 			List<MonoBehaviour> all = new List<MonoBehaviour>();
 			Subtree(g, all);
 			foreach (MonoBehaviour mb in all)
@@ -225,7 +234,7 @@ namespace UnityEngine
 
 		static List<MonoBehaviour> Live()
 		{
-			return Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+			return Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).OrderBy(Order).ToList();
 		}
 
 		/// <summary>The app goes to the background or comes back: OnApplicationPause reaches every
@@ -539,8 +548,8 @@ namespace UnityEngine
 		public static string loadedLevelName { get { return Engine.sceneName; } }
 		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
 		public static void Quit() { Engine.quitRequested = true; }
-		public static void OpenURL(string url) { Debug.Log("[Application] OpenURL " + url); }
-		public static void CaptureScreenshot(string file, int superSize) { Debug.Log("[Application] CaptureScreenshot " + file); }
+		public static void OpenURL(string url) { Engine.Out.WriteLine("[Application] OpenURL " + url); }
+		public static void CaptureScreenshot(string file, int superSize) { Engine.Out.WriteLine("[Application] CaptureScreenshot " + file); }
 	}
 
 	/// <summary>Stored preferences in a file (the setting GAMES_PREFS names it; playerprefs.txt in

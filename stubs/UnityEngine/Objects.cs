@@ -49,11 +49,15 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type t) { return FindObjectsOfType(t).FirstOrDefault(); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
+		/// <summary>The array's element type is the type asked for, as in Unity.</summary>
 		public static Object[] FindObjectsOfType(Type t)
 		{
-			return Engine.Objects.Where(g => g.activeInHierarchy)
+			Object[] found = Engine.Objects.Where(g => g.activeInHierarchy)
 				.SelectMany(g => t.IsAssignableFrom(typeof(GameObject)) ? new Object[] { g } : g.components.Where(c => t.IsInstanceOfType(c) && (!(c is Behaviour) || ((Behaviour)c).enabled)).ToArray())
 				.ToArray();
+			Object[] typed = (Object[])Array.CreateInstance(t, found.Length);
+			Array.Copy(found, typed, found.Length);
+			return typed;
 		}
 	}
 
@@ -65,7 +69,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeFlag = true;
-		internal bool keepOnLoad;
+		internal bool keepOnLoad, isAsset;
 		/// <summary>Set on the blank objects that stand for scene and prefab data (DESIGN.md): an
 		/// engine component or a named child that code asks of them is there, blank.</summary>
 		public bool isPlaceholder;
