@@ -68,8 +68,8 @@ public static class Scenes
 		// Paint Splash spawns blobs (entry 0) and bombs (entry 1).
 		main.paintSplashView = new PaintSplashView { ballSpawner = new GameObject("ballSpawner").AddComponent<BallSpawner>() };
 		main.paintSplashView.ballSpawner.ballInfo = new[] { new BallSpawner.BallInfo(), new BallSpawner.BallInfo() };
-		// Fast Math starts with the first runner selected.
-		main.fastMathView = new FastMathView { runners = new[] { new FastMathView.Runner() } };
+		// Fast Math starts with the first runner selected, which runs for half a minute.
+		main.fastMathView = new FastMathView { runners = new[] { new FastMathView.Runner { time = 30 } } };
 
 		foreach (MonoBehaviour behaviour in Engine.Objects.SelectMany(g => g.GetComponents<MonoBehaviour>()).ToList())
 			Fill(behaviour, filled);
@@ -79,7 +79,7 @@ public static class Scenes
 		foreach (PS_Blob each in new[] { blob, main.mainMenuView.paintSplashBlob })
 		{
 			each.colors = paintColors;
-			each.spawnSoundSource = new[] { new GameObject("spawnSound").AddComponent<AudioSource>() };
+			each.spawnSoundSource = Blanks<AudioSource>("spawnSoundSource", 1);
 		}
 		Carry<SA_Droid>(main.smartApplesView.droidPrefab);
 		Carry<SA_Virus>(main.smartApplesView.virusPrefab);
@@ -96,7 +96,12 @@ public static class Scenes
 		main.gamesInformation.onePlayerGames = onePlayer;
 		main.gamesInformation.gamesInformation = Enum.GetValues(typeof(MainController.State)).Cast<MainController.State>().Skip(1)
 			.Select(state => new GamesInformation.GameData { gameName = GameNames(main, state)[0], nextGameState = state, nextGameTexture = new Texture2D(1, 1) }).ToArray();
-		main.fastMathView.stepAudioSource = new[] { new GameObject("stepAudioSource").AddComponent<AudioSource>() };
+		foreach (OnePlayerGameEndGameView endGame in filled.OfType<OnePlayerGameEndGameView>())
+		{
+			endGame.coinBonusDigits9 = Blanks<Renderer>("coinBonusDigits9", 1);
+			endGame.coinBonusDigits99 = Blanks<Renderer>("coinBonusDigits99", 2);
+		}
+		main.fastMathView.stepAudioSource = Blanks<AudioSource>("stepAudioSource", 1);
 
 		main.transitionEffectAnimator.runtimeAnimatorController = TransitionController();
 		foreach (GameEndGameBaseView endGame in filled.OfType<GameEndGameBaseView>())
@@ -116,6 +121,11 @@ public static class Scenes
 			view.mainCamera.orthographicSize = 9.6f;
 			view.appQuitButton.transform.position = view.mainCamera.transform.position + new Vector3(QuitButton.x, QuitButton.y, 10);
 		}
+	}
+
+	static T[] Blanks<T>(string name, int count) where T : Component
+	{
+		return Enumerable.Range(0, count).Select(i => new GameObject(name) { isPlaceholder = true }.GetComponent<T>()).ToArray();
 	}
 
 	static string[] GameNames(MainController main, params MainController.State[] states)
