@@ -91,9 +91,9 @@ namespace UnityEngine
 		{
 			List<MonoBehaviour> behaviours = made.SelectMany(g => g.components.OfType<MonoBehaviour>()).OrderBy(Order).ToList();
 			foreach (MonoBehaviour mb in behaviours)
-				if (!mb.awoken && mb.gameObject.activeInHierarchy) { mb.awoken = true; Message(mb, "Awake", null, false); }
+				if (!mb.awoken && mb.gameObject.activeInHierarchy) { mb.awoken = true; Message(mb, "Awake"); }
 			foreach (MonoBehaviour mb in behaviours)
-				if (mb.isActiveAndEnabled) Message(mb, "OnEnable", null, false);
+				if (mb.isActiveAndEnabled) Message(mb, "OnEnable");
 		}
 
 		internal static void OnComponentAdded(Component c)
@@ -101,8 +101,8 @@ namespace UnityEngine
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (suspended > 0 || mb == null || !c.gameObject.activeInHierarchy || c.transform.root.gameObject.isAsset) return;
 			mb.awoken = true;
-			Message(mb, "Awake", null, false);
-			if (mb.isActiveAndEnabled) Message(mb, "OnEnable", null, false);
+			Message(mb, "Awake");
+			if (mb.isActiveAndEnabled) Message(mb, "OnEnable");
 		}
 
 		internal static List<Behaviour> ActiveBehaviours(GameObject g)
@@ -129,21 +129,21 @@ namespace UnityEngine
 			List<MonoBehaviour> all = new List<MonoBehaviour>();
 			Subtree(g, all);
 			foreach (MonoBehaviour mb in all)
-				if (!mb.awoken && mb.gameObject.activeInHierarchy) { mb.awoken = true; Message(mb, "Awake", null, false); }
+				if (!mb.awoken && mb.gameObject.activeInHierarchy) { mb.awoken = true; Message(mb, "Awake"); }
 			List<Behaviour> after = ActiveBehaviours(g);
 			foreach (MonoBehaviour mb in before.Except(after).OfType<MonoBehaviour>())
 			{
-				Message(mb, "OnDisable", null, false);
+				Message(mb, "OnDisable");
 				if (!mb.gameObject.activeInHierarchy) mb.StopAllCoroutines();
 			}
-			foreach (MonoBehaviour mb in after.Except(before).OfType<MonoBehaviour>()) Message(mb, "OnEnable", null, false);
+			foreach (MonoBehaviour mb in after.Except(before).OfType<MonoBehaviour>()) Message(mb, "OnEnable");
 		}
 
 		internal static void OnEnabledChanged(Behaviour b, bool was)
 		{
 			MonoBehaviour mb = b as MonoBehaviour;
 			if (mb == null || suspended > 0 || was == b.isActiveAndEnabled) return;
-			Message(mb, was ? "OnDisable" : "OnEnable", null, false);
+			Message(mb, was ? "OnDisable" : "OnEnable");
 		}
 
 		// ---- messages -------------------------------------------------------------------------
@@ -167,11 +167,11 @@ namespace UnityEngine
 
 		/// <summary>Calls a message on a behaviour, as Unity does: with the arguments where the method
 		/// takes them, else without. An exception is logged, and the frame goes on.</summary>
-		internal static bool Message(Component c, string name, object[] args, bool anyArgs)
+		internal static bool Message(Component c, string name, object[] args = null)
 		{
 			args = args ?? new object[0];
 			MethodInfo m = Methods(c.GetType(), name).FirstOrDefault(x => x.GetParameters().Length == args.Length)
-				?? Methods(c.GetType(), name).FirstOrDefault(x => x.GetParameters().Length == 0 && (anyArgs || args.Length > 0));
+				?? Methods(c.GetType(), name).FirstOrDefault(x => x.GetParameters().Length == 0);
 			if (m == null) return false;
 			try
 			{
@@ -193,7 +193,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in Objects.Where(g => g.activeInHierarchy))
 				foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToList())
-					if (mb.isActiveAndEnabled) Message(mb, name, args, false);
+					if (mb.isActiveAndEnabled) Message(mb, name, args);
 		}
 
 		/// <summary>Delivers a physics message to an object as the engine would: OnCollision* with a
@@ -202,7 +202,7 @@ namespace UnityEngine
 		{
 			object arg = message.StartsWith("OnCollision") ? (object)new Collision(other) : other;
 			foreach (MonoBehaviour mb in target.components.OfType<MonoBehaviour>().ToList())
-				if (mb.isActiveAndEnabled) Message(mb, message, new[] { arg }, true);
+				if (mb.isActiveAndEnabled) Message(mb, message, new[] { arg });
 		}
 
 		// ---- the frame ------------------------------------------------------------------------
@@ -214,18 +214,18 @@ namespace UnityEngine
 			if (pendingScene != null) { string s = pendingScene; pendingScene = null; LoadScene(s); }
 
 			foreach (MonoBehaviour mb in Live())
-				if (!mb.started && mb.isActiveAndEnabled) { mb.started = true; Message(mb, "Start", null, false); }
+				if (!mb.started && mb.isActiveAndEnabled) { mb.started = true; Message(mb, "Start"); }
 			foreach (MonoBehaviour mb in Live())
-				if (mb.started && mb.isActiveAndEnabled) Message(mb, "Update", null, false);
+				if (mb.started && mb.isActiveAndEnabled) Message(mb, "Update");
 			RunInvokes();
 			RunCoroutines(false);
 			foreach (GameObject g in Objects.Where(g => g.activeInHierarchy))
 				foreach (Behaviour b in g.components.OfType<Behaviour>().ToList())
 					if (b.enabled && b is IAnimated) ((IAnimated)b).Advance(Time.deltaTime);
 			foreach (MonoBehaviour mb in Live())
-				if (mb.started && mb.isActiveAndEnabled) Message(mb, "LateUpdate", null, false);
+				if (mb.started && mb.isActiveAndEnabled) Message(mb, "LateUpdate");
 			foreach (MonoBehaviour mb in Live())
-				if (mb.started && mb.isActiveAndEnabled) Message(mb, "OnGUI", null, false);
+				if (mb.started && mb.isActiveAndEnabled) Message(mb, "OnGUI");
 			RunCoroutines(true);
 			foreach (KeyValuePair<Object, float> d in destroyQueue.ToList())
 				if (d.Value <= Time.time) { destroyQueue.Remove(d); DestroyNow(d.Key); }
@@ -310,7 +310,7 @@ namespace UnityEngine
 					if (i.time <= Time.time && mb.isActiveAndEnabled)
 					{
 						if (i.repeat < 0) mb.invocations.Remove(i); else i.time += Mathf.Max(i.repeat, 0.0001f);
-						Message(mb, i.method, null, false);
+						Message(mb, i.method);
 					}
 		}
 
@@ -340,8 +340,8 @@ namespace UnityEngine
 			MonoBehaviour mb = comp as MonoBehaviour;
 			if (mb != null)
 			{
-				if (mb.isActiveAndEnabled) Message(mb, "OnDisable", null, false);
-				if (mb.awoken) Message(mb, "OnDestroy", null, false);
+				if (mb.isActiveAndEnabled) Message(mb, "OnDisable");
+				if (mb.awoken) Message(mb, "OnDestroy");
 				mb.coroutines.Clear();
 			}
 			o.destroyed = true;
@@ -484,7 +484,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		static Touch[] current = new Touch[0];
-		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		static bool mouseHeld, mouseDown, mouseUp;
 		public static Vector3 mousePosition { get; private set; }
 		public static Vector3 acceleration = new Vector3(0, 0, -1);
@@ -496,7 +496,7 @@ namespace UnityEngine
 		public static bool GetMouseButton(int b) { return b == 0 && mouseHeld; }
 		public static bool GetMouseButtonDown(int b) { return b == 0 && mouseDown; }
 		public static bool GetMouseButtonUp(int b) { return b == 0 && mouseUp; }
-		public static bool GetKey(KeyCode k) { return keysHeld.Contains(k) || keysDown.Contains(k); }
+		public static bool GetKey(KeyCode k) { return keysDown.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
 
 		/// <summary>Sets this frame's touches; the mouse follows the first.</summary>
@@ -512,7 +512,7 @@ namespace UnityEngine
 		/// <summary>A key goes down in this frame.</summary>
 		public static void PressKey(KeyCode k) { keysDown.Add(k); }
 		internal static void EndFrame() { keysDown.Clear(); }
-		internal static void Reset() { current = new Touch[0]; keysDown.Clear(); keysHeld.Clear(); mouseHeld = mouseDown = mouseUp = false; mousePosition = Vector3.zero; }
+		internal static void Reset() { current = new Touch[0]; keysDown.Clear(); mouseHeld = mouseDown = mouseUp = false; mousePosition = Vector3.zero; }
 	}
 
 	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }

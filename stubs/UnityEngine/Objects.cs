@@ -11,7 +11,7 @@ namespace UnityEngine
 	public class Object
 	{
 		static int nextId = 1;
-		readonly int id = nextId++;
+		int id = nextId++;
 		internal bool destroyed;
 		string objectName = "";
 		public HideFlags hideFlags;
@@ -21,8 +21,7 @@ namespace UnityEngine
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		/// <summary>A copy of this object, for assets; GameObject and Component copy a hierarchy.</summary>
-		internal virtual Object CloneObject() { Object o = (Object)MemberwiseClone(); o.ResetId(); return o; }
-		void ResetId() { typeof(Object).GetField("id", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(this, nextId++); }
+		internal virtual Object CloneObject() { Object o = (Object)MemberwiseClone(); o.id = nextId++; return o; }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 		public static bool operator ==(Object a, Object b) { return IsNull(a) ? IsNull(b) : !IsNull(b) && ReferenceEquals(a, b); }
@@ -148,7 +147,7 @@ namespace UnityEngine
 		{
 			bool received = false;
 			foreach (Component c in components.ToArray())
-				if (c is MonoBehaviour) received |= Engine.Message(c, method, value == null ? new object[0] : new[] { value }, true);
+				if (c is MonoBehaviour) received |= Engine.Message(c, method, value == null ? new object[0] : new[] { value });
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + method + " has no receiver!");
 		}
