@@ -94,7 +94,9 @@ public static class Program
 		MainController main = GameObject.FindGameObjectWithTag("MainController").GetComponent<MainController>();
 		object state = typeof(MainController).GetField("state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
 		GameBaseView view = main.GetBaseView((MainController.State)state) as GameBaseView;
-		Console.WriteLine("state " + state + (view != null ? " view " + view.GetState() : "") + (main.IsInTransition() ? " (in transition)" : ""));
+		AnimationState menuClip = main.mainMenuView.IsEnabled() ? main.mainMenuView.mainMenu.GetComponent<Animation>().Cast<AnimationState>().FirstOrDefault(s => s.enabled) : null;
+		Console.WriteLine("state " + state + (view != null ? " view " + view.GetState() : "") + (menuClip != null ? " menu clip " + menuClip.name : "")
+			+ (main.IsInTransition() ? " (in transition)" : ""));
 		foreach (string key in prefs)
 			Console.WriteLine("pref " + key + " = " + (!PlayerPrefs.HasKey(key) ? "(none)" : PlayerPrefs.GetString(key, null)
 				?? (PlayerPrefs.GetInt(key, int.MinValue) != int.MinValue ? PlayerPrefs.GetInt(key).ToString() : PlayerPrefs.GetFloat(key).ToString(CultureInfo.InvariantCulture))));
