@@ -28,7 +28,6 @@ namespace UnityEngine
 		/// <summary>Exceptions that a message threw; Unity logs them and runs on, and so does this.</summary>
 		public static int ExceptionCount;
 		public static bool QuitRequested { get { return quitRequested; } }
-		public static string ActiveScene { get { return sceneName; } }
 
 		internal class Invocation { public string method; public float time; public float repeat; }
 
