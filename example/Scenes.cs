@@ -57,14 +57,19 @@ public static class Scenes
 		filled.Clear();
 		MainController main = Add<MainController>("MainController", "MainController");
 		Add<AdWrapper>("AdWrapper", "AdWrapper");
-		Add<GameCenterWrapper>("GameCenterWrapper", "GameCenterWrapper");
-		Add<StoreKitWrapper>("StoreKitWrapper", "StoreKitWrapper");
+		// The leaderboards that the games report to.
+		Add<GameCenterWrapper>("GameCenterWrapper", "GameCenterWrapper").leaderboards = new[] {
+			new GameCenterLeaderboard { leaderboardID = "grp.PaintSplash_Highscore_1" }, new GameCenterLeaderboard { leaderboardID = "grp.PritaVan_Highscore_1" } };
+		StoreKitWrapper store = Add<StoreKitWrapper>("StoreKitWrapper", "StoreKitWrapper");
+		store.productIdentifiers = new[] { "FingerFights_Premium", "FingerFight_NoAds", "BabyEgg_WoolyHat", "BabyEgg_WoolyScarf" };
+		store.autoLoadProducts = true;
 		main.ageGate = Add<AgeGating>("AgeGate").gameObject;
 		Add<SurveyManager>("SurveyManager");
 		Add<AppVersion>("AppVersion");
 		Add<SharedFunctions_Mono>("SharedFunctions_Mono");
 		Add<MasterAudioMixer>("MasterAudioMixer");
-		Add<PurchasePopup>("PurchasePopup");
+		// The menu's buy pop-up is the purchase pop-up.
+		main.mainMenuView = new MainMenuView { popupBuyGO = Add<PurchasePopup>("PurchasePopup").gameObject };
 		// Paint Splash spawns blobs (entry 0) and bombs (entry 1).
 		main.paintSplashView = new PaintSplashView { ballSpawner = new GameObject("ballSpawner").AddComponent<BallSpawner>() };
 		main.paintSplashView.ballSpawner.ballInfo = new[] { new BallSpawner.BallInfo(), new BallSpawner.BallInfo() };

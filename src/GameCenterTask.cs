@@ -1,4 +1,5 @@
 using UnityEngine;
+using GameCenter;
 
 /// <summary>
 /// Base for queued platform requests; a subclass marks completion through OnFinish.
@@ -48,6 +49,7 @@ public class GameCenterTask_Authenticate : GameCenterTask {
 	}
 	
 	public override void 	PerformTask () {
+		GameCenterPlatform.Authenticate(iSuccess => { isAuthenticated = iSuccess; OnFinish(); });
 	}	
 }
 
@@ -64,6 +66,12 @@ public class GameCenterTask_LoadPlayerScore : GameCenterTask {
 	}
 	
 	public override void 	PerformTask () {
+		GameCenterPlatform.LoadPlayerScore(leaderboard.leaderboardID, (iFound, iScore, iRank) => {
+			if (iFound) {
+				leaderboard.OnDataRetrieved(iScore, iRank);
+			}
+			OnFinish();
+		});
 	}	
 
 	GameCenterLeaderboard leaderboard;
@@ -84,6 +92,15 @@ public class GameCenterTask_LoadAchievements : GameCenterTask {
 	}
 	
 	public override void 	PerformTask () {
+		GameCenterPlatform.LoadAchievements(iProgress => {
+			foreach (var entry in iProgress) {
+				GameCenterAchievement achievement = GetAchievement(entry.Key);
+				if (achievement != null) {
+					achievement.OnDataRetrieved(entry.Value);
+				}
+			}
+			OnFinish();
+		});
 	}	
 	
 	private GameCenterAchievement	GetAchievement (string iAchievementID) {
@@ -111,6 +128,7 @@ public class GameCenterTask_SendAchievement : GameCenterTask {
 	}
 	
 	public override void 	PerformTask () {
+		GameCenterPlatform.ReportAchievement(achievement.achievementID, achievement.GetPercentCompleted(), iSuccess => OnFinish());
 	}	
 
 	GameCenterAchievement achievement;

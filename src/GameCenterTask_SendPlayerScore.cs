@@ -26,5 +26,6 @@ public class GameCenterTask_SendPlayerScore : GameCenterTask
 
     public override void PerformTask()
     {
+        GameCenter.GameCenterPlatform.ReportScore( leaderboard.leaderboardID, leaderboard.GetPlayerScore(), iSuccess => OnFinish() );
     }
 }

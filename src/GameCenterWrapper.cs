@@ -64,6 +64,7 @@ public class GameCenterWrapper : UnityEngine.MonoBehaviour
 
 	public void Authenticate()
 	{
+		tasks.Enqueue( new GameCenterTask_Authenticate() );
 	}
 
 	/// <summary>
@@ -151,12 +152,14 @@ public class GameCenterWrapper : UnityEngine.MonoBehaviour
 
     public void ShowLeaderboardGUI()
     {
+        GameCenter.GameCenterPlatform.ShowLeaderboards();
     }
 
     //================================================================================
 
     public void ShowAchievmentsGUI()
     {
+        GameCenter.GameCenterPlatform.ShowAchievements();
     }
 
     //================================================================================

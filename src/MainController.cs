@@ -457,10 +457,14 @@ public class MainController : MonoBehaviour
 		if (iTime <= 0) {
 			return;
 		}
+		++numberOfNotifications;
+		LocalNotifications.Schedule( DateTime.Now.AddSeconds( iTime ), iTitle, numberOfNotifications );
 	}
 
 	private static void ClearNotifications()
 	{
+		LocalNotifications.CancelAll();
+		numberOfNotifications = 0;
 	}
 
 	const string kAppleAppID = "APPLE_APP_ID_PLACEHOLDER";

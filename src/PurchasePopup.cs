@@ -25,10 +25,14 @@ public class PurchasePopup : MonoBehaviour
 
 	public void OnBuy()
 	{
+		guiClickAudioSource.Play();
+		storeKitWrapper.Purchase( "FingerFights_Premium" );
 	}
 
 	public void OnRestorePurchases()
 	{
+		guiClickAudioSource.Play();
+		storeKitWrapper.RestorePurchases();
 	}
 
 	private void OnEnable()

@@ -14,10 +14,12 @@ public class SharedFunctions_Mono : MonoBehaviour
 
     public void OnGameCenterClick_Leaderboards()
     {
+        GameObject.FindGameObjectWithTag( "GameCenterWrapper" ).GetComponent<GameCenterWrapper>().ShowLeaderboardGUI();
     }
 
     public void OnGameCenterClick_Achievments()
     {
+        GameObject.FindGameObjectWithTag( "GameCenterWrapper" ).GetComponent<GameCenterWrapper>().ShowAchievmentsGUI();
     }
 
     //================================================================================

@@ -11,7 +11,47 @@ public class StoreKitWrapper : UnityEngine.MonoBehaviour
 
     void Start ()
     {
-        
+        if ( autoLoadProducts )
+        {
+            StoreBilling.RequestProducts( productIdentifiers );
+        }
+    }
+
+    void OnEnable()
+    {
+        StoreBilling.purchaseSucceededEvent += OnPurchaseSucceeded;
+        StoreBilling.purchaseFailedEvent += OnPurchaseFailed;
+    }
+
+    void OnDisable()
+    {
+        StoreBilling.purchaseSucceededEvent -= OnPurchaseSucceeded;
+        StoreBilling.purchaseFailedEvent -= OnPurchaseFailed;
+    }
+
+    public void Purchase( string iIdentifier )
+    {
+        StoreBilling.Purchase( iIdentifier );
+    }
+
+    public void RestorePurchases()
+    {
+        StoreBilling.RestoreCompletedTransactions();
+    }
+
+    void OnPurchaseSucceeded( string iIdentifier )
+    {
+        UnityEngine.PlayerPrefs.SetInt( "StoreKitWrapper_Purchased_" + iIdentifier, 1 );
+
+        MainController mainController = UnityEngine.GameObject.FindGameObjectWithTag( "MainController" ).GetComponent<MainController>();
+        mainController.mainMenuView.OnPurchaseSuccessful( iIdentifier );
+        mainController.babyEggView.OnPurchaseSuccessful( iIdentifier );
+        mainController.smartApplesView.OnPurchaseSuccessful( iIdentifier );
+    }
+
+    void OnPurchaseFailed( string iIdentifier, string iError )
+    {
+        UnityEngine.Debug.Log( "Purchase failed: " + iIdentifier + " " + iError );
     }
 
 
@@ -27,6 +67,6 @@ public class StoreKitWrapper : UnityEngine.MonoBehaviour
     }
     public  bool IsReady()
     {
-		return false;
+		return StoreBilling.IsBillingSupported();
     }
 }

@@ -1,6 +1,6 @@
 // Stand-ins for the Android plugins that the game calls: the alert dialog (EtceteraAndroid and its
 // manager's button event) and the analytics agent (FlurryAndroid), which writes each event and its
-// parameters to the log. Also the Game Center namespace that PaintSplashView names and calls nothing in.
+// parameters to the log.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,5 +36,3 @@ public static class FlurryAndroid
 	}
 	public static void setAge(int age) { Engine.Out.WriteLine("[Analytics] setAge " + age); }
 }
-
-namespace GameCenter { }

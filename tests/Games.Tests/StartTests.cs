@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -8,39 +6,17 @@ using Xunit;
 
 public class StartTests
 {
-	static void Run(float seconds)
-	{
-		for (float t = 0; t < seconds; t += 1 / 30f) Engine.Step(1 / 30f);
-	}
-
-	static void Tap(Vector2 at)
-	{
-		Input.SetTouches(new Touch { position = at, phase = TouchPhase.Began });
-		Engine.Step(1 / 30f);
-		Input.SetTouches(new Touch { position = at, phase = TouchPhase.Ended });
-		Engine.Step(1 / 30f);
-		Input.SetTouches();
-	}
-
 	[Fact]
 	public void StartShowsTheMenuAndATapOpensAGame()
 	{
-		Environment.SetEnvironmentVariable("GAMES_PREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
-		PlayerPrefs.Reload();
-		Engine.Reset();
-		Scenes.Register();
-		Engine.LoadScene("Start");
-		Run(0.1f);
-
-		MainController main = GameObject.FindGameObjectWithTag("MainController").GetComponent<MainController>();
+		MainController main = Game.Start();
 		Assert.True(main.mainMenuView.IsEnabled());
 		Assert.False(main.castleCrushView.IsEnabled());
 
-		Run(2);
-		Vector2 button = Scenes.MenuButtons["castleCrushCollider"];
-		Tap(new Vector2(540 + 100 * button.x, 960 + 100 * button.y));
+		Game.Run(2);
+		Game.TapMenu("castleCrushCollider");
 		Assert.True(main.IsInTransition());
-		Run(2);
+		Game.Run(2);
 
 		Assert.False(main.IsInTransition());
 		Assert.True(main.castleCrushView.IsEnabled());

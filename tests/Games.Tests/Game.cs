@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+/// <summary>The program as the example starts it: a fresh process with its own stored preferences,
+/// the first scene opened, and the frames run as the tests ask.</summary>
+public static class Game
+{
+	public static MainController Start(Action<string> prefs = null)
+	{
+		Environment.SetEnvironmentVariable("GAMES_PREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
+		PlayerPrefs.Reload();
+		if (prefs != null) prefs("");
+		NewProcess();
+		Engine.Reset();
+		Scenes.Register();
+		Engine.LoadScene("Start");
+		Run(0.1f);
+		return GameObject.FindGameObjectWithTag("MainController").GetComponent<MainController>();
+	}
+
+	/// <summary>The game's static fields start over, as in a new process.</summary>
+	static void NewProcess()
+	{
+		foreach (Type t in typeof(MainController).Assembly.GetTypes())
+		{
+			if (t.Namespace != null || t.ContainsGenericParameters || t.Name.StartsWith("<") || t.IsDefined(typeof(CompilerGeneratedAttribute))) continue;
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+		}
+		LocalNotifications.Scheduled.Clear();
+		GameCenter.GameCenterPlatform.Reset();
+	}
+
+	public static void Run(float seconds)
+	{
+		for (float t = 0; t < seconds; t += 1 / 30f) Engine.Step(1 / 30f);
+	}
+
+	public static void Tap(Vector2 at)
+	{
+		Input.SetTouches(new Touch { position = at, phase = TouchPhase.Began });
+		Engine.Step(1 / 30f);
+		Input.SetTouches(new Touch { position = at, phase = TouchPhase.Ended });
+		Engine.Step(1 / 30f);
+		Input.SetTouches();
+	}
+
+	/// <summary>Taps a menu button where the scene set-up placed it.</summary>
+	public static void TapMenu(string collider)
+	{
+		Vector2 button = Scenes.MenuButtons[collider];
+		Tap(new Vector2(540 + 100 * button.x, 960 + 100 * button.y));
+	}
+}
