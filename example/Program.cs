@@ -37,6 +37,8 @@ public static class Program
 		case "tap": Touch(new Vector2(F(c[1]), F(c[2])), new Vector2(F(c[1]), F(c[2])), 0); break;
 		case "drag": Touch(new Vector2(F(c[1]), F(c[2])), new Vector2(F(c[3]), F(c[4])), c.Length > 5 ? F(c[5]) : 0.3f); break;
 		case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), c[1])); Engine.Step(kFrame); break;
+		case "text": Input.TypeText(string.Join(" ", c.Skip(1))); Engine.Step(kFrame); break;
+		case "alert": EtceteraAndroidManager.OnAlertButtonClicked(c[1]); Engine.Step(kFrame); break;
 		case "call": Call(c[1], c[2], c.Skip(3).ToArray()); break;
 		case "physics": Engine.SendPhysicsMessage(Find(c[1]), c[2], Find(c[3]).GetComponent<Collider>()); break;
 		case "frames": for (int i = 0; i < int.Parse(c[1]); i++) Engine.Step(kFrame); break;
@@ -96,7 +98,7 @@ public static class Program
 		GameBaseView view = main.GetBaseView((MainController.State)state) as GameBaseView;
 		AnimationState menuClip = main.mainMenuView.IsEnabled() ? main.mainMenuView.mainMenu.GetComponent<Animation>().Cast<AnimationState>().FirstOrDefault(s => s.enabled) : null;
 		Console.WriteLine("state " + state + (view != null ? " view " + view.GetState() : "") + (menuClip != null ? " menu clip " + menuClip.name : "")
-			+ (main.IsInTransition() ? " (in transition)" : ""));
+			+ (main.IsInTransition() ? " (in transition)" : "") + (main.ageGate.activeSelf ? " (age gate shown)" : ""));
 		foreach (string key in prefs)
 			Console.WriteLine("pref " + key + " = " + (!PlayerPrefs.HasKey(key) ? "(none)" : PlayerPrefs.GetString(key, null)
 				?? (PlayerPrefs.GetInt(key, int.MinValue) != int.MinValue ? PlayerPrefs.GetInt(key).ToString() : PlayerPrefs.GetFloat(key).ToString(CultureInfo.InvariantCulture))));

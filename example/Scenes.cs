@@ -26,6 +26,7 @@ public static class Scenes
 		{ "paintSplashCollider", new Vector2(3, 1) }, { "babyEggCollider", new Vector2(-3, -2) },
 		{ "gameModeCollider", new Vector2(0, -6) },
 	};
+	public static readonly Vector2 SoundButton = new Vector2(3, -6);
 	/// <summary>Each game's quit button sits at the top left of its camera's view.</summary>
 	public static readonly Vector2 QuitButton = new Vector2(-4, 8);
 
@@ -56,7 +57,10 @@ public static class Scenes
 	{
 		filled.Clear();
 		MainController main = Add<MainController>("MainController", "MainController");
-		Add<AdWrapper>("AdWrapper", "AdWrapper");
+		// Made-up ad units, the game's name on the servers, and its version and store id.
+		AdWrapper ads = Add<AdWrapper>("AdWrapper", "AdWrapper");
+		ads.kAdMobInterstitialAndroidID = "interstitial-unit";
+		ads.kAdMobBannerID = "banner-unit";
 		// The leaderboards that the games report to.
 		Add<GameCenterWrapper>("GameCenterWrapper", "GameCenterWrapper").leaderboards = new[] {
 			new GameCenterLeaderboard { leaderboardID = "grp.PaintSplash_Highscore_1" }, new GameCenterLeaderboard { leaderboardID = "grp.PritaVan_Highscore_1" } };
@@ -64,8 +68,11 @@ public static class Scenes
 		store.productIdentifiers = new[] { "FingerFights_Premium", "FingerFight_NoAds", "BabyEgg_WoolyHat", "BabyEgg_WoolyScarf" };
 		store.autoLoadProducts = true;
 		main.ageGate = Add<AgeGating>("AgeGate").gameObject;
-		Add<SurveyManager>("SurveyManager");
-		Add<AppVersion>("AppVersion");
+		Add<SurveyManager>("SurveyManager").gameName = "MiniGames";
+		AppVersion version = Add<AppVersion>("AppVersion");
+		version.appName = "MiniGames";
+		version.version = 1;
+		version.bundleIdentifier = "com.example.minigames";
 		Add<SharedFunctions_Mono>("SharedFunctions_Mono");
 		Add<MasterAudioMixer>("MasterAudioMixer");
 		// The menu's buy pop-up is the purchase pop-up.
@@ -112,6 +119,7 @@ public static class Scenes
 		foreach (GameEndGameBaseView endGame in filled.OfType<GameEndGameBaseView>())
 			endGame.endGame.GetComponent<Animator>().runtimeAnimatorController = EndGameController();
 
+		main.mainMenuView.soundButton.transform.position = new Vector3(SoundButton.x, SoundButton.y, 10);
 		Camera menuCamera = main.mainMenuView.mainCamera;
 		menuCamera.orthographic = true;
 		menuCamera.orthographicSize = 9.6f;

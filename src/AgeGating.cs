@@ -15,8 +15,6 @@ public class AgeGating : MonoBehaviour
 
 	void Awake()
 	{
-		gameObject.SetActive (false);
-		
 		timeLeft = kMaxTime;
 
 		if (IsAgeProvided())

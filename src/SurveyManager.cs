@@ -296,6 +296,8 @@ public class SurveyManager : MonoBehaviour
 
 	private static void LogGender(string iGender)
 	{
+		FlurryAndroid.setGender(iGender);
+		Debug.Log("Log gender:"+iGender);
 	}
 
 	private static void LogAge(string iAge)

@@ -1,6 +1,7 @@
 // Stand-in for the Google Mobile Ads plugin (GoogleMobileAds.Api): only the members that AdWrapper and
-// CustomInAppPurchase call. No ad network is reached: a request is served at once with a blank ad, a
-// shown interstitial is closed at once, and each call is written to the log.
+// CustomInAppPurchase call. No ad network is reached: a banner request is served at once with a blank
+// ad, an interstitial one a second later (as a network would take), a shown interstitial is closed
+// at once, and each call is written to the log.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -36,6 +37,7 @@ namespace GoogleMobileAds.Api
 	{
 		readonly string adUnitId;
 		bool loaded;
+		float loadedAt;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 		public event EventHandler<EventArgs> OnAdClosed;
 		public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
@@ -43,12 +45,12 @@ namespace GoogleMobileAds.Api
 		{
 			Engine.Out.WriteLine("[Ads] interstitial " + adUnitId + " LoadAd childDirected=" + request.ChildDirected);
 			if (adUnitId == "") { if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "no ad unit" }); }
-			else loaded = true;
+			else { loaded = true; loadedAt = Time.realtimeSinceStartup + 1; }
 		}
-		public bool IsLoaded() { return loaded; }
+		public bool IsLoaded() { return loaded && Time.realtimeSinceStartup >= loadedAt; }
 		public void Show()
 		{
-			if (!loaded) return;
+			if (!IsLoaded()) return;
 			Engine.Out.WriteLine("[Ads] interstitial " + adUnitId + " Show");
 			loaded = false;
 			if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);

@@ -35,4 +35,5 @@ public static class FlurryAndroid
 		Engine.Out.WriteLine("[Analytics] " + eventName + args);
 	}
 	public static void setAge(int age) { Engine.Out.WriteLine("[Analytics] setAge " + age); }
+	public static void setGender(string gender) { Engine.Out.WriteLine("[Analytics] setGender " + gender); }
 }

@@ -486,6 +486,8 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		static bool mouseHeld, mouseDown, mouseUp;
 		public static Vector3 mousePosition { get; private set; }
+		/// <summary>The text typed in this frame.</summary>
+		public static string inputString { get; private set; } = "";
 		public static Vector3 acceleration = new Vector3(0, 0, -1);
 		public static bool multiTouchEnabled = true;
 
@@ -510,8 +512,10 @@ namespace UnityEngine
 		}
 		/// <summary>A key goes down in this frame.</summary>
 		public static void PressKey(KeyCode k) { keysDown.Add(k); }
-		internal static void EndFrame() { keysDown.Clear(); }
-		internal static void Reset() { current = new Touch[0]; keysDown.Clear(); mouseHeld = mouseDown = mouseUp = false; mousePosition = Vector3.zero; }
+		/// <summary>Text is typed in this frame.</summary>
+		public static void TypeText(string text) { inputString = text; }
+		internal static void EndFrame() { keysDown.Clear(); inputString = ""; }
+		internal static void Reset() { inputString = ""; current = new Touch[0]; keysDown.Clear(); mouseHeld = mouseDown = mouseUp = false; mousePosition = Vector3.zero; }
 	}
 
 	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }

@@ -45,8 +45,9 @@ namespace UnityEngine
 		public static void Label(Rect r, string text, GUIStyle style) { }
 		public static void DrawTexture(Rect r, Texture t) { }
 		public static void DrawTexture(Rect r, Texture t, ScaleMode m) { }
-		public static string TextField(Rect r, string text) { return text; }
-		public static string TextField(Rect r, string text, GUIStyle style) { return text; }
+		/// <summary>The field takes the text typed in this frame.</summary>
+		public static string TextField(Rect r, string text) { return text + Input.inputString; }
+		public static string TextField(Rect r, string text, GUIStyle style) { return text + Input.inputString; }
 		public static bool Button(Rect r, string text) { return false; }
 	}
 	public static class GUIUtility

@@ -8,11 +8,18 @@ using UnityEngine;
 /// the first scene opened, and the frames run as the tests ask.</summary>
 public static class Game
 {
-	public static MainController Start(Action<string> prefs = null)
+	/// <summary>Everything the program printed since the last start.</summary>
+	public static StringWriter Log;
+
+	/// <summary>Starts the program; the age question is answered beforehand unless a test asks it,
+	/// and <paramref name="before"/> may set stored preferences first.</summary>
+	public static MainController Start(Action before = null, bool ageProvided = true, bool keepPrefs = false)
 	{
-		Environment.SetEnvironmentVariable("GAMES_PREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
+		if (!keepPrefs) Environment.SetEnvironmentVariable("GAMES_PREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
 		PlayerPrefs.Reload();
-		if (prefs != null) prefs("");
+		if (ageProvided) PlayerPrefs.SetInt("AgeGating_AgeProvided", 1);
+		if (before != null) before();
+		Engine.Out = Log = new StringWriter();
 		NewProcess();
 		Engine.Reset();
 		Scenes.Register();
@@ -38,6 +45,13 @@ public static class Game
 	public static void Run(float seconds)
 	{
 		for (float t = 0; t < seconds; t += 1 / 30f) Engine.Step(1 / 30f);
+	}
+
+	/// <summary>Runs frames until a condition holds, giving real requests (WWW) time to answer.</summary>
+	public static bool RunUntil(Func<bool> condition)
+	{
+		for (int i = 0; i < 500 && !condition(); i++) { Engine.Step(1 / 30f); System.Threading.Thread.Sleep(10); }
+		return condition();
 	}
 
 	public static void Tap(Vector2 at)
