@@ -46,6 +46,7 @@ public static class Program
 		case "pause": Engine.Pause(true); break;
 		case "resume": Engine.Pause(false); break;
 		case "state": PrintState(c.Skip(1).ToArray()); break;
+		case "scene": Engine.LoadScene(c[1]); PrintMaze(); break;
 		case "quit": Application.Quit(); break;
 		default: Console.WriteLine("? unknown command " + c[0]); break;
 		}
@@ -89,6 +90,27 @@ public static class Program
 			return;
 		}
 		throw new ArgumentException("no method " + method + " on " + objectName);
+	}
+
+	/// <summary>Where the scene holds a SmartMaze: runs the frames until it is built, then prints it,
+	/// a character a cell, row z = size-1 first.</summary>
+	static void PrintMaze()
+	{
+		SmartMaze maze = UnityEngine.Object.FindObjectOfType<SmartMaze>();
+		if (maze == null) return;
+		for (int i = 0; i < 3000 && maze.GetMazeGenerationCompleted() < 1; i++) Engine.Step(kFrame);
+		const string kinds = "wall#floor.entranceEexitXfinalExitXgoldgrubyrtriggeredTrapstperiodicTrapsptrapsDisablerdsecretRubyssecretRubyTriggerSitemPedestaliperiodicTrapsSecretq";
+		char[,] cells = new char[maze.GetSize(), maze.GetSize()];
+		foreach (Transform item in maze.transform.Find("Maze"))
+		{
+			string kind = item.name.Replace("Prefab(Clone)", "");
+			int at = kinds.IndexOf(kind, StringComparison.Ordinal) + kind.Length;
+			int x = Mathf.RoundToInt(item.position.x), z = Mathf.RoundToInt(item.position.z);
+			if (cells[x, z] == 0 || cells[x, z] == '.' || cells[x, z] == 'g') cells[x, z] = kinds[at];
+		}
+		Console.WriteLine("maze " + maze.GetSize() + "x" + maze.GetSize() + " (# wall, . floor, E entrance, X exit, g gold, r ruby, t/p traps, d disabler, s secret ruby, i pedestal)");
+		for (int z = maze.GetSize() - 1; z >= 0; z--)
+			Console.WriteLine(new string(Enumerable.Range(0, maze.GetSize()).Select(x => cells[x, z] == 0 ? ' ' : cells[x, z]).ToArray()));
 	}
 
 	static void PrintState(string[] prefs)

@@ -34,6 +34,7 @@ public static class Scenes
 	{
 		Engine.RegisterScene("Start", () => new GameObject("LoadMainScene").AddComponent<LoadMainScene>());
 		Engine.RegisterScene("Main", BuildMain);
+		Engine.RegisterScene("SmartMaze", BuildSmartMaze);
 		// MainController wakes after the scene's other objects, whose Awake its views rely on.
 		Engine.ExecutionOrder[typeof(MainController)] = 100;
 	}
@@ -134,6 +135,16 @@ public static class Scenes
 			view.mainCamera.orthographicSize = 9.6f;
 			view.appQuitButton.transform.position = view.mainCamera.transform.position + new Vector3(QuitButton.x, QuitButton.y, 10);
 		}
+	}
+
+	/// <summary>A scene holding SmartMazeTest: the maze object, its "Maze" node and blank prefabs.</summary>
+	static void BuildSmartMaze()
+	{
+		filled.Clear();
+		GameObject maze = new GameObject("SmartMaze");
+		new GameObject("Maze").transform.SetParent(maze.transform);
+		Carry<SmartMaze>(maze);
+		maze.AddComponent<SmartMazeTest>();
 	}
 
 	static T[] Blanks<T>(string name, int count) where T : Component
