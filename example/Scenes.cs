@@ -94,6 +94,24 @@ public static class Scenes
 			each.colors = paintColors;
 			each.spawnSoundSource = Blanks<AudioSource>("spawnSoundSource", 1);
 		}
+		// Paint Splash: blobs and bombs, tagged as the view asks, appear on a 3 x 3 grid of spawn
+		// points in front of its camera (screen x 240, 540, 840 and y 560, 960, 1360), one every half
+		// second, three blobs to a bomb; the finger rays come from the view's camera.
+		BallSpawner spawner = main.paintSplashView.ballSpawner;
+		spawner.initialBallAppearTime = spawner.finalBallAppearTime = 0.5f;
+		spawner.ballInfo[0].prefab.tag = "Blob";
+		spawner.ballInfo[0].chance = 3;
+		spawner.ballInfo[1].chance = 1;
+		blob.splashTextures = new Texture2D[1];
+		PS_Bomb bomb = Carry<PS_Bomb>(spawner.ballInfo[1].prefab);
+		bomb.gameObject.tag = "Bomb";
+		bomb.gameObject.AddComponent<SphereCollider>();
+		bomb.splashTextures = new Texture2D[1];
+		Carry<PS_BombShockwave>(main.paintSplashView.bombShockwavePrefab);
+		spawner.ballSpawnPoint = Enumerable.Range(0, 9).Select(i => Blanks<Transform>("ballSpawnPoint", 1)[0]).ToArray();
+		for (int i = 0; i < 9; i++) spawner.ballSpawnPoint[i].position = main.paintSplashView.mainCamera.transform.position + new Vector3(3 * (i % 3) - 3, 4 * (i / 3) - 4, 10);
+		main.paintSplashView.fingerManager.mainCamera = main.paintSplashView.mainCamera;
+		main.paintSplashView.shopGUIBuySelectButton = Blanks<UnityEngine.UI.Button>("shopGUIBuySelectButton", paintColors.Length);
 		Carry<SA_Droid>(main.smartApplesView.droidPrefab);
 		Carry<SA_Virus>(main.smartApplesView.virusPrefab);
 		Carry<FM_TrackTile>(main.fastMathView.trackTilePrefab);
@@ -115,6 +133,8 @@ public static class Scenes
 			endGame.coinBonusDigits99 = Blanks<Renderer>("coinBonusDigits99", 2);
 		}
 		main.fastMathView.stepAudioSource = Blanks<AudioSource>("stepAudioSource", 1);
+		foreach (OnePlayerGameInGameView inGame in filled.OfType<OnePlayerGameInGameView>())
+			inGame.coinCounterSounds = new[] { new AudioClip { name = "coinCounterSound" } };
 
 		main.transitionEffectAnimator.runtimeAnimatorController = TransitionController();
 		foreach (GameEndGameBaseView endGame in filled.OfType<GameEndGameBaseView>())
@@ -129,12 +149,34 @@ public static class Scenes
 			Collider collider = (Collider)typeof(MainMenuView).GetField(button.Key).GetValue(main.mainMenuView);
 			collider.transform.position = new Vector3(button.Value.x, button.Value.y, 10);
 		}
+		// The menu's objects are parts of the menu, hidden with it.
+		foreach (FieldInfo field in typeof(MainMenuView).GetFields())
+		{
+			Transform part = field.GetValue(main.mainMenuView) is GameObject ? ((GameObject)field.GetValue(main.mainMenuView)).transform
+				: field.GetValue(main.mainMenuView) is Component ? ((Component)field.GetValue(main.mainMenuView)).transform : null;
+			if (part != null && part.parent == null && part != main.mainMenuView.mainMenu.transform && part != menuCamera.transform)
+				part.SetParent(main.mainMenuView.mainMenu.transform, true);
+		}
 		foreach (GameBaseView view in filled.OfType<GameBaseView>().Where(v => v.mainCamera != null && v.appQuitButton != null))
 		{
 			view.mainCamera.orthographic = true;
 			view.mainCamera.orthographicSize = 9.6f;
 			view.appQuitButton.transform.position = view.mainCamera.transform.position + new Vector3(QuitButton.x, QuitButton.y, 10);
 		}
+		// Each end screen's buttons sit along the bottom of its game's camera view: replay, menu and
+		// next game at (240, 360), (540, 360) and (840, 360), the shop at (540, 660) (in portrait);
+		// the games whose end screens count shop items have a shop.
+		foreach (GameBaseView view in filled.OfType<GameBaseView>().Where(v => v.mainCamera != null))
+			foreach (GameEndGameBaseView end in view.GetType().GetFields().Select(f => f.GetValue(view)).OfType<GameEndGameBaseView>())
+			{
+				Vector3 bottom = view.mainCamera.transform.position + new Vector3(0, -6, 10);
+				end.replayButton.transform.position = bottom + new Vector3(-3, 0, 0);
+				end.menuButton.transform.position = bottom;
+				end.nextGameButton.transform.position = bottom + new Vector3(3, 0, 0);
+				end.shopRoot.transform.position = bottom + new Vector3(0, 3, 0);
+				end.hasShop = end.GetType().GetMethod("GetNumberOfShopItems", BindingFlags.Instance | BindingFlags.NonPublic).DeclaringType != typeof(GameEndGameBaseView);
+			}
+		SeparateGames(main);
 	}
 
 	/// <summary>A scene holding SmartMazeTest: the maze object, its "Maze" node and blank prefabs.</summary>
@@ -145,6 +187,40 @@ public static class Scenes
 		new GameObject("Maze").transform.SetParent(maze.transform);
 		Carry<SmartMaze>(maze);
 		maze.AddComponent<SmartMazeTest>();
+	}
+
+	/// <summary>Each game's objects stand apart from the others', 1000 units along x a game (the
+	/// menu stays at the origin), so that a game's camera sees, and its rays hit, only its own.</summary>
+	static void SeparateGames(MainController main)
+	{
+		HashSet<GameObject> scene = new HashSet<GameObject>(Engine.Objects);
+		HashSet<object> seen = new HashSet<object>(ReferenceEqualityComparer.Instance);
+		int k = 0;
+		foreach (FieldInfo field in typeof(MainController).GetFields().Where(f => typeof(GameBaseView).IsAssignableFrom(f.FieldType)))
+		{
+			Transform root = new GameObject(field.Name).transform;
+			foreach (Transform part in Parts(field.GetValue(main), seen).Select(t => t.root).Distinct().ToList())
+				if (part != root && scene.Contains(part.gameObject)) part.SetParent(root, true);
+			root.position = new Vector3(1000 * ++k, 0, 0);
+		}
+	}
+
+	/// <summary>The scene objects that a view names, through its own classes and components.</summary>
+	static IEnumerable<Transform> Parts(object value, HashSet<object> seen)
+	{
+		if (value == null || value is string || value.GetType().IsValueType || !seen.Add(value)) yield break;
+		if (value is IList)
+		{
+			foreach (object item in (IList)value) foreach (Transform t in Parts(item, seen)) yield return t;
+			yield break;
+		}
+		if (value is UnityEngine.Object && !(UnityEngine.Object)value) yield break;
+		if (value is GameObject) { yield return ((GameObject)value).transform; yield break; }
+		if (value is Component) yield return ((Component)value).transform;
+		if (value.GetType().Namespace != null) yield break;
+		for (Type t = value.GetType(); t != null && t.Namespace == null; t = t.BaseType)
+			foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				foreach (Transform part in Parts(field.GetValue(value), seen)) yield return part;
 	}
 
 	static T[] Blanks<T>(string name, int count) where T : Component
@@ -171,15 +247,14 @@ public static class Scenes
 	}
 
 	/// <summary>The end screen: its intro ends in "idle", which reports the intro complete; its
-	/// outro ends in "OutroComplete", which reports that.</summary>
+	/// outro reports that it is complete as it ends.</summary>
 	static RuntimeAnimatorController EndGameController()
 	{
 		RuntimeAnimatorController controller = new RuntimeAnimatorController();
 		controller.AddState("Hidden", 1, null);
 		controller.AddState("Intro", 1, "idle");
 		controller.AddState("idle", 1, null, new OnEndGameIntroComplete());
-		controller.AddState("Outro", 1, "OutroComplete");
-		controller.AddState("OutroComplete", 1, null, new OnEndGameOutroComplete());
+		controller.AddState("Outro", 1, "Hidden", new OnEndGameOutroComplete());
 		controller.transitions["Idle"] = "idle";
 		return controller;
 	}

@@ -63,6 +63,30 @@ public static class Game
 		Input.SetTouches();
 	}
 
+	/// <summary>Taps where a camera shows a world point.</summary>
+	public static void Tap(Camera camera, Vector3 world)
+	{
+		Vector3 at = camera.WorldToScreenPoint(world);
+		Tap(new Vector2(at.x, at.y));
+	}
+
+	/// <summary>From the menu, opens a game by its button (after the mode switch for one player).</summary>
+	public static void Open(string collider, bool onePlayer)
+	{
+		Run(2);
+		if (onePlayer) { TapMenu("gameModeCollider"); Run(2); }
+		TapMenu(collider);
+		Run(2);
+	}
+
+	/// <summary>Taps an end screen's button where the scene set-up placed it, once it is idle.</summary>
+	public static void TapEndButton(GameBaseView view, Renderer button)
+	{
+		Run(2);
+		Tap(view.mainCamera, button.transform.position);
+		Run(2);
+	}
+
 	/// <summary>Taps a menu button where the scene set-up placed it.</summary>
 	public static void TapMenu(string collider)
 	{
