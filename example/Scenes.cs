@@ -177,6 +177,16 @@ public static class Scenes
 				end.hasShop = end.GetType().GetMethod("GetNumberOfShopItems", BindingFlags.Instance | BindingFlags.NonPublic).DeclaringType != typeof(GameEndGameBaseView);
 			}
 		SeparateGames(main);
+		// Smart Apples' world lies where its code puts it: a grid of 9 x 9 tiles, one unit apart,
+		// around (20000, 0, 0), which its camera looks down on.
+		for (int i = 0; i < 81; i++)
+			new GameObject("tile") { isPlaceholder = true }.transform.SetParent(main.smartApplesView.tileNodesRoot, false);
+		for (int i = 0; i < 81; i++)
+			main.smartApplesView.tileNodesRoot.GetChild(i).position = new Vector3(20000 + i % 9 - 4, 0, i / 9 - 4);
+		main.smartApplesView.mainCamera.transform.position = new Vector3(19993, 10, 7);
+		main.smartApplesView.rubbleModelSmallPrefab = new[] { (GameObject)Blank(typeof(GameObject), "rubbleModelSmallPrefab") };
+		main.smartApplesView.rubbleModelMediumPrefab = new[] { (GameObject)Blank(typeof(GameObject), "rubbleModelMediumPrefab") };
+		main.smartApplesView.rubbleModelLargePrefab = new[] { (GameObject)Blank(typeof(GameObject), "rubbleModelLargePrefab") };
 	}
 
 	/// <summary>A scene holding SmartMazeTest: the maze object, its "Maze" node and blank prefabs.</summary>
