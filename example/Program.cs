@@ -119,7 +119,7 @@ public static class Program
 		object state = typeof(MainController).GetField("state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
 		GameBaseView view = main.GetBaseView((MainController.State)state) as GameBaseView;
 		AnimationState menuClip = main.mainMenuView.IsEnabled() ? main.mainMenuView.mainMenu.GetComponent<Animation>().Cast<AnimationState>().FirstOrDefault(s => s.enabled) : null;
-		Console.WriteLine("state " + state + (view != null ? " view " + view.GetState() : "") + (menuClip != null ? " menu clip " + menuClip.name : "")
+		Console.WriteLine("state " + state + " coins " + main.GetCoinsCollected() + (view != null ? " view " + view.GetState() : "") + (menuClip != null ? " menu clip " + menuClip.name : "")
 			+ (main.IsInTransition() ? " (in transition)" : "") + (main.ageGate.activeSelf ? " (age gate shown)" : ""));
 		foreach (string key in prefs)
 			Console.WriteLine("pref " + key + " = " + (!PlayerPrefs.HasKey(key) ? "(none)" : PlayerPrefs.GetString(key, null)

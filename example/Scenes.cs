@@ -81,8 +81,9 @@ public static class Scenes
 		// Paint Splash spawns blobs (entry 0) and bombs (entry 1).
 		main.paintSplashView = new PaintSplashView { ballSpawner = new GameObject("ballSpawner").AddComponent<BallSpawner>() };
 		main.paintSplashView.ballSpawner.ballInfo = new[] { new BallSpawner.BallInfo(), new BallSpawner.BallInfo() };
-		// Fast Math starts with the first runner selected, which runs for half a minute.
-		main.fastMathView = new FastMathView { runners = new[] { new FastMathView.Runner { time = 30 } } };
+		// Fast Math starts with the first runner selected, which runs for half a minute; the shop
+		// offers a second one for 5 gold, which runs for 45 seconds.
+		main.fastMathView = new FastMathView { runners = new[] { new FastMathView.Runner { time = 30 }, new FastMathView.Runner { time = 45, price = 5 } } };
 
 		foreach (MonoBehaviour behaviour in Engine.Objects.SelectMany(g => g.GetComponents<MonoBehaviour>()).ToList())
 			Fill(behaviour, filled);
@@ -115,6 +116,7 @@ public static class Scenes
 		Carry<SA_Droid>(main.smartApplesView.droidPrefab);
 		Carry<SA_Virus>(main.smartApplesView.virusPrefab);
 		Carry<FM_TrackTile>(main.fastMathView.trackTilePrefab);
+		Carry<FM_Flag>(main.fastMathView.highscoreFlag);
 		Carry<TR_ToyCar>(main.toyRaceView.carRed);
 		Carry<TR_ToyCar>(main.toyRaceView.carYellow);
 
@@ -133,6 +135,10 @@ public static class Scenes
 			endGame.coinBonusDigits99 = Blanks<Renderer>("coinBonusDigits99", 2);
 		}
 		main.fastMathView.stepAudioSource = Blanks<AudioSource>("stepAudioSource", 1);
+		// Fast Math's buy button sits on a background, and its answers show on one label each.
+		main.fastMathView.shopGUIBuySelectButton.transform.SetParent(new GameObject("shopGUIBuySelectButtonBackground") { isPlaceholder = true }.transform);
+		main.fastMathView.answerGUIAnimatorLeftAnswer = Blanks<UnityEngine.UI.Text>("answerGUIAnimatorLeftAnswer", 1);
+		main.fastMathView.answerGUIAnimatorRightAnswer = Blanks<UnityEngine.UI.Text>("answerGUIAnimatorRightAnswer", 1);
 		foreach (OnePlayerGameInGameView inGame in filled.OfType<OnePlayerGameInGameView>())
 			inGame.coinCounterSounds = new[] { new AudioClip { name = "coinCounterSound" } };
 
@@ -157,25 +163,28 @@ public static class Scenes
 			if (part != null && part.parent == null && part != main.mainMenuView.mainMenu.transform && part != menuCamera.transform)
 				part.SetParent(main.mainMenuView.mainMenu.transform, true);
 		}
-		foreach (GameBaseView view in filled.OfType<GameBaseView>().Where(v => v.mainCamera != null && v.appQuitButton != null))
-		{
-			view.mainCamera.orthographic = true;
-			view.mainCamera.orthographicSize = 9.6f;
-			view.appQuitButton.transform.position = view.mainCamera.transform.position + new Vector3(QuitButton.x, QuitButton.y, 10);
-		}
-		// Each end screen's buttons sit along the bottom of its game's camera view: replay, menu and
-		// next game at (240, 360), (540, 360) and (840, 360), the shop at (540, 660) (in portrait);
-		// the games whose end screens count shop items have a shop.
+		// Each game's camera is orthographic, 100 pixels to a unit in the game's orientation, and
+		// carries the game's quit button and its end screen's buttons: in portrait (1080 x 1920) the
+		// quit button at (140, 1760), replay, menu and next game at (240, 360), (540, 360) and
+		// (840, 360), the shop at (540, 660); in landscape (1920 x 1080) the quit button at
+		// (160, 940), the others at (660, 140), (960, 140), (1260, 140) and (960, 440). The games
+		// whose end screens count shop items have a shop.
 		foreach (GameBaseView view in filled.OfType<GameBaseView>().Where(v => v.mainCamera != null))
+		{
+			bool landscape = LandscapeGames.Contains(view.GetType());
+			view.mainCamera.orthographic = true;
+			view.mainCamera.orthographicSize = landscape ? 5.4f : 9.6f;
+			Vector3 bottom = landscape ? new Vector3(0, -4, 10) : new Vector3(0, -6, 10);
+			if (view.appQuitButton != null) Attach(view.appQuitButton, view.mainCamera, landscape ? new Vector3(-8, 4, 10) : new Vector3(QuitButton.x, QuitButton.y, 10));
 			foreach (GameEndGameBaseView end in view.GetType().GetFields().Select(f => f.GetValue(view)).OfType<GameEndGameBaseView>())
 			{
-				Vector3 bottom = view.mainCamera.transform.position + new Vector3(0, -6, 10);
-				end.replayButton.transform.position = bottom + new Vector3(-3, 0, 0);
-				end.menuButton.transform.position = bottom;
-				end.nextGameButton.transform.position = bottom + new Vector3(3, 0, 0);
-				end.shopRoot.transform.position = bottom + new Vector3(0, 3, 0);
+				Attach(end.replayButton, view.mainCamera, bottom + new Vector3(-3, 0, 0));
+				Attach(end.menuButton, view.mainCamera, bottom);
+				Attach(end.nextGameButton, view.mainCamera, bottom + new Vector3(3, 0, 0));
+				Attach(end.shopRoot, view.mainCamera, bottom + new Vector3(0, 3, 0));
 				end.hasShop = end.GetType().GetMethod("GetNumberOfShopItems", BindingFlags.Instance | BindingFlags.NonPublic).DeclaringType != typeof(GameEndGameBaseView);
 			}
+		}
 		SeparateGames(main);
 		// Smart Apples' world lies where its code puts it: a grid of 9 x 9 tiles, one unit apart,
 		// around (20000, 0, 0), which its camera looks down on.
@@ -233,6 +242,16 @@ public static class Scenes
 				foreach (Transform part in Parts(field.GetValue(value), seen)) yield return part;
 	}
 
+	static readonly Type[] LandscapeGames = { typeof(CrazyWheelView), typeof(PritaVanView), typeof(SmartApplesView), typeof(ToyBomberView), typeof(TwinStrikeView) };
+
+	/// <summary>Puts a button where a camera sees it, riding along with the camera.</summary>
+	static void Attach(object button, Camera camera, Vector3 local)
+	{
+		Transform t = button is GameObject ? ((GameObject)button).transform : ((Component)button).transform;
+		t.SetParent(camera.transform, false);
+		t.localPosition = local;
+	}
+
 	static T[] Blanks<T>(string name, int count) where T : Component
 	{
 		return Enumerable.Range(0, count).Select(i => new GameObject(name) { isPlaceholder = true }.GetComponent<T>()).ToArray();
@@ -256,13 +275,18 @@ public static class Scenes
 		return controller;
 	}
 
-	/// <summary>The end screen: its intro ends in "idle", which reports the intro complete; its
-	/// outro reports that it is complete as it ends.</summary>
+	/// <summary>The end screen: its intro ends in "idle", which reports the intro complete (a
+	/// winner's goes by the gift, which waits for a tap); its outro reports that it is complete as
+	/// it ends.</summary>
 	static RuntimeAnimatorController EndGameController()
 	{
 		RuntimeAnimatorController controller = new RuntimeAnimatorController();
 		controller.AddState("Hidden", 1, null);
 		controller.AddState("Intro", 1, "idle");
+		controller.AddState("IntroWinner", 1, "IdleGift");
+		controller.AddState("IdleGift", 1, null);
+		controller.AddState("PickupGift", 1, "idle");
+		controller.AddTransition("Intro", "IntroWinner", a => a.GetBool("IsWinner"));
 		controller.AddState("idle", 1, null, new OnEndGameIntroComplete());
 		controller.AddState("Outro", 1, "Hidden", new OnEndGameOutroComplete());
 		controller.transitions["Idle"] = "idle";

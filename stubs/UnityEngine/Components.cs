@@ -471,6 +471,10 @@ namespace UnityEngine
 		}
 		public readonly List<State> states = new List<State>();
 		public readonly Dictionary<string, string> transitions = new Dictionary<string, string>();
+		/// <summary>Transitions taken as soon as their condition on the parameters holds, from a
+		/// state (or from any state, for a null one), in the order added.</summary>
+		public readonly List<Tuple<string, string, Func<Animator, bool>>> conditions = new List<Tuple<string, string, Func<Animator, bool>>>();
+		public void AddTransition(string from, string to, Func<Animator, bool> when) { conditions.Add(Tuple.Create(from, to, when)); }
 		public State AddState(string name, float length, string next, params StateMachineBehaviour[] behaviours)
 		{
 			State s = new State { name = name, length = length, next = next };
@@ -568,7 +572,9 @@ namespace UnityEngine
 			if (current == null) return;
 			time += dt * speed;
 			foreach (StateMachineBehaviour b in current.behaviours.ToList()) Guard(() => b.OnStateUpdate(this, Info(), 0));
-			if (time >= current.length && current.next != null) Enter(StateNamed(current.next));
+			Tuple<string, string, Func<Animator, bool>> taken = controller.conditions.FirstOrDefault(c => (c.Item1 == null ? c.Item2 != current.name : c.Item1 == current.name) && c.Item3(this));
+			if (taken != null) Enter(StateNamed(taken.Item2));
+			else if (time >= current.length && current.next != null) Enter(StateNamed(current.next));
 		}
 		internal override void CopyFrom(Component source)
 		{

@@ -1,10 +1,16 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The one-player games, each played from the menu through its own code.</summary>
 public class OnePlayerGamesTests
 {
+	static T Field<T>(object owner, string name)
+	{
+		return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+	}
+
 	static PS_Blob LiveBlob() { return Object.FindObjectsOfType<PS_Blob>().FirstOrDefault(b => b.IsAlive() && b.tag == "Blob"); }
 	static PS_Bomb LiveBomb() { return Object.FindObjectsOfType<PS_Bomb>().FirstOrDefault(b => b.IsAlive()); }
 
@@ -64,5 +70,73 @@ public class OnePlayerGamesTests
 		Assert.Equal(150, main.GetCoinsCollected());
 		main.PaintSplash_Shop_Close();
 		Assert.Equal(GameBaseView.State.EndGame, view.GetState());
+	}
+
+	/// <summary>Answers the current tile of a Fast Math run, rightly or wrongly, as its buttons do.</summary>
+	static void Answer(MainController main, bool right)
+	{
+		if ((Field<int>(main.fastMathView, "rightAnswer") == 0) == right) main.FastMathOnAnswerLeft(); else main.FastMathOnAnswerRight();
+	}
+
+	[Fact]
+	public void FastMathRightAnswersSpeedTheRunnerToTheLevelScore()
+	{
+		MainController main = Game.Start(() => PlayerPrefs.SetInt("FM_StartingSpeed", 1));
+		FastMathView view = main.fastMathView;
+		Game.Open("fastMathCollider", true);
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.InGame));
+		int answered = 0;
+		for (int frame = 0; frame < 30 * 40 && view.GetState() == GameBaseView.State.InGame; frame++)
+		{
+			if (!Field<bool>(view, "answerGiven")) { Answer(main, true); answered++; }
+			Engine.Step(1 / 30f);
+		}
+		Assert.Equal(GameBaseView.State.EndGame, view.GetState());
+		Assert.Equal(2, view.GetLevel());
+		Assert.Equal(answered * (answered + 1) / 2 + 100, main.GetCoinsCollected());
+		Assert.Equal(8 + answered, Field<float>(view, "runnerSpeed"));
+		main.SaveData();
+		Assert.Equal(2, PlayerPrefs.GetInt("FM_Level"));
+		Assert.Equal(1, main.gamesInformation.gamesInformation.First(g => g.gameName == "FastMath").GetTimesPlayedAlltime());
+		Assert.Equal(0, Engine.ExceptionCount);
+	}
+
+	[Fact]
+	public void FastMathWrongAndMissedAnswersCutTheSpeedByAFifthDownToSix()
+	{
+		MainController main = Game.Start(() => PlayerPrefs.SetInt("FM_StartingSpeed", 3));
+		FastMathView view = main.fastMathView;
+		Game.Open("fastMathCollider", true);
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.InGame));
+		Answer(main, false);
+		Assert.Equal(9, Field<float>(view, "runnerSpeed"));
+		Assert.True(Game.RunUntil(() => Field<float>(view, "runnerSpeed") < 9));
+		Assert.Equal(7, Field<float>(view, "runnerSpeed"));
+		Assert.True(Game.RunUntil(() => Field<float>(view, "runnerSpeed") < 7));
+		Assert.Equal(6, Field<float>(view, "runnerSpeed"));
+		Assert.Equal(0, main.GetCoinsCollected());
+	}
+
+	[Fact]
+	public void FastMathShopSellsARunnerForGold()
+	{
+		MainController main = Game.Start();
+		FastMathView view = main.fastMathView;
+		Game.Open("fastMathCollider", true);
+		Game.Run(32);
+		Game.TapEndButton(view, view.endGameView.shopRoot.GetComponent<Renderer>());
+		Assert.Equal(GameBaseView.State.Shop, view.GetState());
+
+		main.FastMath_Shop_NextRunner();
+		main.SetCoinsCollected(499);
+		main.FastMath_Shop_BuySelect();
+		Assert.False(FastMathView.IsRunnerUnlocked(1));
+		main.SetCoinsCollected(650);
+		main.FastMath_Shop_BuySelect();
+		Assert.True(FastMathView.IsRunnerUnlocked(1));
+		Assert.Equal(150, main.GetCoinsCollected());
+		main.FastMath_Shop_Close();
+		main.SaveData();
+		Assert.Equal(1, PlayerPrefs.GetInt("FM_SelectedRunner"));
 	}
 }
