@@ -117,6 +117,25 @@ public static class Scenes
 		Carry<SA_Virus>(main.smartApplesView.virusPrefab);
 		Carry<FM_TrackTile>(main.fastMathView.trackTilePrefab);
 		Carry<FM_Flag>(main.fastMathView.highscoreFlag);
+
+		// Crazy Wheel: one kind of car, with its three triggers, on highway segments; the camera's
+		// intro ends in its in-game idle; the cars know the wheelchair by its name.
+		CrazyWheelView wheel = main.crazyWheelView;
+		wheel.carPrefab = new[] { (GameObject)Blank(typeof(GameObject), "carPrefab") };
+		CW_Car car = Carry<CW_Car>(wheel.carPrefab[0]);
+		car.frontTrigger = Carry<CW_CarTrigger>(car.transform.Find("FrontTrigger").gameObject);
+		car.leftTrigger = Carry<CW_CarTrigger>(car.transform.Find("LeftTrigger").gameObject);
+		car.rightTrigger = Carry<CW_CarTrigger>(car.transform.Find("RightTrigger").gameObject);
+		car.gameObject.AddComponent<BoxCollider>();
+		car.hornSounds = car.skidSounds = car.carPassSounds = new[] { new AudioClip { name = "carSound" } };
+		car.colorVariations = new[] { new Texture2D(1, 1) };
+		Carry<CW_Highway>(wheel.highwayPrefab);
+		wheel.madLaughSounds = new[] { new AudioClip { name = "madLaughSound" } };
+		wheel.wheelchairGO.name = "Wheelchair";
+		wheel.wheelchairGO.AddComponent<BoxCollider>();
+		wheel.mainCameraAnimator.runtimeAnimatorController = new RuntimeAnimatorController();
+		wheel.mainCameraAnimator.runtimeAnimatorController.AddState("Hidden", 1, null);
+		wheel.mainCameraAnimator.runtimeAnimatorController.AddState("Intro", 2, "InGame_Idle");
 		Carry<TR_ToyCar>(main.toyRaceView.carRed);
 		Carry<TR_ToyCar>(main.toyRaceView.carYellow);
 

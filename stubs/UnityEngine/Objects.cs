@@ -306,7 +306,12 @@ namespace UnityEngine
 
 		public Transform root { get { Transform t = this; while (t.parent != null) t = t.parent; return t; } }
 		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int i) { return children[i]; }
+		/// <summary>Under a blank placeholder a child that is not there is made, blank.</summary>
+		public Transform GetChild(int i)
+		{
+			while (gameObject.isPlaceholder && children.Count <= i) new GameObject("child" + children.Count) { isPlaceholder = true }.transform.SetParent(this, false);
+			return children[i];
+		}
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
 		public int GetSiblingIndex() { return parent != null ? parent.children.IndexOf(this) : 0; }

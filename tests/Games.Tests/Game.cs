@@ -63,6 +63,22 @@ public static class Game
 		Input.SetTouches();
 	}
 
+	/// <summary>A touch moved from one point to another over a few frames, then lifted.</summary>
+	public static void Drag(Vector2 from, Vector2 to, int frames = 5)
+	{
+		Input.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
+		Engine.Step(1 / 30f);
+		for (int i = 1; i <= frames; i++)
+		{
+			Vector2 at = Vector2.Lerp(from, to, (float)i / frames);
+			Input.SetTouches(new Touch { position = at, deltaPosition = (to - from) / frames, phase = TouchPhase.Moved });
+			Engine.Step(1 / 30f);
+		}
+		Input.SetTouches(new Touch { position = to, phase = TouchPhase.Ended });
+		Engine.Step(1 / 30f);
+		Input.SetTouches();
+	}
+
 	/// <summary>Taps where a camera shows a world point.</summary>
 	public static void Tap(Camera camera, Vector3 world)
 	{

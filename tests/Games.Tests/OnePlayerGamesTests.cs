@@ -139,4 +139,42 @@ public class OnePlayerGamesTests
 		main.SaveData();
 		Assert.Equal(1, PlayerPrefs.GetInt("FM_SelectedRunner"));
 	}
+
+	[Fact]
+	public void CrazyWheelSwipesChangeLanesAndTheDistanceCompletesTheLevel()
+	{
+		MainController main = Game.Start();
+		CrazyWheelView view = main.crazyWheelView;
+		Game.Open("crazyWheelCollider", true);
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.InGame));
+		Game.Drag(new Vector2(960, 540), new Vector2(1260, 540));
+		Assert.Equal(-1, Field<int>(view, "wheelchairPosition"));
+		Game.Drag(new Vector2(960, 540), new Vector2(1100, 540));
+		Assert.Equal(-1, Field<int>(view, "wheelchairPosition"));
+		Game.Drag(new Vector2(960, 540), new Vector2(660, 540));
+		Game.Drag(new Vector2(960, 540), new Vector2(660, 540));
+		Game.Drag(new Vector2(960, 540), new Vector2(660, 540));
+		Assert.Equal(1, Field<int>(view, "wheelchairPosition"));
+
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.EndGame));
+		Assert.Equal(2, view.GetLevel());
+		Assert.Equal(1 + 2 + 3 + 100, main.GetCoinsCollected());
+		main.SaveData();
+		Assert.Equal(2, PlayerPrefs.GetInt("CW_Level"));
+		Assert.Equal(0, Engine.ExceptionCount);
+	}
+
+	[Fact]
+	public void CrazyWheelACarHittingTheWheelchairEndsTheRunShortOfTheLevel()
+	{
+		MainController main = Game.Start();
+		CrazyWheelView view = main.crazyWheelView;
+		Game.Open("crazyWheelCollider", true);
+		Assert.True(Game.RunUntil(() => Object.FindObjectsOfType<CW_Car>().Length > 0));
+		Engine.SendPhysicsMessage(Object.FindObjectsOfType<CW_Car>()[0].gameObject, "OnTriggerEnter", view.wheelchairGO.GetComponent<Collider>());
+		Assert.Equal(GameBaseView.State.EndGame, view.GetState());
+		Assert.Equal(1, view.GetLevel());
+		Game.Run(0.1f);
+		Assert.Empty(Object.FindObjectsOfType<CW_Car>());
+	}
 }
