@@ -100,6 +100,7 @@ public static class Scenes
 		// second, three blobs to a bomb; the finger rays come from the view's camera.
 		BallSpawner spawner = main.paintSplashView.ballSpawner;
 		spawner.initialBallAppearTime = spawner.finalBallAppearTime = 0.5f;
+		spawner.ballInfo[0].prefab.GetComponent<Rigidbody>().drag = spawner.ballInfo[1].prefab.GetComponent<Rigidbody>().drag = 50;
 		spawner.ballInfo[0].prefab.tag = "Blob";
 		spawner.ballInfo[0].chance = 3;
 		spawner.ballInfo[1].chance = 1;
@@ -117,6 +118,47 @@ public static class Scenes
 		Carry<SA_Virus>(main.smartApplesView.virusPrefab);
 		Carry<FM_TrackTile>(main.fastMathView.trackTilePrefab);
 		Carry<FM_Flag>(main.fastMathView.highscoreFlag);
+
+		// Edge Runner: the player's animator plays the intro, runs, and falls when told; tiles of
+		// 20 units, each with its next tiles' nodes 20 units ahead, ground on layer 13 and a fall
+		// trigger ("Fall", on the layer the player knows) below; three environments.
+		EdgeRunnerView runner = main.edgeRunnerView;
+		runner.player.playerAnimator = runner.playerAnimator;
+		runner.player.mainCamera = runner.mainCamera.gameObject;
+		runner.player.gameObject.AddComponent<BoxCollider>();
+		runner.player.jumpSounds = Blanks<AudioSource>("jumpSound", 1);
+		runner.player.landSounds = Blanks<AudioSource>("landSound", 1);
+		RuntimeAnimatorController runnerStates = runner.playerAnimator.runtimeAnimatorController = new RuntimeAnimatorController();
+		runnerStates.AddState("MainMenu_Intro", 2, "Run");
+		runnerStates.AddTransition(null, "IsFalling", a => a.GetBool("IsFalling"));
+		runner.cameraPosition.SetParent(new GameObject("cameraRig").transform);
+		GameObject tileModel = (GameObject)Blank(typeof(GameObject), "tileModelPrefab");
+		for (int i = 1; i < 20; i++) tileModel.transform.Find("NextTiles/NextTile" + i).localPosition = new Vector3(0, 0, 20);
+		BoxCollider ground = tileModel.transform.Find("Tile").gameObject.AddComponent<BoxCollider>();
+		ground.center = new Vector3(0, -0.5f, 10);
+		ground.size = new Vector3(10, 1, 20);
+		ground.gameObject.layer = 13;
+		GameObject fall = tileModel.transform.Find("Fall").gameObject;
+		fall.AddComponent<BoxCollider>().center = new Vector3(0, -20, 10);
+		fall.layer = LayerMask.NameToLayer("EdgeRunnerFall");
+		runner.tilePrefabs = Enumerable.Range(0, 4).Select(i => (GameObject)Blank(typeof(GameObject), "tilePrefab")).ToArray();
+		foreach (GameObject tile in runner.tilePrefabs.Concat(new[] { runner.startingTilePrefab }))
+		{
+			ER_Tile erTile = Carry<ER_Tile>(tile);
+			erTile.modelPrefab = tileModel;
+			erTile.tileColor = new Texture[] { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) };
+			erTile.groundMaterial = Enumerable.Range(0, 3).Select(i => new Material((Shader)null)).ToArray();
+		}
+		runner.background = Enumerable.Range(0, 3).Select(i => (GameObject)Blank(typeof(GameObject), "background")).ToArray();
+		runner.windAudioMixers = Enumerable.Range(0, 3).Select(i => new UnityEngine.Audio.AudioMixerGroup()).ToArray();
+		runner.endGame.petalColors = runner.endGame.cameraColors = new[] { Color.white, Color.yellow, Color.green };
+		runner.environmentPrice = new[] { 0, 5, 10 };
+		runner.shopGUIBuySelectButton = Blanks<UnityEngine.UI.Button>("shopGUIBuySelectButton", 3);
+		foreach (UnityEngine.UI.Button button in runner.shopGUIBuySelectButton)
+			button.transform.SetParent(new GameObject("shopGUIBuySelectButtonBackground") { isPlaceholder = true }.transform);
+		runner.shopGUIBuySelectButtonLabel = Blanks<UnityEngine.UI.Text>("shopGUIBuySelectButtonLabel", 3);
+		runner.shopGUIBuySelectButtonCoins = Blanks<Transform>("shopGUIBuySelectButtonCoins", 3).Select(t => t.gameObject).ToArray();
+		runner.shopGUIBuySelectButtonCheck = Blanks<Transform>("shopGUIBuySelectButtonCheck", 3).Select(t => t.gameObject).ToArray();
 
 		// Crazy Wheel: one kind of car, with its three triggers, on highway segments; the camera's
 		// intro ends in its in-game idle; the cars know the wheelchair by its name.

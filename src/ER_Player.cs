@@ -130,7 +130,7 @@ public class ER_Player : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        if(other.gameObject.layer == LayerMask.NameToLayer("\u0010EdgeRunnerFall"))
+        if(other.gameObject.layer == LayerMask.NameToLayer("EdgeRunnerFall"))
         {
             playerAnimator.SetBool("IsFalling", true);
             GetComponent<Rigidbody>().isKinematic = true;

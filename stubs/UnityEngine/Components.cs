@@ -182,6 +182,9 @@ namespace UnityEngine
 		public void MovePosition(Vector3 p) { transform.position = p; }
 		public void MoveRotation(Quaternion q) { transform.rotation = q; }
 		public void Sleep() { velocity = angularVelocity = Vector3.zero; }
+		/// <summary>The frame moves a body by its velocity, slowed by its drag; there is no gravity,
+		/// and nothing collides.</summary>
+		internal void Move(float dt) { velocity *= Mathf.Clamp01(1 - drag * dt); transform.position += velocity * dt; }
 		public void WakeUp() { }
 	}
 
@@ -565,7 +568,7 @@ namespace UnityEngine
 		public bool IsInTransition(int layer) { return false; }
 		/// <summary>Advances the animator by dt at once.</summary>
 		public void Update(float dt) { ((IAnimated)this).Advance(dt); }
-		public void Rebind() { if (controller != null && controller.states.Count > 0) Enter(controller.states[0]); }
+		public void Rebind() { parameters.Clear(); if (controller != null && controller.states.Count > 0) Enter(controller.states[0]); }
 
 		void IAnimated.Advance(float dt)
 		{

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's player loop (UnityEngine): the live objects, MonoBehaviour messages
-// in Unity's order (Awake, OnEnable, Start, Update, coroutines, animation, LateUpdate, OnGUI, then the
-// frame's Destroy calls), scene loading through scenes that the host registers, and the static
+// in Unity's order (Awake, OnEnable, Start, rigidbodies moved by their velocity, Update, coroutines,
+// animation, LateUpdate, OnGUI, then the frame's Destroy calls), scene loading through scenes that the host registers, and the static
 // services Time, Input, Screen, Application, PlayerPrefs, Debug and SceneManager.
 using System;
 using System.Collections;
@@ -113,7 +113,7 @@ namespace UnityEngine
 		static void Collect(GameObject g, List<Behaviour> list)
 		{
 			if (!g.activeInHierarchy) return;
-			list.AddRange(g.components.OfType<MonoBehaviour>().Where(b => b.enabled && !b.destroyed));
+			list.AddRange(g.components.OfType<Behaviour>().Where(b => (b is MonoBehaviour || b is Animator) && b.enabled && !b.destroyed));
 			foreach (Transform c in g.transform.children) Collect(c.gameObject, list);
 		}
 		static void Subtree(GameObject g, List<MonoBehaviour> list)
@@ -136,6 +136,8 @@ namespace UnityEngine
 				if (!mb.gameObject.activeInHierarchy) mb.StopAllCoroutines();
 			}
 			foreach (MonoBehaviour mb in after.Except(before).OfType<MonoBehaviour>()) Message(mb, "OnEnable");
+			// An animator that comes back starts over from its default state and parameters.
+			foreach (Animator a in after.Except(before).OfType<Animator>()) a.Rebind();
 		}
 
 		internal static void OnEnabledChanged(Behaviour b, bool was)
@@ -214,6 +216,9 @@ namespace UnityEngine
 
 			foreach (MonoBehaviour mb in Live())
 				if (!mb.started && mb.isActiveAndEnabled) { mb.started = true; Message(mb, "Start"); }
+			foreach (GameObject g in Objects.Where(g => g.activeInHierarchy))
+				foreach (Rigidbody r in g.components.OfType<Rigidbody>().ToList())
+					if (!r.isKinematic) r.Move(Time.deltaTime);
 			foreach (MonoBehaviour mb in Live())
 				if (mb.started && mb.isActiveAndEnabled) Message(mb, "Update");
 			RunInvokes();

@@ -177,4 +177,69 @@ public class OnePlayerGamesTests
 		Game.Run(0.1f);
 		Assert.Empty(Object.FindObjectsOfType<CW_Car>());
 	}
+
+	[Fact]
+	public void EdgeRunnerJumpsOnATouchAndCompletesTheLevelAtItsDistance()
+	{
+		MainController main = Game.Start();
+		EdgeRunnerView view = main.edgeRunnerView;
+		Game.Open("edgeRunnerCollider", true);
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.InGame));
+		Input.SetTouches(new Touch { position = new Vector2(540, 960), phase = TouchPhase.Began });
+		Game.Run(0.2f);
+		Assert.False(view.player.isTouchingGround);
+		float top = view.player.transform.position.y;
+		Assert.True(top > 1);
+		Input.SetTouches(new Touch { position = new Vector2(540, 960), phase = TouchPhase.Ended });
+		Engine.Step(1 / 30f);
+		Input.SetTouches();
+		Assert.True(Game.RunUntil(() => view.player.isTouchingGround));
+		Assert.Equal(0, view.player.transform.localPosition.y, 3);
+
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.EndGame));
+		Assert.Equal(2, view.GetLevel());
+		Assert.Equal(1 + 2 + 100, main.GetCoinsCollected());
+		main.SaveData();
+		Assert.Equal(2, PlayerPrefs.GetInt("ER_Level"));
+		Assert.Equal(0, Engine.ExceptionCount);
+	}
+
+	[Fact]
+	public void EdgeRunnerFallingEndsTheRunShortOfTheLevel()
+	{
+		MainController main = Game.Start();
+		EdgeRunnerView view = main.edgeRunnerView;
+		Game.Open("edgeRunnerCollider", true);
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.InGame));
+		Game.Run(1);
+		Engine.SendPhysicsMessage(view.player.gameObject, "OnTriggerEnter", GameObject.Find("Fall").GetComponent<Collider>());
+		Assert.Equal(GameBaseView.State.EndGame, view.GetState());
+		Assert.True(view.player.GetComponent<Rigidbody>().isKinematic);
+		Assert.Equal(1, view.GetLevel());
+		Assert.Equal(0, main.GetCoinsCollected());
+	}
+
+	[Fact]
+	public void EdgeRunnerShopSellsAnEnvironmentForGold()
+	{
+		MainController main = Game.Start();
+		EdgeRunnerView view = main.edgeRunnerView;
+		Game.Open("edgeRunnerCollider", true);
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.InGame));
+		Engine.SendPhysicsMessage(view.player.gameObject, "OnTriggerEnter", GameObject.Find("Fall").GetComponent<Collider>());
+		Game.TapEndButton(view, view.endGame.shopRoot.GetComponent<Renderer>());
+		Assert.Equal(GameBaseView.State.Shop, view.GetState());
+
+		main.SetCoinsCollected(499);
+		main.EdgeRunner_Shop_BuySelect(1);
+		Assert.Equal(0, view.selectedEnvironmentID);
+		main.SetCoinsCollected(520);
+		main.EdgeRunner_Shop_BuySelect(1);
+		Assert.Equal(1, view.selectedEnvironmentID);
+		Assert.Equal(20, main.GetCoinsCollected());
+		main.EdgeRunner_Shop_Close();
+		main.SaveData();
+		Assert.Equal(1, PlayerPrefs.GetInt("ER_IsEnvironmentUnlocked_1"));
+		Assert.Equal(1, PlayerPrefs.GetInt("ER_SelectedEnvironmentID"));
+	}
 }
