@@ -36,6 +36,7 @@ public static class Program
 		{
 		case "tap": Touch(new Vector2(F(c[1]), F(c[2])), new Vector2(F(c[1]), F(c[2])), 0); break;
 		case "drag": Touch(new Vector2(F(c[1]), F(c[2])), new Vector2(F(c[3]), F(c[4])), c.Length > 5 ? F(c[5]) : 0.3f); break;
+		case "tilt": Input.acceleration = new Vector3(F(c[1]), c.Length > 2 ? F(c[2]) : 0, c.Length > 3 ? F(c[3]) : -1); break;
 		case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), c[1])); Engine.Step(kFrame); break;
 		case "text": Input.TypeText(string.Join(" ", c.Skip(1))); Engine.Step(kFrame); break;
 		case "alert": EtceteraAndroidManager.OnAlertButtonClicked(c[1]); Engine.Step(kFrame); break;
@@ -71,7 +72,9 @@ public static class Program
 
 	static GameObject Find(string name)
 	{
-		GameObject found = Engine.Objects.FirstOrDefault(g => g.name == name);
+		// Where several objects have the name (the games' blank objects take their fields' names),
+		// an active one is meant.
+		GameObject found = Engine.Objects.Where(g => g.name == name).OrderByDescending(g => g.activeInHierarchy).FirstOrDefault();
 		if (found == null) throw new ArgumentException("no object " + name);
 		return found;
 	}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -147,7 +148,7 @@ public static class Scenes
 			ER_Tile erTile = Carry<ER_Tile>(tile);
 			erTile.modelPrefab = tileModel;
 			erTile.tileColor = new Texture[] { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) };
-			erTile.groundMaterial = Enumerable.Range(0, 3).Select(i => new Material((Shader)null)).ToArray();
+			erTile.groundMaterial = Enumerable.Range(0, 3).Select(i => new Material(Shader.Find("Standard"))).ToArray();
 		}
 		runner.background = Enumerable.Range(0, 3).Select(i => (GameObject)Blank(typeof(GameObject), "background")).ToArray();
 		runner.windAudioMixers = Enumerable.Range(0, 3).Select(i => new UnityEngine.Audio.AudioMixerGroup()).ToArray();
@@ -159,6 +160,43 @@ public static class Scenes
 		runner.shopGUIBuySelectButtonLabel = Blanks<UnityEngine.UI.Text>("shopGUIBuySelectButtonLabel", 3);
 		runner.shopGUIBuySelectButtonCoins = Blanks<Transform>("shopGUIBuySelectButtonCoins", 3).Select(t => t.gameObject).ToArray();
 		runner.shopGUIBuySelectButtonCheck = Blanks<Transform>("shopGUIBuySelectButtonCheck", 3).Select(t => t.gameObject).ToArray();
+
+		// Toy Bomber: the plane flies 48.5 above the ground, with the camera riding 47 above and 65
+		// behind it on its root; the
+		// world comes in chunks of 300 units with a city tile every 100, laid out by the tile files
+		// in src/Data/ToyBomberTiles (a building group and a place a node), with trees beside it.
+		// Houses, trees, cannons (each fires one bullet that downs the plane) and the shop's
+		// Mushroom (once bought) are buildings that a blast destroys.
+		ToyBomberView bomber = main.toyBomberView;
+		bomber.player.transform.position = new Vector3(0, 48.5f, 0);
+		Transform cameraNode = bomber.gameCameraRoot.transform.Find("CameraNode");
+		cameraNode.localPosition = new Vector3(0, 47, -65);
+		bomber.mainCamera.transform.SetParent(cameraNode, false);
+		bomber.gameCameraLookAt.SetParent(bomber.gameCameraRoot.transform, false);
+		bomber.gameCameraLookAt.localPosition = new Vector3(0, 0, 60);
+		bomber.gameCameraFov.localPosition = new Vector3(60, 0, 0);
+		Carry<TB_Bomb>(bomber.player.bombPrefab);
+		WorldGenerator world = bomber.worldGenerator;
+		world.mainCamera = bomber.mainCamera;
+		world.viewDistance = 600;
+		GameObject terrain = (GameObject)Blank(typeof(GameObject), "terrainPrefab");
+		world.terrainInfo = new[] { "Tutorial0", "Default" }.Select(name => new TerrainInfo { name = name, model = terrain, length = 300,
+			availableTerrains = new[] { "Default" }, availableDecorations = new[] { "Trees" }, availableCities = new[] { "City" } }).ToArray();
+		world.groupsData = new[] { Group<TB_Building>("House", "House", false), Group<TB_Building>("Toy", "Mushroom", true), Group<TB_Building>("Tree", "Tree", false),
+			Group<TB_Cannon>("Cannon", "Cannon", false) };
+		TB_Cannon cannon = world.groupsData[3].buildingData[0].prefab.GetComponent<TB_Cannon>();
+		Carry<TB_CannonBullet>(cannon.bulletPrefab).damage = 100;
+		world.cityGroups = new[] { new CityGroup { name = "City", tileManager = Tiles("City0", "City1") } };
+		world.decorationGroups = new[] { new DecorationGroup { name = "Trees", tileManager = Tiles("Trees0") } };
+		bomber.toyShopView.items = new[] { new ToyBomberToyShopView.ToyShopItem { name = "Mushroom", price = 3, prefab = world.groupsData[1].buildingData[0].prefab } };
+		Camera shopCamera = bomber.toyShopView.guiCamera.GetComponent<Camera>();
+		foreach (Camera camera in new[] { shopCamera, bomber.toyShopView.shopBackgroundCamera })
+		{
+			camera.orthographic = true;
+			camera.orthographicSize = 5.4f;
+		}
+		Attach(bomber.toyShopView.closeButton, shopCamera, new Vector3(8, 4, 10));
+		Attach(bomber.toyShopView.buyButton, bomber.toyShopView.shopBackgroundCamera, new Vector3(0, -3, 10));
 
 		// Crazy Wheel: one kind of car, with its three triggers, on highway segments; the camera's
 		// intro ends in its in-game idle; the cars know the wheelchair by its name.
@@ -303,6 +341,22 @@ public static class Scenes
 				foreach (Transform part in Parts(field.GetValue(value), seen)) yield return part;
 	}
 
+	/// <summary>A Toy Bomber building group of one building, a prefab tagged "Buildings".</summary>
+	static BuildingGroup Group<T>(string group, string building, bool locked) where T : TB_Building
+	{
+		GameObject prefab = (GameObject)Blank(typeof(GameObject), building + "Prefab");
+		prefab.tag = "Buildings";
+		Carry<TB_CoinDrop>(Carry<T>(prefab).coinDropPrefab);
+		return new BuildingGroup { name = group, buildingData = new[] { new BuildingGroup.BuildingData { name = building, prefab = prefab, isLocked = locked } } };
+	}
+
+	/// <summary>Toy Bomber tiles of one tier, from the game's tile files.</summary>
+	static TileManager Tiles(params string[] files)
+	{
+		string folder = Path.Combine(AppContext.BaseDirectory, "Data", "ToyBomberTiles");
+		return new TileManager { tiersInfo = new[] { new TierInfo { tilesData = files.Select(f => new TextAsset(File.ReadAllText(Path.Combine(folder, f + ".txt"))) { name = f }).ToArray() } } };
+	}
+
 	static readonly Type[] LandscapeGames = { typeof(CrazyWheelView), typeof(PritaVanView), typeof(SmartApplesView), typeof(ToyBomberView), typeof(TwinStrikeView) };
 
 	/// <summary>Puts a button where a camera sees it, riding along with the camera.</summary>
@@ -412,7 +466,7 @@ public static class Scenes
 			return type == typeof(Transform) ? holder.transform : holder.GetComponent(type);
 		}
 		if (type == typeof(Texture2D)) return new Texture2D(1, 1) { name = name };
-		if (type == typeof(Material)) return new Material((Shader)null) { name = name };
+		if (type == typeof(Material)) return new Material(Shader.Find("Standard")) { name = name };
 		if (typeof(UnityEngine.Object).IsAssignableFrom(type) || (type.IsSerializable && type.IsClass && type.Namespace == null))
 		{
 			if (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null) return null;

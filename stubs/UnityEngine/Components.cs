@@ -63,7 +63,7 @@ namespace UnityEngine
 	/// <summary>A renderer of a unit mesh: its bounds are the unit cube under its transform.</summary>
 	public class Renderer : Component
 	{
-		Material shared = new Material((Shader)null);
+		Material shared = new Material(Shader.Find("Standard"));
 		bool instanced;
 		public bool enabled = true;
 		public int sortingOrder;

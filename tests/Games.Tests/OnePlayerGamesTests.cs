@@ -242,4 +242,99 @@ public class OnePlayerGamesTests
 		Assert.Equal(1, PlayerPrefs.GetInt("ER_IsEnvironmentUnlocked_1"));
 		Assert.Equal(1, PlayerPrefs.GetInt("ER_SelectedEnvironmentID"));
 	}
+
+	/// <summary>Buildings in the world (the toy shop shows its toys as well).</summary>
+	static int Buildings(string name) { return Object.FindObjectsOfType<TB_Building>().Count(b => b.name == name + "Prefab(Clone)" && b.transform.parent == null); }
+
+	[Fact]
+	public void ToyBomberBombsBuildingsForCoinsAndEndsWhenTheBomberDiesOrReachesTheLevel()
+	{
+		MainController main = Game.Start();
+		ToyBomberView view = main.toyBomberView;
+		Game.Open("toyBomberCollider", true);
+		Assert.Equal(GameBaseView.State.InGame, view.GetState());
+		Assert.True(ToyBomberSettings.IsTutorialEnabled());
+
+		// Each city tile has two houses 20 units in; a bomb dropped over the tile's start lands between them.
+		Assert.True(Game.RunUntil(() => view.player.transform.position.z % 100 < 2));
+		Game.Tap(new Vector2(960, 540));
+		Game.Run(1);
+		Assert.Equal(2, main.GetCoinsCollected());
+		Assert.True(view.player.GetRawScore() > 60);
+
+		Input.acceleration = new Vector3(0.2f, 0, -1);
+		Game.Run(2);
+		Assert.True(view.player.transform.position.x > 20);
+		Input.acceleration = new Vector3(0, 0, -1);
+
+		GameObject bullet = Object.FindObjectOfType<TB_CannonBullet>().gameObject;
+		Engine.SendPhysicsMessage(view.player.gameObject, "OnCollisionEnter", bullet.GetComponent<Collider>());
+		Assert.False(view.player.IsAlive());
+		Game.Run(4);
+		Assert.Equal(GameBaseView.State.EndGame, view.GetState());
+		Assert.False(ToyBomberSettings.IsTutorialEnabled());
+		Assert.Equal(1, view.GetLevel());
+
+		Game.TapEndButton(view, view.endGameView.replayButton);
+		Game.Run(40);
+		Assert.Equal(GameBaseView.State.EndGame, view.GetState());
+		Assert.Equal(2, view.GetLevel());
+		Assert.Equal(2 + 100, main.GetCoinsCollected());
+		main.SaveData();
+		Assert.Equal(2, PlayerPrefs.GetInt("TB_Level"));
+	}
+
+	[Fact]
+	public void ToyBomberRepairCostsGoldAndDoubles()
+	{
+		MainController main = Game.Start(() => PlayerPrefs.SetInt("TB_TutorialEnabled", 0));
+		ToyBomberView view = main.toyBomberView;
+		Game.Open("toyBomberCollider", true);
+		main.SetCoinsCollected(350);
+		Game.Run(0.5f);
+		Engine.SendPhysicsMessage(view.player.gameObject, "OnCollisionEnter", Object.FindObjectOfType<TB_CannonBullet>().GetComponent<Collider>());
+		Game.Run(0.5f);
+		Assert.True(view.inGameView.repairButtonGUI.activeSelf);
+		main.ToyBomberOnRepair();
+		Assert.True(view.player.IsAlive());
+		Assert.Equal(250, main.GetCoinsCollected());
+		Game.Run(4);
+		GameObject bullet = new GameObject("bullet");
+		bullet.AddComponent<TB_CannonBullet>().damage = 100;
+		Engine.SendPhysicsMessage(view.player.gameObject, "OnCollisionEnter", bullet.AddComponent<SphereCollider>());
+		Game.Run(0.5f);
+		main.ToyBomberOnRepair();
+		Assert.Equal(50, main.GetCoinsCollected());
+		Assert.Equal(GameBaseView.State.InGame, view.GetState());
+	}
+
+	[Fact]
+	public void ToyBomberToyShopSellsAToyThatThenStandsAmongTheBuildings()
+	{
+		MainController main = Game.Start(() => PlayerPrefs.SetInt("TB_TutorialEnabled", 0));
+		ToyBomberView view = main.toyBomberView;
+		Game.Open("toyBomberCollider", true);
+		Assert.Equal(0, Buildings("Mushroom"));
+		Engine.SendPhysicsMessage(view.player.gameObject, "OnCollisionEnter", Object.FindObjectOfType<TB_CannonBullet>().GetComponent<Collider>());
+		Game.Run(4);
+		main.SetCoinsCollected(250);
+		Game.TapEndButton(view, view.endGameView.shopRoot.GetComponent<Renderer>());
+		Assert.Equal(GameBaseView.State.Shop, view.GetState());
+		Game.Tap(new Vector2(960, 240));
+		Assert.False(ToyBomberSettings.IsToyUnlocked("Mushroom"));
+
+		Game.Tap(new Vector2(1760, 940));
+		Assert.Equal(GameBaseView.State.EndGame, view.GetState());
+		main.SetCoinsCollected(320);
+		Game.TapEndButton(view, view.endGameView.shopRoot.GetComponent<Renderer>());
+		Game.Tap(new Vector2(960, 240));
+		Assert.True(ToyBomberSettings.IsToyUnlocked("Mushroom"));
+		Assert.Equal(20, main.GetCoinsCollected());
+		Assert.Equal(1, PlayerPrefs.GetInt("ToyUnlocked_Mushroom"));
+
+		Game.Tap(new Vector2(1760, 940));
+		Game.TapEndButton(view, view.endGameView.replayButton);
+		Game.Run(1);
+		Assert.True(Buildings("Mushroom") > 0);
+	}
 }
