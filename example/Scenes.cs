@@ -198,6 +198,13 @@ public static class Scenes
 		Attach(bomber.toyShopView.closeButton, shopCamera, new Vector3(8, 4, 10));
 		Attach(bomber.toyShopView.buyButton, bomber.toyShopView.shopBackgroundCamera, new Vector3(0, -3, 10));
 
+		// Baby Egg: the egg fills the middle of the screen, where a rub warms it.
+		BabyEggView babyEgg = main.babyEggView;
+		Attach(babyEgg.eggCollider, babyEgg.mainCamera, new Vector3(0, 0, 10));
+		babyEgg.eggCollider.transform.localScale = new Vector3(6, 6, 1);
+		babyEgg.tutorial1 = new[] { (GameObject)Blank(typeof(GameObject), "tutorial1") };
+		babyEgg.thermometerProgressBar.SetParent(new GameObject("thermometer") { isPlaceholder = true }.transform);
+
 		// Crazy Wheel: one kind of car, with its three triggers, on highway segments; the camera's
 		// intro ends in its in-game idle; the cars know the wheelchair by its name.
 		CrazyWheelView wheel = main.crazyWheelView;
@@ -275,6 +282,7 @@ public static class Scenes
 			view.mainCamera.orthographicSize = landscape ? 5.4f : 9.6f;
 			Vector3 bottom = landscape ? new Vector3(0, -4, 10) : new Vector3(0, -6, 10);
 			if (view.appQuitButton != null) Attach(view.appQuitButton, view.mainCamera, landscape ? new Vector3(-8, 4, 10) : new Vector3(QuitButton.x, QuitButton.y, 10));
+			if (view.appQuitButton != null) view.appQuitButtonRenderer = view.appQuitButton.GetComponent<Renderer>();
 			foreach (GameEndGameBaseView end in view.GetType().GetFields().Select(f => f.GetValue(view)).OfType<GameEndGameBaseView>())
 			{
 				Attach(end.replayButton, view.mainCamera, bottom + new Vector3(-3, 0, 0));

@@ -337,4 +337,81 @@ public class OnePlayerGamesTests
 		Game.Run(1);
 		Assert.True(Buildings("Mushroom") > 0);
 	}
+
+	/// <summary>The six achievements that open Baby Egg in the menu.</summary>
+	static void OpenBabyEggLocks()
+	{
+		foreach (string level in new[] { "CW_Level", "ER_Level", "TB_Level", "FM_Level" }) PlayerPrefs.SetInt(level, 2);
+		GameBaseView.DisableTutorial("SA_Recharge");
+		GameBaseView.DisableTutorial("PaintSplash");
+	}
+
+	static void Rub(float seconds)
+	{
+		for (float t = 0; t < seconds; t += 0.4f)
+		{
+			Game.Drag(new Vector2(240, 960), new Vector2(840, 960));
+			Game.Drag(new Vector2(840, 960), new Vector2(240, 960));
+		}
+	}
+
+	[Fact]
+	public void BabyEggOpensOnceUnlockedAndARubWarmsTheEggThatAgesWhileWarm()
+	{
+		MainController main = Game.Start();
+		Game.Open("babyEggCollider", true);
+		Assert.True(main.mainMenuView.babyEggLock.activeSelf);
+		Assert.True(main.mainMenuView.IsEnabled());
+
+		main = Game.Start(OpenBabyEggLocks);
+		BabyEggView view = main.babyEggView;
+		Game.Open("babyEggCollider", true);
+		Assert.True(view.IsEnabled());
+		Assert.False(view.birthdayPopup.activeSelf);
+
+		Rub(1);
+		float heat = BabyEggView.GetHeatDuration();
+		Assert.True(heat > 1000);
+		Assert.Equal(1, PlayerPrefs.GetInt("BE_Tutorial1Enabled", 1));
+		Rub(5);
+		Assert.Equal(4 * 3600, BabyEggView.GetHeatDuration(), 0);
+		Assert.Equal(0, PlayerPrefs.GetInt("BE_Tutorial1Enabled", 1));
+		float age = PlayerPrefs.GetFloat("BE_EggAge");
+		Game.Run(3);
+		Assert.Equal(age + 3, PlayerPrefs.GetFloat("BE_EggAge"), 0);
+
+		Input.PressKey(KeyCode.Escape);
+		Game.Run(2);
+		Assert.True(main.mainMenuView.IsEnabled());
+		Assert.False(main.mainMenuView.babyEggFrozenNotification.activeSelf);
+		Assert.True(main.mainMenuView.babyEggTimer.activeSelf);
+		Assert.Equal(0, Engine.ExceptionCount);
+	}
+
+	[Fact]
+	public void BabyEggAgesByTheWarmTimeAwayAndHatchesAtTwoHundredSeventyDays()
+	{
+		MainController main = Game.Start(() =>
+		{
+			OpenBabyEggLocks();
+			PlayerPrefs.SetFloat("BE_EggHeatDuration", 3600);
+			PlayerPrefs.SetString("BE_LastHeatTime", System.DateTime.UtcNow.AddHours(-2).ToString());
+		});
+		Assert.Equal(3600, PlayerPrefs.GetFloat("BE_EggAge"), 0);
+		Assert.Equal(0, BabyEggView.GetHeatDuration());
+		Game.Run(2);
+		Assert.True(main.mainMenuView.babyEggFrozenNotification.activeSelf);
+
+		main = Game.Start(() =>
+		{
+			OpenBabyEggLocks();
+			PlayerPrefs.SetFloat("BE_EggAge", 270 * 86400 - 3600);
+			PlayerPrefs.SetFloat("BE_EggHeatDuration", 3 * 3600);
+			PlayerPrefs.SetString("BE_LastHeatTime", System.DateTime.UtcNow.AddHours(-2).ToString());
+		});
+		Assert.True(BabyEggView.IsHatched());
+		Game.Open("babyEggCollider", true);
+		Assert.True(main.babyEggView.dragon.activeSelf);
+		Assert.False(main.babyEggView.egg.activeSelf);
+	}
 }
