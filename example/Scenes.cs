@@ -294,15 +294,30 @@ public static class Scenes
 		}
 		SeparateGames(main);
 		// Smart Apples' world lies where its code puts it: a grid of 9 x 9 tiles, one unit apart,
-		// around (20000, 0, 0), which its camera looks down on.
+		// around (20000, 0, 0), on a ground that taps hit; its camera looks down on it from a pivot
+		// there. Droids and viruses act through their state machines (UnitStates, ModelStates).
+		SmartApplesView apples = main.smartApplesView;
 		for (int i = 0; i < 81; i++)
-			new GameObject("tile") { isPlaceholder = true }.transform.SetParent(main.smartApplesView.tileNodesRoot, false);
+			new GameObject("tile") { isPlaceholder = true }.transform.SetParent(apples.tileNodesRoot, false);
 		for (int i = 0; i < 81; i++)
-			main.smartApplesView.tileNodesRoot.GetChild(i).position = new Vector3(20000 + i % 9 - 4, 0, i / 9 - 4);
-		main.smartApplesView.mainCamera.transform.position = new Vector3(19993, 10, 7);
-		main.smartApplesView.rubbleModelSmallPrefab = new[] { (GameObject)Blank(typeof(GameObject), "rubbleModelSmallPrefab") };
-		main.smartApplesView.rubbleModelMediumPrefab = new[] { (GameObject)Blank(typeof(GameObject), "rubbleModelMediumPrefab") };
-		main.smartApplesView.rubbleModelLargePrefab = new[] { (GameObject)Blank(typeof(GameObject), "rubbleModelLargePrefab") };
+			apples.tileNodesRoot.GetChild(i).position = new Vector3(20000 + i % 9 - 4, 0, i / 9 - 4);
+		Transform pivot = new GameObject("cameraPivot").transform;
+		pivot.position = new Vector3(20000, 0, 0);
+		apples.mainCamera.transform.SetParent(pivot, false);
+		apples.mainCamera.transform.localPosition = new Vector3(-7, 10, 7);
+		apples.mainCamera.transform.rotation = Quaternion.LookRotation(new Vector3(7, -10, -7));
+		apples.motherbase.transform.position = new Vector3(20000, 0, 0);
+		apples.groudCollider.transform.position = new Vector3(20000, -0.5f, 0);
+		apples.groudCollider.AddComponent<BoxCollider>().size = new Vector3(200, 1, 200);
+		apples.rubbleModelSmallPrefab = new[] { (GameObject)Blank(typeof(GameObject), "rubbleModelSmallPrefab") };
+		apples.rubbleModelMediumPrefab = new[] { (GameObject)Blank(typeof(GameObject), "rubbleModelMediumPrefab") };
+		apples.rubbleModelLargePrefab = new[] { (GameObject)Blank(typeof(GameObject), "rubbleModelLargePrefab") };
+		foreach (SA_AI unit in new SA_AI[] { apples.droidPrefab.GetComponent<SA_Droid>(), apples.virusPrefab.GetComponent<SA_Virus>() })
+		{
+			unit.GetComponent<Animator>().runtimeAnimatorController = UnitStates();
+			unit.modelAnimationControllerPrefab = ModelStates();
+			unit.gameObject.AddComponent<SphereCollider>();
+		}
 	}
 
 	/// <summary>A scene holding SmartMazeTest: the maze object, its "Maze" node and blank prefabs.</summary>
@@ -396,6 +411,52 @@ public static class Scenes
 		controller.AddState("TransitionGameMenu1", 0.5f, "TransitionGameMenu2");
 		controller.AddState("TransitionGameMenu2", 0.5f, "Hidden", new OnCompleteTransition());
 		return controller;
+	}
+
+	/// <summary>A Smart Apples unit's behaviour: it travels to a digsite and digs it, goes for an
+	/// enemy it has and attacks it, goes to heal when damaged, and dies when out of health.</summary>
+	static RuntimeAnimatorController UnitStates()
+	{
+		RuntimeAnimatorController c = new RuntimeAnimatorController();
+		c.AddState("Idle", 1, null);
+		c.AddState("TravelToDigsite", 1, null, new SA_AI_OnTravelToDigsite());
+		c.AddState("Dig", 1, null);
+		c.AddState("TravelToEnemy", 1, null);
+		c.AddState("Attack", 1, null);
+		c.AddState("TravelToHeal", 1, null, new SA_AI_OnTravelToHeal());
+		c.AddState("Heal", 1, "Idle", new SA_AI_OnHeal());
+		c.AddState("Insane", 2, "Idle");
+		c.AddState("Die", 1, null, new SA_AI_OnDie());
+		c.defaults["IsAlive"] = true;
+		foreach (string alive in new[] { "Idle", "TravelToDigsite", "Dig", "TravelToEnemy", "Attack", "TravelToHeal", "Heal", "Insane" })
+			c.AddTransition(alive, "Die", a => !a.GetBool("IsAlive"));
+		foreach (string busy in new[] { "Idle", "TravelToDigsite", "Dig" })
+			c.AddTransition(busy, "TravelToEnemy", a => a.GetBool("EnemyDetected"));
+		c.AddTransition("Idle", "TravelToHeal", a => a.GetBool("Damaged"));
+		c.AddTransition("Dig", "TravelToHeal", a => a.GetBool("Damaged"));
+		c.AddTransition("Idle", "TravelToDigsite", a => !a.GetBool("IsInactive"));
+		c.AddTransition("TravelToDigsite", "Dig", a => a.GetFloat("DistanceToDestination") < 0.5f);
+		c.AddTransition("Dig", "Idle", a => a.GetBool("FinishedDiging"));
+		c.AddTransition("TravelToEnemy", "Attack", a => a.GetFloat("DistanceToDestination") < 1.5f);
+		c.AddTransition("TravelToEnemy", "Idle", a => !a.GetBool("EnemyDetected"));
+		c.AddTransition("Attack", "Idle", a => !a.GetBool("EnemyDetected"));
+		c.AddTransition("TravelToHeal", "Heal", a => a.GetFloat("DistanceToDestination") < 1);
+		return c;
+	}
+
+	/// <summary>A Smart Apples unit's model: it falls, or a virus burrows in, and then the unit is
+	/// gone.</summary>
+	static RuntimeAnimatorController ModelStates()
+	{
+		RuntimeAnimatorController c = new RuntimeAnimatorController();
+		c.AddState("Idle", 1, null);
+		c.AddState("Die", 1, "Dead");
+		c.AddState("BurrowIn", 1, "Dead", new SA_AI_OnBurrowIn());
+		c.AddState("Dead", 1, null, new SA_AI_OnDead());
+		c.defaults["IsAlive"] = true;
+		c.AddTransition("Idle", "Die", a => !a.GetBool("IsAlive"));
+		c.AddTransition("Idle", "BurrowIn", a => a.GetBool("BurrowIn"));
+		return c;
 	}
 
 	/// <summary>The end screen: its intro ends in "idle", which reports the intro complete (a

@@ -97,7 +97,7 @@ public class SmartApplesView : GameBaseView
             PlayerPrefs.SetFloat("SA_Droid_0_DigsiteLocationX", 19998);
             PlayerPrefs.SetFloat("SA_Droid_0_DigsiteLocationZ", 0);
             PlayerPrefs.SetInt("SA_IsFirstLounch", 0);
-            PlayerPrefs.SetFloat("SA_WorldTile_Corruption_19998_20000", 10);
+            PlayerPrefs.SetFloat("SA_WorldTile_Rubble_19998_0", 10);
         }
 
         tiles = new ArrayList();
@@ -763,6 +763,8 @@ public class SmartApplesView : GameBaseView
         // that can be lost.
         float timeToFastForward = Mathf.Min(GetTimeSinceLastTick(), 260000.0f);
         FastForwardTime(timeToFastForward);
+        // The time caught up on is not caught up on again.
+        UpdateLastTickTime();
         isFastForward = false;
     }
 

@@ -478,6 +478,8 @@ namespace UnityEngine
 		/// state (or from any state, for a null one), in the order added.</summary>
 		public readonly List<Tuple<string, string, Func<Animator, bool>>> conditions = new List<Tuple<string, string, Func<Animator, bool>>>();
 		public void AddTransition(string from, string to, Func<Animator, bool> when) { conditions.Add(Tuple.Create(from, to, when)); }
+		/// <summary>The parameters' values when the animator starts (false, 0 for the others).</summary>
+		public readonly Dictionary<string, object> defaults = new Dictionary<string, object>();
 		public State AddState(string name, float length, string next, params StateMachineBehaviour[] behaviours)
 		{
 			State s = new State { name = name, length = length, next = next };
@@ -513,7 +515,7 @@ namespace UnityEngine
 		public RuntimeAnimatorController runtimeAnimatorController
 		{
 			get { return controller; }
-			set { controller = value; current = null; if (value != null && value.states.Count > 0) Enter(value.states[0]); }
+			set { controller = value; current = null; Rebind(); }
 		}
 		public static int StringToHash(string name) { return name.GetHashCode(); }
 
@@ -568,7 +570,13 @@ namespace UnityEngine
 		public bool IsInTransition(int layer) { return false; }
 		/// <summary>Advances the animator by dt at once.</summary>
 		public void Update(float dt) { ((IAnimated)this).Advance(dt); }
-		public void Rebind() { parameters.Clear(); if (controller != null && controller.states.Count > 0) Enter(controller.states[0]); }
+		public void Rebind()
+		{
+			parameters.Clear();
+			if (controller == null) return;
+			foreach (KeyValuePair<string, object> d in controller.defaults) parameters[d.Key] = d.Value;
+			if (controller.states.Count > 0) Enter(controller.states[0]);
+		}
 
 		void IAnimated.Advance(float dt)
 		{
@@ -582,7 +590,6 @@ namespace UnityEngine
 		internal override void CopyFrom(Component source)
 		{
 			Animator a = (Animator)source;
-			parameters.Clear();
 			runtimeAnimatorController = a.controller;
 		}
 	}

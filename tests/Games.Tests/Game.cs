@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -28,16 +29,23 @@ public static class Game
 		return GameObject.FindGameObjectWithTag("MainController").GetComponent<MainController>();
 	}
 
+	/// <summary>The game's static fields as a new process has them, read before the first start.</summary>
+	static Dictionary<FieldInfo, object> initialStatics;
+
 	/// <summary>The game's static fields start over, as in a new process.</summary>
 	static void NewProcess()
 	{
-		foreach (Type t in typeof(MainController).Assembly.GetTypes())
+		if (initialStatics == null)
 		{
-			if (t.Namespace != null || t.ContainsGenericParameters || t.Name.StartsWith("<") || t.IsDefined(typeof(CompilerGeneratedAttribute))) continue;
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+			initialStatics = new Dictionary<FieldInfo, object>();
+			foreach (Type t in typeof(MainController).Assembly.GetTypes())
+			{
+				if (t.Namespace != null || t.ContainsGenericParameters || t.Name.StartsWith("<") || t.IsDefined(typeof(CompilerGeneratedAttribute))) continue;
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsLiteral && !f.IsInitOnly) initialStatics[f] = f.GetValue(null);
+			}
 		}
+		foreach (KeyValuePair<FieldInfo, object> f in initialStatics) f.Key.SetValue(null, f.Value);
 		LocalNotifications.Scheduled.Clear();
 		GameCenter.GameCenterPlatform.Reset();
 	}

@@ -414,4 +414,81 @@ public class OnePlayerGamesTests
 		Assert.True(main.babyEggView.dragon.activeSelf);
 		Assert.False(main.babyEggView.egg.activeSelf);
 	}
+
+	[Fact]
+	public void SmartApplesDroidsDigForCoinsThatATapCollectsWhileEnergyLasts()
+	{
+		MainController main = Game.Start();
+		SmartApplesView view = main.smartApplesView;
+		Game.Open("smartApplesCollider", true);
+		Assert.True(view.IsEnabled());
+		Assert.Single(view.droids);
+		Assert.Equal(0, view.availableEnergy);
+		SA_Tile site = view.GetChip(19998, 0);
+		Game.Run(2);
+		Assert.Equal(10, site.GetRubble());
+
+		main.SmartApples_OnRechargeStart();
+		Game.Run(5.5f);
+		main.SmartApples_OnRechargeEnd();
+		Assert.Equal(14400, view.availableEnergy, 0);
+		Assert.False(GameBaseView.IsTutorialEnabled("SA_Recharge"));
+		Game.Run(10);
+		Assert.Equal(14390, view.availableEnergy, 0);
+		// A droid digs a fifth of a rubble a second once there is energy, each rubble a coin.
+		Assert.Equal(10 - 15.5f * 0.2f, site.GetRubble(), 0);
+		Assert.Equal(10 - site.GetRubble(), site.GetCoins(), 3);
+
+		int dug = Mathf.CeilToInt(site.GetCoins());
+		Game.Tap(view.mainCamera, site.GetPosition());
+		Assert.Equal(dug, main.GetCoinsCollected());
+		Assert.Equal(0, site.GetCoins());
+
+		main.SmartApples_OnQuit();
+		Game.Run(2);
+		Assert.True(main.mainMenuView.IsEnabled());
+		Assert.Equal(site.GetRubble(), PlayerPrefs.GetFloat("SA_WorldTile_Rubble_19998_0"), 1);
+		Assert.Equal(0, Engine.ExceptionCount);
+	}
+
+	[Fact]
+	public void SmartApplesBuildsThreeDroidsForGoldAndOffersTheStoreBeyond()
+	{
+		MainController main = Game.Start();
+		SmartApplesView view = main.smartApplesView;
+		Game.Open("smartApplesCollider", true);
+		main.SetCoinsCollected(150);
+		main.SmartApples_OnBuildDroid();
+		Assert.Single(view.droids);
+		Assert.True(main.mainMenuView.popupBuyGO.activeSelf);
+		main.mainMenuView.popupBuyGO.SetActive(false);
+
+		main.SetCoinsCollected(1000);
+		main.SmartApples_OnBuildDroid();
+		main.SmartApples_OnBuildDroid();
+		Assert.Equal(3, view.droids.Count);
+		Assert.Equal(1000 - 200 - 300, main.GetCoinsCollected());
+		main.SmartApples_OnBuildDroid();
+		Assert.Equal(3, view.droids.Count);
+		Assert.True(main.mainMenuView.popupBuyGO.activeSelf);
+
+		main.SmartApples_OnBuyUpgradeWithData();
+		Assert.Equal(400, main.GetCoinsCollected());
+		Assert.Equal(14460, view.GetMaxEnergyCapacity());
+		Assert.Equal(14460, view.availableEnergy);
+	}
+
+	[Fact]
+	public void SmartApplesCatchesUpOnTheTimeAwayOnce()
+	{
+		MainController main = Game.Start(() =>
+		{
+			PlayerPrefs.SetFloat("SA_AvailableEnergy", 14400);
+			PlayerPrefs.SetString("SA_LastTickTime", System.DateTime.UtcNow.AddHours(-1).ToString());
+		});
+		Game.Run(1);
+		Assert.InRange(main.smartApplesView.availableEnergy, 10790, 10800);
+		Game.Open("smartApplesCollider", true);
+		Assert.InRange(main.smartApplesView.availableEnergy, 10780, 10800);
+	}
 }
