@@ -205,6 +205,26 @@ public static class Scenes
 		babyEgg.tutorial1 = new[] { (GameObject)Blank(typeof(GameObject), "tutorial1") };
 		babyEgg.thermometerProgressBar.SetParent(new GameObject("thermometer") { isPlaceholder = true }.transform);
 
+		// Finger Soccer: a pitch seen from above (screen x along x, screen y along z, 100 pixels a
+		// unit), balls (a "SoccerBall" that a finger grabs, under the ball that the spawner counts)
+		// appearing at three points across the middle, the red gate along the top and the blue one
+		// along the bottom, parts of the stadium, and nine lamps a side for the goals.
+		FingerSoccerView soccer = main.fingerSoccerView;
+		TopDown(soccer.mainCamera, soccer.fingerManager);
+		GameObject soccerBall = (GameObject)Blank(typeof(GameObject), "soccerBallPrefab");
+		soccerBall.tag = "SoccerBall";
+		Carry<FS_SoccerBall>(soccerBall);
+		GameObject ballBody = soccerBall.transform.Find("Ball").gameObject;
+		ballBody.tag = "SoccerBall";
+		ballBody.AddComponent<SphereCollider>();
+		soccer.ballSpawner.ballInfo = new[] { new BallSpawner.BallInfo { name = "SoccerBall", prefab = soccerBall, chance = 1 } };
+		soccer.ballSpawner.maxBalls = 3;
+		soccer.ballSpawner.ballSpawnPoint = new[] { -2, 0, 2 }.Select(x => Point(soccer.mainCamera, x, 0)).ToArray();
+		soccer.redlights = Blanks<Renderer>("redlight", 9);
+		soccer.bluelights = Blanks<Renderer>("bluelight", 9);
+		Gate<FS_RedSoccerGate>("redGate", soccer.stadium, soccer.mainCamera, 8);
+		Gate<FS_BlueSoccerGate>("blueGate", soccer.stadium, soccer.mainCamera, -8);
+
 		// Crazy Wheel: one kind of car, with its three triggers, on highway segments; the camera's
 		// intro ends in its in-game idle; the cars know the wheelchair by its name.
 		CrazyWheelView wheel = main.crazyWheelView;
@@ -378,6 +398,39 @@ public static class Scenes
 	{
 		string folder = Path.Combine(AppContext.BaseDirectory, "Data", "ToyBomberTiles");
 		return new TileManager { tiersInfo = new[] { new TierInfo { tilesData = files.Select(f => new TextAsset(File.ReadAllText(Path.Combine(folder, f + ".txt"))) { name = f }).ToArray() } } };
+	}
+
+	/// <summary>A camera that looks down on a board 10 units below it: a screen point shows the
+	/// board at x = 540 + 100 (x - camera x), y = 960 + 100 (z - camera z); the fingers' rays come
+	/// from it, and the board's floor takes them where nothing else is.</summary>
+	static void TopDown(Camera camera, FingerManager fingers)
+	{
+		camera.transform.position = new Vector3(0, 10, 0);
+		camera.transform.rotation = Quaternion.Euler(90, 0, 0);
+		fingers.mainCamera = camera;
+		BoxCollider floor = new GameObject("floor").AddComponent<BoxCollider>();
+		floor.size = new Vector3(40, 0.1f, 40);
+		floor.transform.position = new Vector3(0, -0.55f, 0);
+		floor.transform.SetParent(camera.transform, true);
+	}
+
+	/// <summary>A point on a top-down board, x and z units from under its camera.</summary>
+	static Transform Point(Camera camera, float x, float z)
+	{
+		Transform point = new GameObject("point").transform;
+		point.position = new Vector3(camera.transform.position.x + x, 0, camera.transform.position.z + z);
+		point.SetParent(camera.transform.parent, true);
+		return point;
+	}
+
+	/// <summary>A goal across a top-down board, z units from under its camera, part of the board.</summary>
+	static T Gate<T>(string name, GameObject board, Camera camera, float z) where T : MonoBehaviour
+	{
+		T gate = new GameObject(name).AddComponent<T>();
+		gate.gameObject.AddComponent<BoxCollider>().size = new Vector3(8, 1, 1);
+		gate.transform.position = new Vector3(camera.transform.position.x, 0, camera.transform.position.z + z);
+		gate.transform.SetParent(board.transform, true);
+		return gate;
 	}
 
 	static readonly Type[] LandscapeGames = { typeof(CrazyWheelView), typeof(PritaVanView), typeof(SmartApplesView), typeof(ToyBomberView), typeof(TwinStrikeView) };
