@@ -225,6 +225,26 @@ public static class Scenes
 		Gate<FS_RedSoccerGate>("redGate", soccer.stadium, soccer.mainCamera, 8);
 		Gate<FS_BlueSoccerGate>("blueGate", soccer.stadium, soccer.mainCamera, -8);
 
+		// Castle Crush: a board seen from above, the red castle's three towers along the top (x -3,
+		// 0, 3; z 7) and the blue one's along the bottom (z -7), each tower beside the next; balloons,
+		// large balloons and shovels ("Resource") appear each second at three points across the middle, each a
+		// tagged item that a finger grabs (a large balloon goes off 5 seconds after it appears); a
+		// wave brings one piece of junk.
+		CastleCrushView castle = main.castleCrushView;
+		TopDown(castle.mainCamera, castle.fingerManager);
+		castle.redTower = Towers("redTower", castle.castleRed, castle.mainCamera, 7);
+		castle.blueTower = Towers("blueTower", castle.castleBlue, castle.mainCamera, -7);
+		castle.ballSpawner.ballInfo = new[] { Item<CC_Balloon>("Balloon", 3), Item<CC_LargeBalloon>("LargeBalloon", 1), Item<CC_Resource>("Resource", 1) };
+		castle.ballSpawner.ballInfo[0].prefab.GetComponent<CC_Balloon>().colors = new[] { Color.red };
+		GameObject largeBalloonMesh = castle.ballSpawner.ballInfo[1].prefab.GetComponent<CC_LargeBalloon>().meshPrefab;
+		for (int i = 0; i < 12; i++) largeBalloonMesh.transform.Find("Gradient" + i).gameObject.AddComponent<Renderer>();
+		largeBalloonMesh.GetComponent<Animation>().clip = new AnimationClip { name = "timer", length = 5 };
+		castle.ballSpawner.maxBalls = 3;
+		castle.ballSpawner.initialBallAppearTime = castle.ballSpawner.finalBallAppearTime = 1;
+		castle.ballSpawner.ballSpawnPoint = new[] { -2, 0, 2 }.Select(x => Point(castle.mainCamera, x, 0)).ToArray();
+		castle.junks = new[] { (GameObject)Blank(typeof(GameObject), "junkPrefab") };
+		castle.junkNodes = new[] { Point(castle.mainCamera, 0, 3) };
+
 		// Crazy Wheel: one kind of car, with its three triggers, on highway segments; the camera's
 		// intro ends in its in-game idle; the cars know the wheelchair by its name.
 		CrazyWheelView wheel = main.crazyWheelView;
@@ -421,6 +441,35 @@ public static class Scenes
 		point.position = new Vector3(camera.transform.position.x + x, 0, camera.transform.position.z + z);
 		point.SetParent(camera.transform.parent, true);
 		return point;
+	}
+
+	/// <summary>Three Castle Crush towers across a top-down board, z units from under its camera,
+	/// parts of their castle, each next to the next.</summary>
+	static CC_CastleTower[] Towers(string name, GameObject castle, Camera camera, float z)
+	{
+		CC_CastleTower[] towers = new[] { -3, 0, 3 }.Select(x => Carry<CC_CastleTower>(Point(camera, x, z).gameObject)).ToArray();
+		for (int i = 0; i < towers.Length; i++)
+		{
+			towers[i].name = name + i;
+			towers[i].transform.SetParent(castle.transform, true);
+			towers[i].gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 1, 1);
+			towers[i].adjacentFriendlyTowers = towers.Where(t => Mathf.Abs(t.transform.position.x - towers[i].transform.position.x) == 3).ToArray();
+		}
+		return towers;
+	}
+
+	/// <summary>A Castle Crush item: under its prefab, the tagged part that fingers grab and towers
+	/// meet.</summary>
+	static BallSpawner.BallInfo Item<T>(string tag, float chance) where T : CC_BalloonBase
+	{
+		GameObject prefab = (GameObject)Blank(typeof(GameObject), tag + "Prefab");
+		prefab.tag = "CC_" + tag;
+		Carry<T>(prefab);
+		prefab.AddComponent<Rigidbody>();
+		GameObject part = prefab.transform.Find(tag).gameObject;
+		part.tag = tag;
+		part.AddComponent<SphereCollider>();
+		return new BallSpawner.BallInfo { name = tag, prefab = prefab, chance = chance };
 	}
 
 	/// <summary>A goal across a top-down board, z units from under its camera, part of the board.</summary>

@@ -382,13 +382,16 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		AnimationClip defaultClip;
+		bool clipAssigned, started;
+		/// <summary>A clip given to the animation (as its asset would) plays by itself once the
+		/// animation runs; a blank one has none.</summary>
 		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 
 		public AnimationClip clip
 		{
 			get { return defaultClip ?? (defaultClip = this["Take 001"].clip); }
-			set { defaultClip = value; if (value != null) AddClip(value, value.name); }
+			set { defaultClip = value; clipAssigned = value != null; if (value != null) AddClip(value, value.name); }
 		}
 		public void AddClip(AnimationClip c, string name) { states[name] = new AnimationState { name = name, clip = c, wrapMode = c.wrapMode }; }
 		public AnimationState this[string name]
@@ -434,6 +437,7 @@ namespace UnityEngine
 
 		void IAnimated.Advance(float dt)
 		{
+			if (!started && (started = true) && playAutomatically && clipAssigned && !isPlaying) Play();
 			foreach (AnimationState s in states.Values.Where(s => s.enabled))
 			{
 				s.time += dt * s.speed;
@@ -448,6 +452,7 @@ namespace UnityEngine
 			foreach (KeyValuePair<string, AnimationState> kv in a.states)
 				states[kv.Key] = new AnimationState { name = kv.Value.name, clip = kv.Value.clip, speed = kv.Value.speed, wrapMode = kv.Value.wrapMode };
 			defaultClip = a.defaultClip;
+			clipAssigned = a.clipAssigned;
 		}
 	}
 

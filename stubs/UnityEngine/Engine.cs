@@ -197,13 +197,21 @@ namespace UnityEngine
 					if (mb.isActiveAndEnabled) Message(mb, name, args);
 		}
 
-		/// <summary>Delivers a physics message to an object as the engine would: OnCollision* with a
-		/// Collision, OnTrigger* with the other collider.</summary>
+		/// <summary>Delivers a physics message between an object and another's collider as the engine
+		/// would, to both sides (each collider's object, and the object of the rigidbody it belongs
+		/// to): OnCollision* with a Collision, OnTrigger* with the other collider.</summary>
 		public static void SendPhysicsMessage(GameObject target, string message, Collider other)
 		{
-			object arg = message.StartsWith("OnCollision") ? (object)new Collision(other) : other;
-			foreach (MonoBehaviour mb in target.components.OfType<MonoBehaviour>().ToList())
-				if (mb.isActiveAndEnabled) Message(mb, message, new[] { arg });
+			Collider own = target.components.OfType<Collider>().FirstOrDefault() ?? target.GetComponent<Collider>();
+			foreach (KeyValuePair<GameObject, Collider> side in new[] { new KeyValuePair<GameObject, Collider>(target, other), new KeyValuePair<GameObject, Collider>(other.gameObject, own) })
+			{
+				object arg = message.StartsWith("OnCollision") ? (object)new Collision(side.Value) : side.Value;
+				GameObject body = side.Key;
+				while (body != null && !body.components.OfType<Rigidbody>().Any()) body = body.transform.parent != null ? body.transform.parent.gameObject : null;
+				foreach (GameObject receiver in new[] { side.Key, body }.Where(g => g != null).Distinct())
+					foreach (MonoBehaviour mb in receiver.components.OfType<MonoBehaviour>().ToList())
+						if (mb.isActiveAndEnabled) Message(mb, message, new[] { arg });
+			}
 		}
 
 		// ---- the frame ------------------------------------------------------------------------

@@ -54,4 +54,61 @@ public class TwoPlayerGamesTests
 		Assert.Equal(0, Field<int>(view, "blueScore"));
 		Assert.Equal(0, Engine.ExceptionCount);
 	}
+
+	/// <summary>A live item of a Castle Crush kind, as a tower meets it.</summary>
+	static Collider Item(string tag)
+	{
+		GameObject item = GameObject.FindGameObjectsWithTag(tag).FirstOrDefault(i => i.transform.parent != null);
+		return item != null ? item.GetComponent<Collider>() : null;
+	}
+
+	static void Hit(CC_CastleTower tower, string tag)
+	{
+		Assert.True(Game.RunUntil(() => Item(tag) != null));
+		Engine.SendPhysicsMessage(tower.gameObject, "OnCollisionEnter", Item(tag));
+		Game.Run(0.1f);
+	}
+
+	[Fact]
+	public void CastleCrushBalloonsKnockTowersDownShovelsRepairThemAndAFallenCastleLoses()
+	{
+		MainController main = Game.Start();
+		CastleCrushView view = main.castleCrushView;
+		Game.Open("castleCrushCollider", false);
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.InGame));
+		Assert.False(GameBaseView.IsTutorialEnabled("CastleCrush"));
+
+		Hit(view.redTower[0], "Balloon");
+		Assert.Equal(0, view.redTower[0].GetHealth());
+		Assert.Equal(1, main.GetCoinsCollected());
+		Assert.Equal(1, PlayerPrefs.GetInt("CC_IsFirstDamageReported"));
+		Hit(view.redTower[0], "Balloon");
+		Assert.Equal(0, view.redTower[1].GetHealth());
+		Hit(view.redTower[0], "Resource");
+		Assert.Equal(1, view.redTower[0].GetHealth());
+		Assert.Equal(3, main.GetCoinsCollected());
+
+		Hit(view.redTower[0], "Balloon");
+		Hit(view.redTower[2], "Balloon");
+		Assert.Equal(GameBaseView.State.Winner, view.GetState());
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.EndGame));
+		Assert.Equal(1, Field<int>(view, "totalBlueScore"));
+		Assert.Equal(0, Field<int>(view, "totalRedScore"));
+		Assert.Equal(0, Engine.ExceptionCount);
+	}
+
+	[Fact]
+	public void CastleCrushAWaveEveryThirtySecondsDamagesBothCastles()
+	{
+		MainController main = Game.Start(() => GameBaseView.DisableTutorial("CastleCrush"));
+		CastleCrushView view = main.castleCrushView;
+		Game.Open("castleCrushCollider", false);
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.InGame));
+		Game.Run(29);
+		Assert.Equal(0, main.GetCoinsCollected());
+		Game.Run(2);
+		Assert.Equal(0, view.redTower[2].GetHealth());
+		Assert.Equal(0, view.blueTower[2].GetHealth());
+		Assert.Equal(2, main.GetCoinsCollected());
+	}
 }
