@@ -36,6 +36,8 @@ public static class Scenes
 		Engine.RegisterScene("Start", () => new GameObject("LoadMainScene").AddComponent<LoadMainScene>());
 		Engine.RegisterScene("Main", BuildMain);
 		Engine.RegisterScene("SmartMaze", BuildSmartMaze);
+		// The project's layer settings: the layer that Toy Race's cars steer on by number.
+		LayerMask.SetLayerName(12, "ToyRaceRoad");
 		// MainController wakes after the scene's other objects, whose Awake its views rely on.
 		Engine.ExecutionOrder[typeof(MainController)] = 100;
 	}
@@ -245,6 +247,40 @@ public static class Scenes
 		castle.junks = new[] { (GameObject)Blank(typeof(GameObject), "junkPrefab") };
 		castle.junkNodes = new[] { Point(castle.mainCamera, 0, 3) };
 
+		// Toy Race: a track of 30 x 30 units seen from above (its camera turned half round, so screen
+		// x runs along -x and screen y along -z), the red car starting 2 units to the +x side and
+		// the yellow one 2 to the -x side, each with its body (tagged "Car") and its glow; pickups
+		// appear at the track's six checkpoints around them (the track model lies turned a quarter
+		// round x). The end screen's buttons ride on the GUI camera.
+		ToyRaceView race = main.toyRaceView;
+		Carry<TR_ToyCar>(race.carRed);
+		Carry<TR_ToyCar>(race.carYellow);
+		TR_RaceTrack track = Carry<TR_RaceTrack>(race.raceTrackPrefab);
+		track.raceTrackPrefabs = new[] { (GameObject)Blank(typeof(GameObject), "raceTrackModelPrefab") };
+		track.raceTrackPrefabs[0].AddComponent<BoxCollider>().size = new Vector3(30, 30, 0.1f);
+		track.raceTrackPrefabs[0].transform.Find("CarNodeRed").localPosition = new Vector3(2, 0, 0);
+		track.raceTrackPrefabs[0].transform.Find("CarNodeYellow").localPosition = new Vector3(-2, 0, 0);
+		Carry<TR_RaceTrackBackground>(race.raceTrackBackroundPrefab).models = new[] { (GameObject)Blank(typeof(GameObject), "backgroundModelPrefab") };
+		race.raceTrackBackroundPrefab.GetComponent<TR_RaceTrackBackground>().groundColors = race.raceTrackBackroundPrefab.GetComponent<TR_RaceTrackBackground>().carpetColors = new[] { Color.white };
+		foreach (KeyValuePair<GameObject, string> toy in new Dictionary<GameObject, string> { { race.carRed, "RedCar" }, { race.carYellow, "YellowCar" } })
+		{
+			toy.Key.name = toy.Value;
+			GameObject body = toy.Key.transform.Find(toy.Value + "Body").gameObject;
+			body.tag = "Car";
+			body.AddComponent<BoxCollider>();
+			TR_ToyCar toyCar = toy.Key.GetComponent<TR_ToyCar>();
+			toyCar.otherCar = (toy.Key == race.carRed ? race.carYellow : race.carRed).GetComponent<TR_ToyCar>();
+			toyCar.guiCamera = race.guiCamera;
+			toyCar.wheels = Blanks<Renderer>("wheel", 4);
+		}
+		race.ballSpawner.ballInfo = new[] { new BallSpawner.BallInfo { name = "Pickup", prefab = (GameObject)Blank(typeof(GameObject), "pickupPrefab"), chance = 1 } };
+		race.ballSpawner.ballInfo[0].prefab.tag = "TR_Pickup";
+		Carry<TR_Pickup>(race.ballSpawner.ballInfo[0].prefab).gameObject.AddComponent<SphereCollider>();
+		race.ballSpawner.maxBalls = 6;
+		race.ballSpawner.initialBallAppearTime = race.ballSpawner.finalBallAppearTime = 1;
+		for (int i = 0; i < 6; i++) track.raceTrackPrefabs[0].transform.Find("Checkpoints/Checkpoint" + i).localPosition = new Vector3(4 * (i % 3) - 4, 4 * (i / 3) - 2, 0);
+		race.carBounceSoundSource = Blanks<AudioSource>("carBounceSound", 1);
+
 		// Crazy Wheel: one kind of car, with its three triggers, on highway segments; the camera's
 		// intro ends in its in-game idle; the cars know the wheelchair by its name.
 		CrazyWheelView wheel = main.crazyWheelView;
@@ -263,8 +299,6 @@ public static class Scenes
 		wheel.mainCameraAnimator.runtimeAnimatorController = new RuntimeAnimatorController();
 		wheel.mainCameraAnimator.runtimeAnimatorController.AddState("Hidden", 1, null);
 		wheel.mainCameraAnimator.runtimeAnimatorController.AddState("Intro", 2, "InGame_Idle");
-		Carry<TR_ToyCar>(main.toyRaceView.carRed);
-		Carry<TR_ToyCar>(main.toyRaceView.carYellow);
 
 		// The games as the menu lists them, each under its view's name.
 		string[] twoPlayer = GameNames(main, MainController.State.CastleCrush, MainController.State.PritaVan, MainController.State.FingerSoccer,
@@ -318,17 +352,21 @@ public static class Scenes
 		foreach (GameBaseView view in filled.OfType<GameBaseView>().Where(v => v.mainCamera != null))
 		{
 			bool landscape = LandscapeGames.Contains(view.GetType());
-			view.mainCamera.orthographic = true;
-			view.mainCamera.orthographicSize = landscape ? 5.4f : 9.6f;
+			Camera camera = view is ToyRaceView ? ((ToyRaceView)view).guiCamera : view.mainCamera;
+			foreach (Camera each in new[] { view.mainCamera, camera })
+			{
+				each.orthographic = true;
+				each.orthographicSize = landscape ? 5.4f : 9.6f;
+			}
 			Vector3 bottom = landscape ? new Vector3(0, -4, 10) : new Vector3(0, -6, 10);
-			if (view.appQuitButton != null) Attach(view.appQuitButton, view.mainCamera, landscape ? new Vector3(-8, 4, 10) : new Vector3(QuitButton.x, QuitButton.y, 10));
+			if (view.appQuitButton != null) Attach(view.appQuitButton, camera, landscape ? new Vector3(-8, 4, 10) : new Vector3(QuitButton.x, QuitButton.y, 10));
 			if (view.appQuitButton != null) view.appQuitButtonRenderer = view.appQuitButton.GetComponent<Renderer>();
 			foreach (GameEndGameBaseView end in view.GetType().GetFields().Select(f => f.GetValue(view)).OfType<GameEndGameBaseView>())
 			{
-				Attach(end.replayButton, view.mainCamera, bottom + new Vector3(-3, 0, 0));
-				Attach(end.menuButton, view.mainCamera, bottom);
-				Attach(end.nextGameButton, view.mainCamera, bottom + new Vector3(3, 0, 0));
-				Attach(end.shopRoot, view.mainCamera, bottom + new Vector3(0, 3, 0));
+				Attach(end.replayButton, camera, bottom + new Vector3(-3, 0, 0));
+				Attach(end.menuButton, camera, bottom);
+				Attach(end.nextGameButton, camera, bottom + new Vector3(3, 0, 0));
+				Attach(end.shopRoot, camera, bottom + new Vector3(0, 3, 0));
 				end.hasShop = end.GetType().GetMethod("GetNumberOfShopItems", BindingFlags.Instance | BindingFlags.NonPublic).DeclaringType != typeof(GameEndGameBaseView);
 			}
 		}

@@ -206,6 +206,12 @@ namespace UnityEngine
 			return names.Count - 1;
 		}
 		public static int GetMask(params string[] layers) { return layers.Aggregate(0, (m, n) => m | 1 << NameToLayer(n)); }
+		/// <summary>Names a user layer, as the project's layer settings do.</summary>
+		public static void SetLayerName(int layer, string name)
+		{
+			while (names.Count <= layer) names.Add("");
+			names[layer] = name;
+		}
 	}
 
 	public static class Physics

@@ -55,8 +55,15 @@ public static class Game
 		for (float t = 0; t < seconds; t += 1 / 30f) Engine.Step(1 / 30f);
 	}
 
-	/// <summary>Runs frames until a condition holds, giving real requests (WWW) time to answer.</summary>
+	/// <summary>Runs frames until a condition holds, at most a minute of them.</summary>
 	public static bool RunUntil(Func<bool> condition)
+	{
+		for (int i = 0; i < 1800 && !condition(); i++) Engine.Step(1 / 30f);
+		return condition();
+	}
+
+	/// <summary>Runs frames until a condition holds, giving real requests (WWW) time to answer.</summary>
+	public static bool WaitUntil(Func<bool> condition)
 	{
 		for (int i = 0; i < 500 && !condition(); i++) { Engine.Step(1 / 30f); System.Threading.Thread.Sleep(10); }
 		return condition();

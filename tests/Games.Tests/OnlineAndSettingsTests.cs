@@ -42,7 +42,7 @@ public class OnlineAndSettingsTests
 		{
 			Game.Start();
 			SurveyManager surveys = UnityEngine.Object.FindObjectOfType<SurveyManager>();
-			Assert.True(Game.RunUntil(surveys.IsReady));
+			Assert.True(Game.WaitUntil(surveys.IsReady));
 			surveys.ShowSurvey();
 			Assert.True(surveys.IsShown());
 
@@ -61,7 +61,7 @@ public class OnlineAndSettingsTests
 			Engine.Quit();
 			Game.Start(keepPrefs: true);
 			surveys = UnityEngine.Object.FindObjectOfType<SurveyManager>();
-			Assert.True(Game.RunUntil(() => Loaded(surveys)));
+			Assert.True(Game.WaitUntil(() => Loaded(surveys)));
 			Assert.False(surveys.IsReady());
 		}
 	}
@@ -74,7 +74,7 @@ public class OnlineAndSettingsTests
 			{
 				Game.Start();
 				SurveyManager surveys = UnityEngine.Object.FindObjectOfType<SurveyManager>();
-				Assert.True(Game.RunUntil(() => Loaded(surveys)));
+				Assert.True(Game.WaitUntil(() => Loaded(surveys)));
 				Assert.False(surveys.IsReady());
 				surveys.ShowSurvey();
 				Assert.False(surveys.IsShown());
@@ -82,7 +82,7 @@ public class OnlineAndSettingsTests
 
 		Environment.SetEnvironmentVariable("GAMES_HOSTS", "survey-host.example=127.0.0.1:9;apps.example=127.0.0.1:9");
 		Game.Start();
-		Assert.True(Game.RunUntil(() => Game.Log.ToString().Contains("[Error] Request:http://survey-host.example/survey/surveyGetSurveyList.php?GameName=MiniGames")));
+		Assert.True(Game.WaitUntil(() => Game.Log.ToString().Contains("[Error] Request:http://survey-host.example/survey/surveyGetSurveyList.php?GameName=MiniGames")));
 		Assert.False(UnityEngine.Object.FindObjectOfType<SurveyManager>().IsReady());
 	}
 
@@ -93,7 +93,7 @@ public class OnlineAndSettingsTests
 			using (Server("version\\tMiniGames\\tandroid\\t" + latest))
 			{
 				Game.Start();
-				Assert.True(Game.RunUntil(() => Game.Log.ToString().Contains("[Log] " + latest)));
+				Assert.True(Game.WaitUntil(() => Game.Log.ToString().Contains("[Log] " + latest)));
 				Assert.DoesNotContain("[Alert]", Game.Log.ToString());
 				Assert.False(PlayerPrefs.HasKey("LastUpdateNotificationYear"));
 			}
@@ -101,7 +101,7 @@ public class OnlineAndSettingsTests
 		using (Server("version\\tMiniGames\\tandroid\\t2"))
 		{
 			Game.Start();
-			Assert.True(Game.RunUntil(() => Game.Log.ToString().Contains("[Alert] New Update is available")));
+			Assert.True(Game.WaitUntil(() => Game.Log.ToString().Contains("[Alert] New Update is available")));
 			Assert.Equal(DateTime.Now.Year, PlayerPrefs.GetInt("LastUpdateNotificationYear"));
 			EtceteraAndroidManager.OnAlertButtonClicked("Update");
 			Assert.Contains("[Application] OpenURL https://play.google.com/store/apps/details?id=com.example.minigames", Game.Log.ToString());

@@ -111,4 +111,44 @@ public class TwoPlayerGamesTests
 		Assert.Equal(0, view.blueTower[2].GetHealth());
 		Assert.Equal(2, main.GetCoinsCollected());
 	}
+
+	[Fact]
+	public void ToyRaceCarsSteerToTheirTouchAndPickupsCountUntilAHundredWins()
+	{
+		MainController main = Game.Start();
+		ToyRaceView view = main.toyRaceView;
+		Game.Open("toyRaceCollider", false);
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.InGame));
+		Assert.False(GameBaseView.IsTutorialEnabled("ToyRace"));
+
+		Transform red = view.carRed.transform;
+		Vector3 start = red.position, target = start + new Vector3(0, 0, 6);
+		Vector3 from = view.mainCamera.WorldToScreenPoint(start), to = view.mainCamera.WorldToScreenPoint(target);
+		Input.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
+		Engine.Step(1 / 30f);
+		for (int i = 0; i < 30; i++)
+		{
+			Input.SetTouches(new Touch { position = to, phase = TouchPhase.Moved });
+			Engine.Step(1 / 30f);
+		}
+		Input.SetTouches();
+		Assert.True(Vector3.Distance(red.position, target) < Vector3.Distance(start, target) - 1);
+
+		TR_ToyCar redCar = view.carRed.GetComponent<TR_ToyCar>();
+		Collider body = red.Find("RedCarBody").GetComponent<Collider>();
+		while (redCar.GetCoinCollected() < TR_ToyCar.maxCoins)
+		{
+			Assert.True(Game.RunUntil(() => Object.FindObjectOfType<TR_Pickup>() != null));
+			Engine.Step(1 / 30f);
+			int before = redCar.GetCoinCollected();
+			Engine.SendPhysicsMessage(Object.FindObjectOfType<TR_Pickup>().gameObject, "OnTriggerEnter", body);
+			Assert.InRange(redCar.GetCoinCollected() - before, 1, 9);
+			Game.Run(0.1f);
+		}
+		Assert.Equal(GameBaseView.State.Winner, view.GetState());
+		Assert.Equal(100, main.GetCoinsCollected());
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.EndGame));
+		Assert.Equal(1, Field<int>(view, "totalRedScore"));
+		Assert.Equal(0, Engine.ExceptionCount);
+	}
 }
