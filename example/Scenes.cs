@@ -281,6 +281,17 @@ public static class Scenes
 		for (int i = 0; i < 6; i++) track.raceTrackPrefabs[0].transform.Find("Checkpoints/Checkpoint" + i).localPosition = new Vector3(4 * (i % 3) - 4, 4 * (i / 3) - 2, 0);
 		race.carBounceSoundSource = Blanks<AudioSource>("carBounceSound", 1);
 
+		// Spider Bounty: a web of nine nodes ("1" to "9", three rows of three, 3 units apart, in front
+		// of the camera: screen x 240, 540, 840 and y 1260, 960, 660), each linked to the nodes
+		// beside it ("12" links 1 and 2, with its glow); green starts at 8, yellow at 2.
+		SpiderBountyView spider = main.spiderBountyView;
+		Transform web = spider.webRoot.transform;
+		for (int k = 1; k <= 9; k++) web.Find("CoinsRoot/" + k).position = new Vector3(3 * ((k - 1) % 3) - 3, 3 - 3 * ((k - 1) / 3), 10);
+		foreach (string link in new[] { "12", "23", "45", "56", "78", "89", "14", "47", "25", "58", "36", "69" })
+			web.Find("SpiderWebRoot/" + link + "/Glow" + link).gameObject.AddComponent<Renderer>();
+		web.Find("StartGreen/Start8");
+		web.Find("StartYellow/Start2");
+
 		// Crazy Wheel: one kind of car, with its three triggers, on highway segments; the camera's
 		// intro ends in its in-game idle; the cars know the wheelchair by its name.
 		CrazyWheelView wheel = main.crazyWheelView;

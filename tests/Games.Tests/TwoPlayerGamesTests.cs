@@ -151,4 +151,34 @@ public class TwoPlayerGamesTests
 		Assert.Equal(1, Field<int>(view, "totalRedScore"));
 		Assert.Equal(0, Engine.ExceptionCount);
 	}
+
+	[Fact]
+	public void SpiderBountySpidersTakeNodesInTurnBreakingThoseLeftUntilBothFall()
+	{
+		MainController main = Game.Start();
+		SpiderBountyView view = main.spiderBountyView;
+		Game.Open("spiderBountyCollider", false);
+		Assert.Equal(GameBaseView.State.InGame, view.GetState());
+		Transform nodes = view.webRoot.transform.Find("CoinsRoot");
+		int taken = 0;
+		for (int move = 0; move < 30 && view.GetState() == GameBaseView.State.InGame; move++)
+		{
+			Transform target = nodes.Cast<Transform>().FirstOrDefault(n => n.GetComponent<SphereCollider>().enabled);
+			if (target == null) { Game.Run(0.5f); continue; }
+			bool green = Field<bool>(view, "isGreenPlayerTurn");
+			SB_Node from = Field<SB_Node>(view, green ? "currentGreenNode" : "currentYellowNode");
+			Game.Tap(view.mainCamera, target.position);
+			Game.Run(1);
+			Assert.Equal(target.name, Field<SB_Node>(view, green ? "currentGreenNode" : "currentYellowNode").GetName());
+			Assert.False(from.IsActive());
+			taken++;
+		}
+		Assert.True(taken >= 2);
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.EndGame));
+		int gold = Field<int>(view, "greenGold") + Field<int>(view, "yellowGold");
+		Assert.True(gold >= taken);
+		Assert.Equal(gold, main.GetCoinsCollected());
+		Assert.False(GameBaseView.IsTutorialEnabled("SpiderBounty"));
+		Assert.Equal(0, Engine.ExceptionCount);
+	}
 }
