@@ -292,6 +292,28 @@ public static class Scenes
 		web.Find("StartGreen/Start8");
 		web.Find("StartYellow/Start2");
 
+		// Math Reactor: each player's two answers across their half of the screen, left and right
+		// as the screen has them: the bottom player's at (290, 360) and (790, 360), the top
+		// player's at (290, 1560) and (790, 1560); an equation rolls in, then waits for an answer,
+		// and changes when its buttons are answered.
+		MathReactorView reactor = main.mathReactorView;
+		Attach(reactor.bottomLeftAnswerCollider, reactor.mainCamera, new Vector3(-2.5f, -6, 10));
+		Attach(reactor.bottomRightAnswerCollider, reactor.mainCamera, new Vector3(2.5f, -6, 10));
+		Attach(reactor.topLeftAnswerCollider, reactor.mainCamera, new Vector3(-2.5f, 6, 10));
+		Attach(reactor.topRightAnswerCollider, reactor.mainCamera, new Vector3(2.5f, 6, 10));
+		foreach (Collider answer in new[] { reactor.bottomLeftAnswerCollider, reactor.bottomRightAnswerCollider, reactor.topLeftAnswerCollider, reactor.topRightAnswerCollider })
+			answer.transform.localScale = new Vector3(4, 3, 1);
+		foreach (Animator equation in new[] { reactor.topEquationAnimator, reactor.bottomEquationAnimator, reactor.topChoiceButtonsAnimator, reactor.bottomChoiceButtonsAnimator })
+		{
+			RuntimeAnimatorController states = equation.runtimeAnimatorController = new RuntimeAnimatorController();
+			states.AddState("Hidden", 1, null);
+			states.AddState("Rollin", 0.5f, "Idle");
+			states.AddState("Idle", 1, null);
+			states.AddState("ChangeEquation", 0.3f, "Idle");
+			states.AddState("Answer", 0.3f, "Idle", new MR_OnChangeEquation());
+		}
+		reactor.rightAnswerTopSounds = reactor.rightAnswerBottomSounds = new[] { new AudioClip { name = "rightAnswerSound" } };
+
 		// Crazy Wheel: one kind of car, with its three triggers, on highway segments; the camera's
 		// intro ends in its in-game idle; the cars know the wheelchair by its name.
 		CrazyWheelView wheel = main.crazyWheelView;

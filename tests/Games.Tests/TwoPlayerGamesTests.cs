@@ -181,4 +181,55 @@ public class TwoPlayerGamesTests
 		Assert.False(GameBaseView.IsTutorialEnabled("SpiderBounty"));
 		Assert.Equal(0, Engine.ExceptionCount);
 	}
+
+	/// <summary>A player answers the equation in front of them, rightly or wrongly, by a touch (the
+	/// top player, sitting opposite, has the right answer on the other side).</summary>
+	static void Answer(MathReactorView view, bool bottom, bool right)
+	{
+		MR_Equation equation = view.GetEquation(bottom ? view.GetBottomPlayerEquation() : view.GetTopPlayerEquation());
+		bool left = (equation.leftIsCorrect == right) == bottom;
+		Collider answer = bottom ? (left ? view.bottomLeftAnswerCollider : view.bottomRightAnswerCollider) : (left ? view.topLeftAnswerCollider : view.topRightAnswerCollider);
+		Game.Tap(view.mainCamera, answer.transform.position);
+		Game.Run(0.4f);
+	}
+
+	[Fact]
+	public void MathReactorRightAnswersScoreAndCoinWrongOnesCostAPointUntilTimeSeparatesThePlayers()
+	{
+		MainController main = Game.Start();
+		MathReactorView view = main.mathReactorView;
+		Game.Open("mathReactorCollider", false);
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.InGame));
+		Game.Run(0.6f);
+
+		Answer(view, true, true);
+		Answer(view, true, true);
+		Answer(view, false, true);
+		Answer(view, false, false);
+		Assert.Equal(2, view.GetBottomPlayerScore());
+		Assert.Equal(0, view.GetTopPlayerScore());
+		Assert.Equal(3, main.GetCoinsCollected());
+		Assert.Equal(3, view.GetBottomPlayerEquation());
+
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.Winner));
+		Assert.Equal(1, view.GetBottomPlayerVictories());
+		Assert.Equal(0, view.GetTopPlayerVictories());
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.EndGame));
+		Assert.Equal(0, Engine.ExceptionCount);
+	}
+
+	[Fact]
+	public void MathReactorPlaysOnPastTheClockWhileTheScoresAreLevel()
+	{
+		MainController main = Game.Start();
+		MathReactorView view = main.mathReactorView;
+		Game.Open("mathReactorCollider", false);
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.InGame));
+		Game.Run(20);
+		Assert.Equal(GameBaseView.State.InGame, view.GetState());
+		Answer(view, false, true);
+		Game.Run(0.1f);
+		Assert.Equal(GameBaseView.State.Winner, view.GetState());
+		Assert.Equal(1, view.GetTopPlayerVictories());
+	}
 }
