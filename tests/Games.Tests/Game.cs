@@ -22,6 +22,8 @@ public static class Game
 		if (before != null) before();
 		Engine.Out = Log = new StringWriter();
 		NewProcess();
+		// Each run draws the same random numbers, so that a test plays the same game each time.
+		UnityEngine.Random.InitState(1);
 		Engine.Reset();
 		Scenes.Register();
 		Engine.LoadScene("Start");

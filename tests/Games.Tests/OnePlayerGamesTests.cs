@@ -435,9 +435,9 @@ public class OnePlayerGamesTests
 		Assert.False(GameBaseView.IsTutorialEnabled("SA_Recharge"));
 		Game.Run(10);
 		Assert.Equal(14390, view.availableEnergy, 0);
-		// A droid digs a fifth of a rubble a second once there is energy, each rubble a coin.
-		Assert.Equal(10 - 15.5f * 0.2f, site.GetRubble(), 0);
-		Assert.Equal(10 - site.GetRubble(), site.GetCoins(), 3);
+		// A droid digs a fifth of a rubble a second once there is energy, each rubble a coin (a
+		// virus that comes up on the tile adds rubble but no coins).
+		Assert.InRange(site.GetCoins(), 15.5f * 0.2f - 0.1f, 15.5f * 0.2f + 0.1f);
 
 		int dug = Mathf.CeilToInt(site.GetCoins());
 		Game.Tap(view.mainCamera, site.GetPosition());
