@@ -314,6 +314,62 @@ public static class Scenes
 		}
 		reactor.rightAnswerTopSounds = reactor.rightAnswerBottomSounds = new[] { new AudioClip { name = "rightAnswerSound" } };
 
+		// Twin Strike: the ships fly along the middle of a field seen from above (screen x along x:
+		// a touch on the left half moves the bottom ship right, one on the right half the top ship
+		// left), firing bullets ahead (+z, screen up); wasps come in on seven paths 11 units ahead,
+		// fly in, then shoot every two seconds, and go when they fall.
+		TwinStrikeView strike = main.twinStrikeView;
+		strike.mainCamera.transform.position = new Vector3(0, 10, 0);
+		strike.mainCamera.transform.rotation = Quaternion.Euler(90, 0, 0);
+		strike.twinSpaceshipTop.isTop = true;
+		strike.backgroundTextures = new[] { new Texture2D(1, 1) };
+		foreach (TS_TwinSpaceship ship in new[] { strike.twinSpaceshipTop, strike.twinSpaceshipBottom })
+		{
+			ship.baseHealth = 250;
+			ship.damageSoundSource = Blanks<AudioSource>("damageSound", 1);
+			ship.gameObject.AddComponent<BoxCollider>();
+		}
+		foreach (GameObject bullet in new[] { strike.basicBulletPrefab, strike.doubleBulletPrefab })
+		{
+			TS_TwinSpaceshipBullet shot = Carry<TS_TwinSpaceshipBullet>(bullet);
+			shot.velocity = new Vector3(0, 0, 10);
+			shot.baseDamage = bullet == strike.basicBulletPrefab ? 50 : 100;
+			bullet.tag = "FriendlyBullet";
+			bullet.AddComponent<SphereCollider>();
+		}
+		strike.spaceshipShotAudioSource = strike.twinShotAudioSource = Blanks<AudioSource>("shotSound", 1);
+		GameObject wasp = (GameObject)Blank(typeof(GameObject), "waspPrefab");
+		wasp.tag = "TS_Enemy";
+		TS_EnemyWasp waspEnemy = Carry<TS_EnemyWasp>(wasp);
+		waspEnemy.availablePaths = Enumerable.Range(1, 6).Select(i => "Path" + i).ToArray();
+		waspEnemy.baseHealth = 150;
+		waspEnemy.destructionScore = 10;
+		waspEnemy.destructionCoins = 3;
+		waspEnemy.damageSoundSource = waspEnemy.shotAudioSource = Blanks<AudioSource>("waspSound", 1);
+		wasp.AddComponent<SphereCollider>();
+		Carry<TS_EnemyWasp_Bullet>(waspEnemy.bulletPrefab).velocity = new Vector3(0, 0, -5);
+		waspEnemy.bulletPrefab.GetComponent<TS_EnemyWasp_Bullet>().baseDamage = 50;
+		waspEnemy.bulletPrefab.tag = "EnemyBullet";
+		waspEnemy.bulletPrefab.AddComponent<SphereCollider>();
+		waspEnemy.coinPickupPrefab.tag = "GoldPickup";
+		Carry<TS_GoldPickup>(waspEnemy.coinPickupPrefab).gameObject.AddComponent<SphereCollider>();
+		RuntimeAnimatorController waspStates = waspEnemy.modelAnimator = new RuntimeAnimatorController();
+		waspStates.AddState("FlyIn", 1, "Idle");
+		waspStates.AddState("Idle", 2, "Shoot");
+		waspStates.AddState("Shoot", 0.1f, "Idle", new TS_EnemyWasp_Shoot());
+		waspStates.AddState("Die", 1, "Destroyed");
+		waspStates.AddState("Destroyed", 1, null, new TS_OnDestroyEnemy());
+		waspStates.AddTransition(null, "Die", a => !a.GetBool("IsAlive") && a.GetCurrentAnimatorStateInfo(0).IsName("Destroyed") == false);
+		waspStates.defaults["IsAlive"] = true;
+		strike.enemySpawnInfo = Enumerable.Range(0, 7).Select(i => new TS_EnemySpawnInfo { name = "Wasp", prefab = wasp, spawnEndScore = -1, spawnWeight = 1 }).ToArray();
+		RuntimeAnimatorController pathStates = new RuntimeAnimatorController();
+		pathStates.AddState("Movement", 1, null);
+		strike.pathPrefab = Enumerable.Range(1, 7).Select(i => new TS_EnemyPath { name = "Path" + i, pathPrefab = (GameObject)Blank(typeof(GameObject), "pathPrefab"), animatorPrefab = pathStates }).ToArray();
+		foreach (TS_EnemyPath path in strike.pathPrefab) path.pathPrefab.transform.GetChild(0).localPosition = new Vector3(3 * (int.Parse(path.name.Substring(4)) % 3) - 3, 0, 0);
+		RuntimeAnimatorController tutorialStates = strike.guiTutorial.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
+		tutorialStates.AddState("Tutorial1", 1, null);
+		tutorialStates.AddState("Tutorial2", 1, null);
+
 		// Crazy Wheel: one kind of car, with its three triggers, on highway segments; the camera's
 		// intro ends in its in-game idle; the cars know the wheelchair by its name.
 		CrazyWheelView wheel = main.crazyWheelView;

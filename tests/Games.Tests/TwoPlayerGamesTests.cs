@@ -232,4 +232,90 @@ public class TwoPlayerGamesTests
 		Assert.Equal(GameBaseView.State.Winner, view.GetState());
 		Assert.Equal(1, view.GetTopPlayerVictories());
 	}
+
+	static void Hold(Vector2 at, float seconds)
+	{
+		for (float t = 0; t < seconds; t += 1 / 30f)
+		{
+			Input.SetTouches(new Touch { position = at, phase = t == 0 ? TouchPhase.Began : TouchPhase.Stationary });
+			Engine.Step(1 / 30f);
+		}
+		Input.SetTouches();
+		Engine.Step(1 / 30f);
+	}
+
+	[Fact]
+	public void TwinStrikeShipsMoveByTheirHalvesFireAtEnemiesAndTheLevelEndsAtItsScore()
+	{
+		MainController main = Game.Start();
+		TwinStrikeView view = main.twinStrikeView;
+		Game.Open("twinStrikeCollider", false);
+		Assert.Equal(GameBaseView.State.InGame, view.GetState());
+		float bottomX = view.twinSpaceshipBottom.transform.localPosition.x;
+		Hold(new Vector2(400, 540), 0.3f);
+		Assert.True(view.twinSpaceshipBottom.transform.localPosition.x > bottomX);
+		Input.SetTouches(new Touch { position = new Vector2(400, 540), phase = TouchPhase.Began }, new Touch { fingerId = 1, position = new Vector2(1500, 540), phase = TouchPhase.Began });
+		for (int i = 0; i < 60 && !view.IsTwinsMerged(); i++)
+		{
+			Engine.Step(1 / 30f);
+			Input.SetTouches(new Touch { position = new Vector2(400, 540), phase = TouchPhase.Stationary }, new Touch { fingerId = 1, position = new Vector2(1500, 540), phase = TouchPhase.Stationary });
+		}
+		Assert.True(view.IsTwinsMerged());
+		Input.SetTouches();
+		Game.Run(1);
+		Assert.False(view.IsTwinsMerged());
+		Assert.False(GameBaseView.IsTutorialEnabled("TwinStrike"));
+		Assert.NotEmpty(Object.FindObjectsOfType<TS_TwinSpaceshipBullet>());
+
+		Assert.True(Game.RunUntil(() => Object.FindObjectOfType<TS_EnemyWasp>() != null));
+		Game.Run(1.5f);
+		TS_EnemyWasp wasp = Object.FindObjectOfType<TS_EnemyWasp>();
+		for (int shot = 0; shot < 3; shot++)
+		{
+			GameObject bullet = (GameObject)Object.Instantiate(view.basicBulletPrefab);
+			Engine.SendPhysicsMessage(wasp.gameObject, "OnTriggerEnter", bullet.GetComponent<Collider>());
+		}
+		Assert.True(wasp.GetHealth() <= 0);
+		Game.Run(0.1f);
+		foreach (TS_GoldPickup gold in Object.FindObjectsOfType<TS_GoldPickup>())
+			Engine.SendPhysicsMessage(view.twinSpaceshipTop.gameObject, "OnTriggerEnter", gold.GetComponent<Collider>());
+		Assert.Equal(1 + 1 + 3, main.GetCoinsCollected());
+
+		Game.Run(100);
+		Assert.Equal(GameBaseView.State.EndGame, view.GetState());
+		Assert.Equal(2, view.GetLevel());
+		main.SaveData();
+		Assert.Equal(2, PlayerPrefs.GetInt("TS_Level"));
+	}
+
+	[Fact]
+	public void TwinStrikeEndsWhenBothShipsAreDownAndItsShopRaisesUpgradesForGold()
+	{
+		MainController main = Game.Start(() => GameBaseView.DisableTutorial("TwinStrike"));
+		TwinStrikeView view = main.twinStrikeView;
+		Game.Open("twinStrikeCollider", false);
+		GameObject enemyBullet = view.enemySpawnInfo[0].prefab.GetComponent<TS_EnemyWasp>().bulletPrefab;
+		float health = view.twinSpaceshipTop.GetHealth();
+		Engine.SendPhysicsMessage(view.twinSpaceshipTop.gameObject, "OnTriggerEnter", ((GameObject)Object.Instantiate(enemyBullet)).GetComponent<Collider>());
+		Assert.Equal(health - 50, view.twinSpaceshipTop.GetHealth());
+		for (int hit = 0; hit < 12; hit++)
+			foreach (TS_TwinSpaceship ship in new[] { view.twinSpaceshipTop, view.twinSpaceshipBottom })
+				Engine.SendPhysicsMessage(ship.gameObject, "OnTriggerEnter", ((GameObject)Object.Instantiate(enemyBullet)).GetComponent<Collider>());
+		Game.Run(0.1f);
+		Assert.Equal(GameBaseView.State.EndGame, view.GetState());
+		Assert.Equal(1, view.GetLevel());
+
+		Game.TapEndButton(view, view.gameEndGameView.shopRoot.GetComponent<Renderer>());
+		Assert.Equal(GameBaseView.State.Shop, view.GetState());
+		main.SetCoinsCollected(50);
+		main.TwinStrike_Shop_BuySelect(0);
+		Assert.Equal(0, view.GetHealthUpgrade());
+		main.SetCoinsCollected(520);
+		main.TwinStrike_Shop_BuySelect(0);
+		main.TwinStrike_Shop_BuySelect(0);
+		Assert.Equal(2, view.GetHealthUpgrade());
+		Assert.Equal(520 - 100 - 400, main.GetCoinsCollected());
+		main.TwinStrike_Shop_Close();
+		Assert.Equal(GameBaseView.State.EndGame, view.GetState());
+	}
 }
