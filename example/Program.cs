@@ -36,6 +36,7 @@ public static class Program
 		{
 		case "tap": Touch(new Vector2(F(c[1]), F(c[2])), new Vector2(F(c[1]), F(c[2])), 0); break;
 		case "drag": Touch(new Vector2(F(c[1]), F(c[2])), new Vector2(F(c[3]), F(c[4])), c.Length > 5 ? F(c[5]) : 0.3f); break;
+		case "drag2": Touch(new Vector2(F(c[1]), F(c[2])), new Vector2(F(c[3]), F(c[4])), c.Length > 9 ? F(c[9]) : 0.3f, new Vector2(F(c[5]), F(c[6])), new Vector2(F(c[7]), F(c[8]))); break;
 		case "tilt": Input.acceleration = new Vector3(F(c[1]), c.Length > 2 ? F(c[2]) : 0, c.Length > 3 ? F(c[3]) : -1); break;
 		case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), c[1])); Engine.Step(kFrame); break;
 		case "text": Input.TypeText(string.Join(" ", c.Skip(1))); Engine.Step(kFrame); break;
@@ -53,21 +54,27 @@ public static class Program
 		}
 	}
 
-	/// <summary>A touch from one point to another over the given seconds: it begins in one frame,
-	/// moves (or stays) in the frames between, and ends in the last one.</summary>
-	static void Touch(Vector2 from, Vector2 to, float seconds)
+	/// <summary>A touch from one point to another over the given seconds (with a second finger
+	/// doing the same between its own points, where given): it begins in one frame, moves (or
+	/// stays) in the frames between, and ends in the last one.</summary>
+	static void Touch(Vector2 from, Vector2 to, float seconds, Vector2? from2 = null, Vector2? to2 = null)
 	{
 		int frames = Mathf.Max(1, Mathf.RoundToInt(seconds / kFrame));
-		Vector2 last = from;
 		for (int i = 0; i <= frames + 1; i++)
 		{
-			Vector2 at = i == 0 ? from : Vector2.Lerp(from, to, (float)i / frames);
-			TouchPhase phase = i == 0 ? TouchPhase.Began : i == frames + 1 ? TouchPhase.Ended : at == last ? TouchPhase.Stationary : TouchPhase.Moved;
-			Input.SetTouches(new Touch { fingerId = 0, position = at, deltaPosition = at - last, phase = phase, tapCount = 1 });
+			Input.SetTouches(new[] { Finger(0, from, to, i, frames) }.Concat(from2.HasValue ? new[] { Finger(1, from2.Value, to2.Value, i, frames) } : new Touch[0]).ToArray());
 			Engine.Step(kFrame);
-			last = at;
 		}
 		Input.SetTouches();
+	}
+
+	/// <summary>Where a finger is in frame i of a touch of the given frames, and its phase.</summary>
+	static Touch Finger(int id, Vector2 from, Vector2 to, int i, int frames)
+	{
+		Vector2 at = i == 0 ? from : Vector2.Lerp(from, to, (float)Mathf.Min(i, frames) / frames);
+		Vector2 last = i <= 1 ? from : Vector2.Lerp(from, to, (float)(i - 1) / frames);
+		TouchPhase phase = i == 0 ? TouchPhase.Began : i == frames + 1 ? TouchPhase.Ended : at == last ? TouchPhase.Stationary : TouchPhase.Moved;
+		return new Touch { fingerId = id, position = at, deltaPosition = at - last, phase = phase, tapCount = 1 };
 	}
 
 	static GameObject Find(string name)

@@ -370,6 +370,25 @@ public static class Scenes
 		tutorialStates.AddState("Tutorial1", 1, null);
 		tutorialStates.AddState("Tutorial2", 1, null);
 
+		// Prita Van: a board seen from above (screen x = 960 + 100 x, y = 540 + 100 z in landscape);
+		// each path runs 6 units from its start to its finish, red at x -4 and blue at x 4 (screen
+		// x 560 and 1360, from y 240 up to 840), or turned half round; two tiers of one path each.
+		PritaVanView van = main.pritaVanView;
+		van.mainCamera.transform.position = new Vector3(0, 10, 0);
+		van.mainCamera.transform.rotation = Quaternion.Euler(90, 0, 0);
+		foreach (MS_Boiler boiler in new[] { van.redBoiler, van.blueBoiler })
+		{
+			boiler.mainCamera = van.mainCamera;
+			Carry<MS_BoilerStart>(boiler.pathStartPrefab).gameObject.AddComponent<SphereCollider>();
+			Carry<MS_BoilerEnd>(boiler.pathEndPrefab).gameObject.AddComponent<SphereCollider>();
+			Carry<MS_BoilerDrag>(boiler.dragPrefab);
+		}
+		van.tiers = new[] { 10, 20 }.Select(score => new PritaVanView.TierData { paths = new[] { BoilerPaths("pathPrefab") }, tierBaseScore = score, tierBaseCoins = score / 10 }).ToArray();
+		van.tutorialPath1 = BoilerPaths("tutorialPath1");
+		van.tutorialPath2 = BoilerPaths("tutorialPath2");
+		foreach (FieldInfo items in typeof(PritaVanEndGameView).GetFields().Where(f => f.FieldType == typeof(PritaVanEndGameView.Item[])))
+			items.SetValue(van.gameEndGameView, new[] { new PritaVanEndGameView.Item { model = (GameObject)Blank(typeof(GameObject), "itemPrefab"), sound = new AudioClip { name = items.Name } } });
+
 		// Crazy Wheel: one kind of car, with its three triggers, on highway segments; the camera's
 		// intro ends in its in-game idle; the cars know the wheelchair by its name.
 		CrazyWheelView wheel = main.crazyWheelView;
@@ -568,6 +587,23 @@ public static class Scenes
 		point.position = new Vector3(camera.transform.position.x + x, 0, camera.transform.position.z + z);
 		point.SetParent(camera.transform.parent, true);
 		return point;
+	}
+
+	/// <summary>A Prita Van path prefab: for each player a start, a finish, the eye that moves along,
+	/// and the path between, whose length runs along its local y (its texture's v).</summary>
+	static GameObject BoilerPaths(string name)
+	{
+		GameObject paths = (GameObject)Blank(typeof(GameObject), name);
+		foreach (KeyValuePair<string, float> side in new Dictionary<string, float> { { "Red", -4 }, { "Blue", 4 } })
+		{
+			paths.transform.Find(side.Key + "Start").localPosition = paths.transform.Find(side.Key + "Eye").localPosition = new Vector3(side.Value, 0, -3);
+			paths.transform.Find(side.Key + "Finish").localPosition = new Vector3(side.Value, 0, 3);
+			Transform path = paths.transform.Find(side.Key + "Path");
+			path.localPosition = new Vector3(side.Value, 0, 0);
+			path.localRotation = Quaternion.Euler(90, 0, 0);
+			path.localScale = new Vector3(1, 6, 1);
+		}
+		return paths;
 	}
 
 	/// <summary>Three Castle Crush towers across a top-down board, z units from under its camera,

@@ -318,4 +318,71 @@ public class TwoPlayerGamesTests
 		main.TwinStrike_Shop_Close();
 		Assert.Equal(GameBaseView.State.EndGame, view.GetState());
 	}
+
+	/// <summary>Both Prita Van players drag from their starts towards their finishes, together, as
+	/// far as the given share of the way (the red one lifts there when it is short of the end).</summary>
+	static void DragPaths(PritaVanView view, float redShare)
+	{
+		Transform paths = Field<GameObject>(view, "path").transform;
+		Vector3 Screen(string node) { return view.mainCamera.WorldToScreenPoint(paths.Find(node).position); }
+		Vector3 redFrom = Screen("RedStart"), redTo = Vector3.Lerp(redFrom, Screen("RedFinish"), redShare), blueFrom = Screen("BlueStart"), blueTo = Screen("BlueFinish");
+		for (int i = 0; i <= 11; i++)
+		{
+			TouchPhase phase = i == 0 ? TouchPhase.Began : i == 11 ? TouchPhase.Ended : TouchPhase.Moved;
+			Input.SetTouches(new Touch { fingerId = 0, position = Vector3.Lerp(redFrom, redTo, Mathf.Min(i, 10) / 10f), phase = phase },
+				new Touch { fingerId = 1, position = Vector3.Lerp(blueFrom, blueTo, Mathf.Min(i, 10) / 10f), phase = phase });
+			Engine.Step(1 / 30f);
+		}
+		Input.SetTouches();
+		Engine.Step(1 / 30f);
+	}
+
+	[Fact]
+	public void PritaVanPathsDraggedToTheirEndsScoreTimesTheMultiplierUntilTheTimeIsUp()
+	{
+		MainController main = Game.Start(() => PlayerPrefs.SetFloat("GameCenter_Highscore_grp.PritaVan_Highscore_1", 1));
+		PritaVanView view = main.pritaVanView;
+		Game.Open("pritaVanCollider", false);
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.InGame));
+		Assert.False(GameBaseView.IsTutorialEnabled("BoilMe"));
+
+		DragPaths(view, 1);
+		Assert.Equal(2, Field<int>(view, "starsEarned"));
+		Assert.Equal(1 * 2, main.GetCoinsCollected());
+		DragPaths(view, 1);
+		Assert.Equal(3, Field<int>(view, "starsEarned"));
+		Assert.Equal(2 + 3, main.GetCoinsCollected());
+		DragPaths(view, 0.5f);
+		Assert.Equal(1, Field<int>(view, "starsEarned"));
+		DragPaths(view, 1);
+		Assert.Equal(1, Field<int>(view, "starsEarned"));
+		Assert.Equal(10 * 2 + 10 * 3 + 10 * 1, Field<float>(view, "score"));
+		Assert.Equal(1, Field<int>(view, "currentTier"));
+
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.EndGame));
+		Assert.Equal(60, view.gameCenterWrapper.GetScore("grp.PritaVan_Highscore_1"));
+		Assert.Equal(0, view.GetMaxStarsEarned());
+		Assert.Equal(0, Engine.ExceptionCount);
+	}
+
+	[Fact]
+	public void PritaVanShopSellsAnotherSecondForGoldUpToNinety()
+	{
+		MainController main = Game.Start(() => GameBaseView.DisableTutorial("BoilMe"));
+		PritaVanView view = main.pritaVanView;
+		Game.Open("pritaVanCollider", false);
+		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.EndGame));
+		Game.TapEndButton(view, view.gameEndGameView.shopRoot.GetComponent<Renderer>());
+		Assert.Equal(GameBaseView.State.Shop, view.GetState());
+		main.SetCoinsCollected(99);
+		main.PritaVan_Shop_Buy();
+		Assert.Equal(20, view.GetInitialMatchTime());
+		main.SetCoinsCollected(350);
+		main.PritaVan_Shop_Buy();
+		main.PritaVan_Shop_Buy();
+		Assert.Equal(22, view.GetInitialMatchTime());
+		Assert.Equal(350 - 100 - 200, main.GetCoinsCollected());
+		main.PritaVan_Shop_Close();
+		Assert.Equal(GameBaseView.State.EndGame, view.GetState());
+	}
 }
