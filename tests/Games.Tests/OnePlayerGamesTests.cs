@@ -491,4 +491,27 @@ public class OnePlayerGamesTests
 		Game.Open("smartApplesCollider", true);
 		Assert.InRange(main.smartApplesView.availableEnergy, 10780, 10800);
 	}
+
+	[Fact]
+	public void SmartApplesTapBoostsTheUnitThereADragPansAndTheMenuShowsTheCoinsToCollect()
+	{
+		MainController main = Game.Start(() => PlayerPrefs.SetFloat("SA_AvailableEnergy", 14400));
+		SmartApplesView view = main.smartApplesView;
+		Game.Open("smartApplesCollider", true);
+		SA_Droid droid = ((GameObject)view.droids[0]).GetComponent<SA_Droid>();
+		Game.Tap(view.mainCamera, droid.transform.position);
+		Assert.True(droid.GetBoost() > 29);
+
+		Vector3 camera = view.mainCamera.transform.position;
+		Game.Drag(new Vector2(960, 540), new Vector2(1260, 540), 10);
+		Assert.NotEqual(camera, view.mainCamera.transform.position);
+
+		main.SmartApples_OnNotifyMe();
+		Assert.False(GameBaseView.IsTutorialEnabled("SA_Notifications"));
+		Game.Run(5);
+		main.SmartApples_OnQuit();
+		Game.Run(2);
+		Assert.True(main.mainMenuView.IsEnabled());
+		Assert.True(main.mainMenuView.smartApplesCollectiblesRoot.activeSelf);
+	}
 }
