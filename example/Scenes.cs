@@ -77,7 +77,8 @@ public static class Scenes
 		version.appName = "MiniGames";
 		version.version = 1;
 		version.bundleIdentifier = "com.example.minigames";
-		Add<SharedFunctions_Mono>("SharedFunctions_Mono");
+		// The shared UI callbacks play their click through the object's own audio source.
+		Add<SharedFunctions_Mono>("SharedFunctions_Mono").gameObject.AddComponent<AudioSource>();
 		Add<MasterAudioMixer>("MasterAudioMixer");
 		// The menu's buy pop-up is the purchase pop-up.
 		main.mainMenuView = new MainMenuView { popupBuyGO = Add<PurchasePopup>("PurchasePopup").gameObject };
