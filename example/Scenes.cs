@@ -114,7 +114,7 @@ public static class Scenes
 		bomb.gameObject.AddComponent<SphereCollider>();
 		bomb.splashTextures = new Texture2D[1];
 		Carry<PS_BombShockwave>(main.paintSplashView.bombShockwavePrefab);
-		spawner.ballSpawnPoint = Enumerable.Range(0, 9).Select(i => Blanks<Transform>("ballSpawnPoint", 1)[0]).ToArray();
+		spawner.ballSpawnPoint = Blanks<Transform>("ballSpawnPoint", 9);
 		for (int i = 0; i < 9; i++) spawner.ballSpawnPoint[i].position = main.paintSplashView.mainCamera.transform.position + new Vector3(3 * (i % 3) - 3, 4 * (i / 3) - 4, 10);
 		main.paintSplashView.fingerManager.mainCamera = main.paintSplashView.mainCamera;
 		main.paintSplashView.shopGUIBuySelectButton = Blanks<UnityEngine.UI.Button>("shopGUIBuySelectButton", paintColors.Length);

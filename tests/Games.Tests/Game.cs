@@ -52,6 +52,12 @@ public static class Game
 		GameCenter.GameCenterPlatform.Reset();
 	}
 
+	/// <summary>A private field of the game's, as a test reads it.</summary>
+	public static T Field<T>(object owner, string name)
+	{
+		return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+	}
+
 	public static void Run(float seconds)
 	{
 		for (float t = 0; t < seconds; t += 1 / 30f) Engine.Step(1 / 30f);

@@ -1,16 +1,10 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The one-player games, each played from the menu through its own code.</summary>
 public class OnePlayerGamesTests
 {
-	static T Field<T>(object owner, string name)
-	{
-		return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-	}
-
 	static PS_Blob LiveBlob() { return Object.FindObjectsOfType<PS_Blob>().FirstOrDefault(b => b.IsAlive() && b.tag == "Blob"); }
 	static PS_Bomb LiveBomb() { return Object.FindObjectsOfType<PS_Bomb>().FirstOrDefault(b => b.IsAlive()); }
 
@@ -75,7 +69,7 @@ public class OnePlayerGamesTests
 	/// <summary>Answers the current tile of a Fast Math run, rightly or wrongly, as its buttons do.</summary>
 	static void Answer(MainController main, bool right)
 	{
-		if ((Field<int>(main.fastMathView, "rightAnswer") == 0) == right) main.FastMathOnAnswerLeft(); else main.FastMathOnAnswerRight();
+		if ((Game.Field<int>(main.fastMathView, "rightAnswer") == 0) == right) main.FastMathOnAnswerLeft(); else main.FastMathOnAnswerRight();
 	}
 
 	[Fact]
@@ -88,13 +82,13 @@ public class OnePlayerGamesTests
 		int answered = 0;
 		for (int frame = 0; frame < 30 * 40 && view.GetState() == GameBaseView.State.InGame; frame++)
 		{
-			if (!Field<bool>(view, "answerGiven")) { Answer(main, true); answered++; }
+			if (!Game.Field<bool>(view, "answerGiven")) { Answer(main, true); answered++; }
 			Engine.Step(1 / 30f);
 		}
 		Assert.Equal(GameBaseView.State.EndGame, view.GetState());
 		Assert.Equal(2, view.GetLevel());
 		Assert.Equal(answered * (answered + 1) / 2 + 100, main.GetCoinsCollected());
-		Assert.Equal(8 + answered, Field<float>(view, "runnerSpeed"));
+		Assert.Equal(8 + answered, Game.Field<float>(view, "runnerSpeed"));
 		main.SaveData();
 		Assert.Equal(2, PlayerPrefs.GetInt("FM_Level"));
 		Assert.Equal(1, main.gamesInformation.gamesInformation.First(g => g.gameName == "FastMath").GetTimesPlayedAlltime());
@@ -109,11 +103,11 @@ public class OnePlayerGamesTests
 		Game.Open("fastMathCollider", true);
 		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.InGame));
 		Answer(main, false);
-		Assert.Equal(9, Field<float>(view, "runnerSpeed"));
-		Assert.True(Game.RunUntil(() => Field<float>(view, "runnerSpeed") < 9));
-		Assert.Equal(7, Field<float>(view, "runnerSpeed"));
-		Assert.True(Game.RunUntil(() => Field<float>(view, "runnerSpeed") < 7));
-		Assert.Equal(6, Field<float>(view, "runnerSpeed"));
+		Assert.Equal(9, Game.Field<float>(view, "runnerSpeed"));
+		Assert.True(Game.RunUntil(() => Game.Field<float>(view, "runnerSpeed") < 9));
+		Assert.Equal(7, Game.Field<float>(view, "runnerSpeed"));
+		Assert.True(Game.RunUntil(() => Game.Field<float>(view, "runnerSpeed") < 7));
+		Assert.Equal(6, Game.Field<float>(view, "runnerSpeed"));
 		Assert.Equal(0, main.GetCoinsCollected());
 	}
 
@@ -148,13 +142,13 @@ public class OnePlayerGamesTests
 		Game.Open("crazyWheelCollider", true);
 		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.InGame));
 		Game.Drag(new Vector2(960, 540), new Vector2(1260, 540));
-		Assert.Equal(-1, Field<int>(view, "wheelchairPosition"));
+		Assert.Equal(-1, Game.Field<int>(view, "wheelchairPosition"));
 		Game.Drag(new Vector2(960, 540), new Vector2(1100, 540));
-		Assert.Equal(-1, Field<int>(view, "wheelchairPosition"));
+		Assert.Equal(-1, Game.Field<int>(view, "wheelchairPosition"));
 		Game.Drag(new Vector2(960, 540), new Vector2(660, 540));
 		Game.Drag(new Vector2(960, 540), new Vector2(660, 540));
 		Game.Drag(new Vector2(960, 540), new Vector2(660, 540));
-		Assert.Equal(1, Field<int>(view, "wheelchairPosition"));
+		Assert.Equal(1, Game.Field<int>(view, "wheelchairPosition"));
 
 		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.EndGame));
 		Assert.Equal(2, view.GetLevel());

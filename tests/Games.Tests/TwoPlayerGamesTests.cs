@@ -1,16 +1,10 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The two-player games, each played from the menu through its own code.</summary>
 public class TwoPlayerGamesTests
 {
-	static T Field<T>(object owner, string name)
-	{
-		return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-	}
-
 	static GameObject Ball() { return GameObject.FindGameObjectsWithTag("SoccerBall").FirstOrDefault(b => b.transform.parent != null && b.name == "Ball"); }
 
 	[Fact]
@@ -44,14 +38,14 @@ public class TwoPlayerGamesTests
 		}
 		Assert.Equal(GameBaseView.State.Winner, view.GetState());
 		Assert.Equal(10, main.GetCoinsCollected());
-		Assert.Equal(1, Field<int>(view, "redScore"));
-		Assert.Equal(9, Field<int>(view, "blueScore"));
+		Assert.Equal(1, Game.Field<int>(view, "redScore"));
+		Assert.Equal(9, Game.Field<int>(view, "blueScore"));
 		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.EndGame));
 		Assert.Equal(1, main.gamesInformation.gamesInformation.First(g => g.gameName == "FingerSoccer").GetTimesPlayedAlltime());
 
 		Game.TapEndButton(view, view.gameEndGameView.replayButton);
 		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.InGame));
-		Assert.Equal(0, Field<int>(view, "blueScore"));
+		Assert.Equal(0, Game.Field<int>(view, "blueScore"));
 		Assert.Equal(0, Engine.ExceptionCount);
 	}
 
@@ -92,8 +86,8 @@ public class TwoPlayerGamesTests
 		Hit(view.redTower[2], "Balloon");
 		Assert.Equal(GameBaseView.State.Winner, view.GetState());
 		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.EndGame));
-		Assert.Equal(1, Field<int>(view, "totalBlueScore"));
-		Assert.Equal(0, Field<int>(view, "totalRedScore"));
+		Assert.Equal(1, Game.Field<int>(view, "totalBlueScore"));
+		Assert.Equal(0, Game.Field<int>(view, "totalRedScore"));
 		Assert.Equal(0, Engine.ExceptionCount);
 	}
 
@@ -148,7 +142,7 @@ public class TwoPlayerGamesTests
 		Assert.Equal(GameBaseView.State.Winner, view.GetState());
 		Assert.Equal(100, main.GetCoinsCollected());
 		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.EndGame));
-		Assert.Equal(1, Field<int>(view, "totalRedScore"));
+		Assert.Equal(1, Game.Field<int>(view, "totalRedScore"));
 		Assert.Equal(0, Engine.ExceptionCount);
 	}
 
@@ -165,17 +159,17 @@ public class TwoPlayerGamesTests
 		{
 			Transform target = nodes.Cast<Transform>().FirstOrDefault(n => n.GetComponent<SphereCollider>().enabled);
 			if (target == null) { Game.Run(0.5f); continue; }
-			bool green = Field<bool>(view, "isGreenPlayerTurn");
-			SB_Node from = Field<SB_Node>(view, green ? "currentGreenNode" : "currentYellowNode");
+			bool green = Game.Field<bool>(view, "isGreenPlayerTurn");
+			SB_Node from = Game.Field<SB_Node>(view, green ? "currentGreenNode" : "currentYellowNode");
 			Game.Tap(view.mainCamera, target.position);
 			Game.Run(1);
-			Assert.Equal(target.name, Field<SB_Node>(view, green ? "currentGreenNode" : "currentYellowNode").GetName());
+			Assert.Equal(target.name, Game.Field<SB_Node>(view, green ? "currentGreenNode" : "currentYellowNode").GetName());
 			Assert.False(from.IsActive());
 			taken++;
 		}
 		Assert.True(taken >= 2);
 		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.EndGame));
-		int gold = Field<int>(view, "greenGold") + Field<int>(view, "yellowGold");
+		int gold = Game.Field<int>(view, "greenGold") + Game.Field<int>(view, "yellowGold");
 		Assert.True(gold >= taken);
 		Assert.Equal(gold, main.GetCoinsCollected());
 		Assert.False(GameBaseView.IsTutorialEnabled("SpiderBounty"));
@@ -323,7 +317,7 @@ public class TwoPlayerGamesTests
 	/// far as the given share of the way (the red one lifts there when it is short of the end).</summary>
 	static void DragPaths(PritaVanView view, float redShare)
 	{
-		Transform paths = Field<GameObject>(view, "path").transform;
+		Transform paths = Game.Field<GameObject>(view, "path").transform;
 		Vector3 Screen(string node) { return view.mainCamera.WorldToScreenPoint(paths.Find(node).position); }
 		Vector3 redFrom = Screen("RedStart"), redTo = Vector3.Lerp(redFrom, Screen("RedFinish"), redShare), blueFrom = Screen("BlueStart"), blueTo = Screen("BlueFinish");
 		for (int i = 0; i <= 11; i++)
@@ -347,17 +341,17 @@ public class TwoPlayerGamesTests
 		Assert.False(GameBaseView.IsTutorialEnabled("BoilMe"));
 
 		DragPaths(view, 1);
-		Assert.Equal(2, Field<int>(view, "starsEarned"));
+		Assert.Equal(2, Game.Field<int>(view, "starsEarned"));
 		Assert.Equal(1 * 2, main.GetCoinsCollected());
 		DragPaths(view, 1);
-		Assert.Equal(3, Field<int>(view, "starsEarned"));
+		Assert.Equal(3, Game.Field<int>(view, "starsEarned"));
 		Assert.Equal(2 + 3, main.GetCoinsCollected());
 		DragPaths(view, 0.5f);
-		Assert.Equal(1, Field<int>(view, "starsEarned"));
+		Assert.Equal(1, Game.Field<int>(view, "starsEarned"));
 		DragPaths(view, 1);
-		Assert.Equal(1, Field<int>(view, "starsEarned"));
-		Assert.Equal(10 * 2 + 10 * 3 + 10 * 1, Field<float>(view, "score"));
-		Assert.Equal(1, Field<int>(view, "currentTier"));
+		Assert.Equal(1, Game.Field<int>(view, "starsEarned"));
+		Assert.Equal(10 * 2 + 10 * 3 + 10 * 1, Game.Field<float>(view, "score"));
+		Assert.Equal(1, Game.Field<int>(view, "currentTier"));
 
 		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.EndGame));
 		Assert.Equal(60, view.gameCenterWrapper.GetScore("grp.PritaVan_Highscore_1"));
