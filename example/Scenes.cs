@@ -320,8 +320,7 @@ public static class Scenes
 		// left), firing bullets ahead (+z, screen up); wasps come in on seven paths 11 units ahead,
 		// fly in, then shoot every two seconds, and go when they fall.
 		TwinStrikeView strike = main.twinStrikeView;
-		strike.mainCamera.transform.position = new Vector3(0, 10, 0);
-		strike.mainCamera.transform.rotation = Quaternion.Euler(90, 0, 0);
+		LookDown(strike.mainCamera);
 		strike.twinSpaceshipTop.isTop = true;
 		strike.backgroundTextures = new[] { new Texture2D(1, 1) };
 		foreach (TS_TwinSpaceship ship in new[] { strike.twinSpaceshipTop, strike.twinSpaceshipBottom })
@@ -375,8 +374,7 @@ public static class Scenes
 		// each path runs 6 units from its start to its finish, red at x -4 and blue at x 4 (screen
 		// x 560 and 1360, from y 240 up to 840), or turned half round; two tiers of one path each.
 		PritaVanView van = main.pritaVanView;
-		van.mainCamera.transform.position = new Vector3(0, 10, 0);
-		van.mainCamera.transform.rotation = Quaternion.Euler(90, 0, 0);
+		LookDown(van.mainCamera);
 		foreach (MS_Boiler boiler in new[] { van.redBoiler, van.blueBoiler })
 		{
 			boiler.mainCamera = van.mainCamera;
@@ -568,12 +566,18 @@ public static class Scenes
 	}
 
 	/// <summary>A camera that looks down on a board 10 units below it: a screen point shows the
-	/// board at x = 540 + 100 (x - camera x), y = 960 + 100 (z - camera z); the fingers' rays come
-	/// from it, and the board's floor takes them where nothing else is.</summary>
-	static void TopDown(Camera camera, FingerManager fingers)
+	/// board at x = 540 + 100 (x - camera x), y = 960 + 100 (z - camera z) in portrait.</summary>
+	static void LookDown(Camera camera)
 	{
 		camera.transform.position = new Vector3(0, 10, 0);
 		camera.transform.rotation = Quaternion.Euler(90, 0, 0);
+	}
+
+	/// <summary>A camera that looks down on a board (LookDown), the fingers' rays coming from it, and
+	/// the board's floor taking them where nothing else is.</summary>
+	static void TopDown(Camera camera, FingerManager fingers)
+	{
+		LookDown(camera);
 		fingers.mainCamera = camera;
 		BoxCollider floor = new GameObject("floor").AddComponent<BoxCollider>();
 		floor.size = new Vector3(40, 0.1f, 40);
