@@ -806,7 +806,7 @@ public class SmartApplesView : GameBaseView
             tutorialNotifications.SetActive(true);
         }
 
-        if (!MainController.IsPremium())
+        if (mainController.IsAdsEnabled())
         {
             if (droids.Count <= 0
                 && (availableEnergy >= (GetMaxEnergyCapacity() * 0.5f))

@@ -145,18 +145,31 @@ public class OnlineAndSettingsTests
 	}
 
 	[Fact]
-	public void TheEndScreenShowsAnAdOnlyWhileAdsAreEnabled()
+	public void TheEndScreenAndSmartApplesShowAnAdOnlyWhileAdsAreEnabled()
 	{
-		foreach (bool premium in new[] { false, true })
+		foreach (bool noAds in new[] { false, true })
 		{
-			MainController main = Game.Start(() => PlayerPrefs.SetInt("StoreKitWrapper_Purchased_FingerFights_Premium", premium ? 1 : 0));
+			MainController main = Game.Start(() => PlayerPrefs.SetInt("StoreKitWrapper_Purchased_FingerFight_NoAds", noAds ? 1 : 0));
 			Game.Run(2);
 			Game.TapMenu("gameModeCollider");
 			Game.Run(2);
 			Game.TapMenu("fastMathCollider");
 			Game.Run(45);
 			Assert.Equal(GameBaseView.State.EndGame, main.fastMathView.GetState());
-			Assert.Equal(!premium, Game.Log.ToString().Contains("[Ads] interstitial interstitial-unit Show"));
+			Assert.Equal(!noAds, Game.Log.ToString().Contains("[Ads] interstitial interstitial-unit Show"));
+
+			// Smart Apples with no droid left, its tutorials done, recharged to full.
+			main = Game.Start(() =>
+			{
+				PlayerPrefs.SetInt("StoreKitWrapper_Purchased_FingerFight_NoAds", noAds ? 1 : 0);
+				PlayerPrefs.SetInt("SA_IsFirstLounch", 0);
+				foreach (string tutorial in new[] { "SA_Notifications", "SA_Recharge", "SA_Build" }) GameBaseView.DisableTutorial(tutorial);
+			});
+			Game.Open("smartApplesCollider", true);
+			main.SmartApples_OnRechargeStart();
+			Game.Run(5.5f);
+			main.SmartApples_OnRechargeEnd();
+			Assert.Equal(!noAds, Game.Log.ToString().Contains("[Ads] interstitial interstitial-unit Show"));
 		}
 	}
 }
