@@ -36,8 +36,10 @@ public static class Scenes
 		Engine.RegisterScene("Start", () => new GameObject("LoadMainScene").AddComponent<LoadMainScene>());
 		Engine.RegisterScene("Main", BuildMain);
 		Engine.RegisterScene("SmartMaze", BuildSmartMaze);
-		// The project's layer settings: the layer that Toy Race's cars steer on by number.
+		// The project's layer settings: the layer that Toy Race's cars steer on by number, and Edge
+		// Runner's fall, apart from its ground (13).
 		LayerMask.SetLayerName(12, "ToyRaceRoad");
+		LayerMask.SetLayerName(14, "EdgeRunnerFall");
 		// MainController wakes after the scene's other objects, whose Awake its views rely on.
 		Engine.ExecutionOrder[typeof(MainController)] = 100;
 	}
@@ -125,7 +127,8 @@ public static class Scenes
 
 		// Edge Runner: the player's animator plays the intro, runs, and falls when told; tiles of
 		// 20 units, each with its next tiles' nodes 20 units ahead, ground on layer 13 and a fall
-		// trigger ("Fall", on the layer the player knows) below; three environments.
+		// trigger ("Fall", on the layer the player knows) below; the starting tile shows the tutorial
+		// screen; three environments.
 		EdgeRunnerView runner = main.edgeRunnerView;
 		runner.player.playerAnimator = runner.playerAnimator;
 		runner.player.mainCamera = runner.mainCamera.gameObject;
@@ -148,7 +151,7 @@ public static class Scenes
 		runner.tilePrefabs = Enumerable.Range(0, 4).Select(i => (GameObject)Blank(typeof(GameObject), "tilePrefab")).ToArray();
 		foreach (GameObject tile in runner.tilePrefabs.Concat(new[] { runner.startingTilePrefab }))
 		{
-			ER_Tile erTile = Carry<ER_Tile>(tile);
+			ER_Tile erTile = tile == runner.startingTilePrefab ? Carry<ER_TutorialTile>(tile) : Carry<ER_Tile>(tile);
 			erTile.modelPrefab = tileModel;
 			erTile.tileColor = new Texture[] { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) };
 			erTile.groundMaterial = Enumerable.Range(0, 3).Select(i => new Material(Shader.Find("Standard"))).ToArray();
@@ -169,7 +172,8 @@ public static class Scenes
 		// world comes in chunks of 300 units with a city tile every 100, laid out by the tile files
 		// in src/Data/ToyBomberTiles (a building group and a place a node), with trees beside it.
 		// Houses, trees, cannons (each fires one bullet that downs the plane) and the shop's
-		// Mushroom (once bought) are buildings that a blast destroys.
+		// Mushroom (once bought) are buildings that a blast destroys. The plane's bombs are on the
+		// "Bombs" layer, whose touch does the plane no harm.
 		ToyBomberView bomber = main.toyBomberView;
 		bomber.player.transform.position = new Vector3(0, 48.5f, 0);
 		Transform cameraNode = bomber.gameCameraRoot.transform.Find("CameraNode");
@@ -178,7 +182,7 @@ public static class Scenes
 		bomber.gameCameraLookAt.SetParent(bomber.gameCameraRoot.transform, false);
 		bomber.gameCameraLookAt.localPosition = new Vector3(0, 0, 60);
 		bomber.gameCameraFov.localPosition = new Vector3(60, 0, 0);
-		Carry<TB_Bomb>(bomber.player.bombPrefab);
+		Carry<TB_Bomb>(bomber.player.bombPrefab).gameObject.layer = LayerMask.NameToLayer("Bombs");
 		WorldGenerator world = bomber.worldGenerator;
 		world.mainCamera = bomber.mainCamera;
 		world.viewDistance = 600;
@@ -231,8 +235,8 @@ public static class Scenes
 		// Castle Crush: a board seen from above, the red castle's three towers along the top (x -3,
 		// 0, 3; z 7) and the blue one's along the bottom (z -7), each tower beside the next; balloons,
 		// large balloons and shovels ("Resource") appear each second at three points across the middle, each a
-		// tagged item that a finger grabs (a large balloon goes off 5 seconds after it appears); a
-		// wave brings one piece of junk.
+		// tagged item that a finger grabs (a large balloon goes off 5 seconds after it appears, its
+		// blast a "LargeBalloonExplosion" that towers meet); a wave brings one piece of junk.
 		CastleCrushView castle = main.castleCrushView;
 		TopDown(castle.mainCamera, castle.fingerManager);
 		castle.redTower = Towers("redTower", castle.castleRed, castle.mainCamera, 7);
@@ -242,6 +246,9 @@ public static class Scenes
 		GameObject largeBalloonMesh = castle.ballSpawner.ballInfo[1].prefab.GetComponent<CC_LargeBalloon>().meshPrefab;
 		for (int i = 0; i < 12; i++) largeBalloonMesh.transform.Find("Gradient" + i).gameObject.AddComponent<Renderer>();
 		largeBalloonMesh.GetComponent<Animation>().clip = new AnimationClip { name = "timer", length = 5 };
+		GameObject blast = castle.ballSpawner.ballInfo[1].prefab.GetComponent<CC_LargeBalloon>().explosionPrefab;
+		blast.name = blast.tag = "LargeBalloonExplosion";
+		blast.AddComponent<SphereCollider>();
 		castle.ballSpawner.maxBalls = 3;
 		castle.ballSpawner.initialBallAppearTime = castle.ballSpawner.finalBallAppearTime = 1;
 		castle.ballSpawner.ballSpawnPoint = new[] { -2, 0, 2 }.Select(x => Point(castle.mainCamera, x, 0)).ToArray();
@@ -292,6 +299,8 @@ public static class Scenes
 			web.Find("SpiderWebRoot/" + link + "/Glow" + link).gameObject.AddComponent<Renderer>();
 		web.Find("StartGreen/Start8");
 		web.Find("StartYellow/Start2");
+		// The web's rays pass over the quit button by its name.
+		spider.appQuitButton.name = "AppClose";
 
 		// Math Reactor: each player's two answers across their half of the screen, left and right
 		// as the screen has them: the bottom player's at (290, 360) and (790, 360), the top
@@ -318,7 +327,8 @@ public static class Scenes
 		// Twin Strike: the ships fly along the middle of a field seen from above (screen x along x:
 		// a touch on the left half moves the bottom ship right, one on the right half the top ship
 		// left), firing bullets ahead (+z, screen up); wasps come in on seven paths 11 units ahead,
-		// fly in, then shoot every two seconds, and go when they fall.
+		// fly in, then shoot every two seconds, drop gold or now and then health when hit, and go
+		// when they fall.
 		TwinStrikeView strike = main.twinStrikeView;
 		LookDown(strike.mainCamera);
 		strike.twinSpaceshipTop.isTop = true;
@@ -353,6 +363,8 @@ public static class Scenes
 		waspEnemy.bulletPrefab.AddComponent<SphereCollider>();
 		waspEnemy.coinPickupPrefab.tag = "GoldPickup";
 		Carry<TS_GoldPickup>(waspEnemy.coinPickupPrefab).gameObject.AddComponent<SphereCollider>();
+		waspEnemy.healthPickupPrefab.tag = "TS_HealthPickup";
+		Carry<TS_HealthPickup>(waspEnemy.healthPickupPrefab).gameObject.AddComponent<SphereCollider>();
 		RuntimeAnimatorController waspStates = waspEnemy.modelAnimator = new RuntimeAnimatorController();
 		waspStates.AddState("FlyIn", 1, "Idle");
 		waspStates.AddState("Idle", 2, "Shoot");

@@ -8,10 +8,14 @@ using UnityEngine;
 
 public static class EtceteraAndroid
 {
+	/// <summary>The buttons of the alert that is shown, or null.</summary>
+	internal static string[] shownButtons;
+
 	/// <summary>Shows a native alert; here it is written to the log, and a button is pressed with
 	/// EtceteraAndroidManager.OnAlertButtonClicked.</summary>
 	public static void showAlert(string title, string message, string positiveButton, string negativeButton)
 	{
+		shownButtons = new[] { positiveButton, negativeButton };
 		Engine.Out.WriteLine("[Alert] " + title + ": " + message + " [" + positiveButton + "] [" + negativeButton + "]");
 	}
 }
@@ -19,9 +23,16 @@ public static class EtceteraAndroid
 public static class EtceteraAndroidManager
 {
 	public static event Action<string> alertButtonClickedEvent;
-	/// <summary>The user presses an alert's button: its text reaches the listeners.</summary>
+	/// <summary>The user presses a button of the shown alert, which closes: its text reaches the
+	/// listeners. With no such button shown, nothing happens.</summary>
 	public static void OnAlertButtonClicked(string button)
 	{
+		if (EtceteraAndroid.shownButtons == null || !EtceteraAndroid.shownButtons.Contains(button))
+		{
+			Engine.Out.WriteLine("[Alert] no alert with [" + button + "] is shown");
+			return;
+		}
+		EtceteraAndroid.shownButtons = null;
 		if (alertButtonClickedEvent != null) alertButtonClickedEvent(button);
 	}
 }

@@ -199,10 +199,12 @@ namespace UnityEngine
 
 		/// <summary>Delivers a physics message between an object and another's collider as the engine
 		/// would, to both sides (each collider's object, and the object of the rigidbody it belongs
-		/// to): OnCollision* with a Collision, OnTrigger* with the other collider.</summary>
+		/// to): OnCollision* with a Collision, OnTrigger* with the other collider. A collider that is
+		/// switched off, or whose object is inactive, touches nothing.</summary>
 		public static void SendPhysicsMessage(GameObject target, string message, Collider other)
 		{
 			Collider own = target.components.OfType<Collider>().FirstOrDefault() ?? target.GetComponent<Collider>();
+			if (new[] { own, other }.Any(c => c != null && (!c.enabled || !c.gameObject.activeInHierarchy))) return;
 			foreach (KeyValuePair<GameObject, Collider> side in new[] { new KeyValuePair<GameObject, Collider>(target, other), new KeyValuePair<GameObject, Collider>(other.gameObject, own) })
 			{
 				object arg = message.StartsWith("OnCollision") ? (object)new Collision(side.Value) : side.Value;

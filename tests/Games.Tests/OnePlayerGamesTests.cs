@@ -173,12 +173,13 @@ public class OnePlayerGamesTests
 	}
 
 	[Fact]
-	public void EdgeRunnerJumpsOnATouchAndCompletesTheLevelAtItsDistance()
+	public void EdgeRunnerShowsItsTutorialJumpsOnATouchAndCompletesTheLevelAtItsDistance()
 	{
 		MainController main = Game.Start();
 		EdgeRunnerView view = main.edgeRunnerView;
 		Game.Open("edgeRunnerCollider", true);
 		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.InGame));
+		Assert.True(Game.Field<Renderer>(Object.FindObjectOfType<ER_TutorialTile>(), "tutorialScreen").material.color.a > 0.9f);
 		Input.SetTouches(new Touch { position = new Vector2(540, 960), phase = TouchPhase.Began });
 		Game.Run(0.2f);
 		Assert.False(view.player.isTouchingGround);

@@ -64,7 +64,7 @@ public class TwoPlayerGamesTests
 	}
 
 	[Fact]
-	public void CastleCrushBalloonsKnockTowersDownShovelsRepairThemAndAFallenCastleLoses()
+	public void CastleCrushBalloonsAndBlastsKnockTowersDownShovelsRepairThemAndAFallenCastleLoses()
 	{
 		MainController main = Game.Start();
 		CastleCrushView view = main.castleCrushView;
@@ -81,9 +81,11 @@ public class TwoPlayerGamesTests
 		Hit(view.redTower[0], "Resource");
 		Assert.Equal(1, view.redTower[0].GetHealth());
 		Assert.Equal(3, main.GetCoinsCollected());
+		Assert.True(Game.RunUntil(() => GameObject.FindGameObjectWithTag("LargeBalloonExplosion") != null));
+		Engine.SendPhysicsMessage(view.redTower[2].gameObject, "OnTriggerEnter", GameObject.FindGameObjectWithTag("LargeBalloonExplosion").GetComponent<Collider>());
+		Assert.Equal(0, view.redTower[2].GetHealth());
 
 		Hit(view.redTower[0], "Balloon");
-		Hit(view.redTower[2], "Balloon");
 		Assert.Equal(GameBaseView.State.Winner, view.GetState());
 		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.EndGame));
 		Assert.Equal(1, Game.Field<int>(view, "totalBlueScore"));
@@ -147,13 +149,14 @@ public class TwoPlayerGamesTests
 	}
 
 	[Fact]
-	public void SpiderBountySpidersTakeNodesInTurnBreakingThoseLeftUntilBothFall()
+	public void SpiderBountySpidersTakeNodesInTurnBreakingThoseLeftUntilBothFallAndTheQuitButtonIsNoNode()
 	{
 		MainController main = Game.Start();
 		SpiderBountyView view = main.spiderBountyView;
 		Game.Open("spiderBountyCollider", false);
 		Assert.Equal(GameBaseView.State.InGame, view.GetState());
 		Transform nodes = view.webRoot.transform.Find("CoinsRoot");
+		Game.Tap(new Vector2(140, 1760));
 		int taken = 0;
 		for (int move = 0; move < 30 && view.GetState() == GameBaseView.State.InGame; move++)
 		{
@@ -173,6 +176,9 @@ public class TwoPlayerGamesTests
 		Assert.True(gold >= taken);
 		Assert.Equal(gold, main.GetCoinsCollected());
 		Assert.False(GameBaseView.IsTutorialEnabled("SpiderBounty"));
+		Game.TapEndButton(view, view.gameEndGameView.replayButton);
+		Hold(new Vector2(140, 1760), 2);
+		Assert.True(Game.RunUntil(() => main.mainMenuView.IsEnabled()));
 		Assert.Equal(0, Engine.ExceptionCount);
 	}
 
@@ -271,6 +277,9 @@ public class TwoPlayerGamesTests
 		}
 		Assert.True(wasp.GetHealth() <= 0);
 		Game.Run(0.1f);
+		float score = Game.Field<float>(view, "score");
+		Engine.SendPhysicsMessage(wasp.gameObject, "OnTriggerEnter", ((GameObject)Object.Instantiate(view.basicBulletPrefab)).GetComponent<Collider>());
+		Assert.Equal(score, Game.Field<float>(view, "score"));
 		foreach (TS_GoldPickup gold in Object.FindObjectsOfType<TS_GoldPickup>())
 			Engine.SendPhysicsMessage(view.twinSpaceshipTop.gameObject, "OnTriggerEnter", gold.GetComponent<Collider>());
 		Assert.Equal(1 + 1 + 3, main.GetCoinsCollected());
@@ -292,6 +301,16 @@ public class TwoPlayerGamesTests
 		float health = view.twinSpaceshipTop.GetHealth();
 		Engine.SendPhysicsMessage(view.twinSpaceshipTop.gameObject, "OnTriggerEnter", ((GameObject)Object.Instantiate(enemyBullet)).GetComponent<Collider>());
 		Assert.Equal(health - 50, view.twinSpaceshipTop.GetHealth());
+		for (int shot = 0; shot < 20 && Object.FindObjectOfType<TS_HealthPickup>() == null; shot++)
+		{
+			Assert.True(Game.RunUntil(() => Object.FindObjectsOfType<TS_EnemyWasp>().Any(w => w.GetHealth() > 0)));
+			Game.Run(1.1f);
+			Engine.SendPhysicsMessage(Object.FindObjectsOfType<TS_EnemyWasp>().First(w => w.GetHealth() > 0).gameObject, "OnTriggerEnter", ((GameObject)Object.Instantiate(view.basicBulletPrefab)).GetComponent<Collider>());
+		}
+		float score = Game.Field<float>(view, "score");
+		Engine.SendPhysicsMessage(view.twinSpaceshipTop.gameObject, "OnTriggerEnter", Object.FindObjectOfType<TS_HealthPickup>().GetComponent<Collider>());
+		Assert.Equal(health, view.twinSpaceshipTop.GetHealth());
+		Assert.Equal(score + 10, Game.Field<float>(view, "score"));
 		for (int hit = 0; hit < 12; hit++)
 			foreach (TS_TwinSpaceship ship in new[] { view.twinSpaceshipTop, view.twinSpaceshipBottom })
 				Engine.SendPhysicsMessage(ship.gameObject, "OnTriggerEnter", ((GameObject)Object.Instantiate(enemyBullet)).GetComponent<Collider>());
