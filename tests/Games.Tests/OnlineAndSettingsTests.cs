@@ -149,7 +149,8 @@ public class OnlineAndSettingsTests
 	{
 		foreach (bool noAds in new[] { false, true })
 		{
-			MainController main = Game.Start(() => PlayerPrefs.SetInt("StoreKitWrapper_Purchased_FingerFight_NoAds", noAds ? 1 : 0));
+			Action buy = () => PlayerPrefs.SetInt("StoreKitWrapper_Purchased_FingerFight_NoAds", noAds ? 1 : 0);
+			MainController main = Game.Start(buy);
 			Game.Run(2);
 			Game.TapMenu("gameModeCollider");
 			Game.Run(2);
@@ -161,7 +162,7 @@ public class OnlineAndSettingsTests
 			// Smart Apples with no droid left, its tutorials done, recharged to full.
 			main = Game.Start(() =>
 			{
-				PlayerPrefs.SetInt("StoreKitWrapper_Purchased_FingerFight_NoAds", noAds ? 1 : 0);
+				buy();
 				PlayerPrefs.SetInt("SA_IsFirstLounch", 0);
 				foreach (string tutorial in new[] { "SA_Notifications", "SA_Recharge", "SA_Build" }) GameBaseView.DisableTutorial(tutorial);
 			});

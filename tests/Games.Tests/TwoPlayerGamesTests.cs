@@ -244,6 +244,12 @@ public class TwoPlayerGamesTests
 		Engine.Step(1 / 30f);
 	}
 
+	/// <summary>A fresh shot of a Twin Strike bullet prefab meets a ship or an enemy.</summary>
+	static void Shoot(Component target, GameObject bulletPrefab)
+	{
+		Engine.SendPhysicsMessage(target.gameObject, "OnTriggerEnter", ((GameObject)Object.Instantiate(bulletPrefab)).GetComponent<Collider>());
+	}
+
 	[Fact]
 	public void TwinStrikeShipsMoveByTheirHalvesFireAtEnemiesAndTheLevelEndsAtItsScore()
 	{
@@ -271,14 +277,11 @@ public class TwoPlayerGamesTests
 		Game.Run(1.5f);
 		TS_EnemyWasp wasp = Object.FindObjectOfType<TS_EnemyWasp>();
 		for (int shot = 0; shot < 3; shot++)
-		{
-			GameObject bullet = (GameObject)Object.Instantiate(view.basicBulletPrefab);
-			Engine.SendPhysicsMessage(wasp.gameObject, "OnTriggerEnter", bullet.GetComponent<Collider>());
-		}
+			Shoot(wasp, view.basicBulletPrefab);
 		Assert.True(wasp.GetHealth() <= 0);
 		Game.Run(0.1f);
 		float score = Game.Field<float>(view, "score");
-		Engine.SendPhysicsMessage(wasp.gameObject, "OnTriggerEnter", ((GameObject)Object.Instantiate(view.basicBulletPrefab)).GetComponent<Collider>());
+		Shoot(wasp, view.basicBulletPrefab);
 		Assert.Equal(score, Game.Field<float>(view, "score"));
 		foreach (TS_GoldPickup gold in Object.FindObjectsOfType<TS_GoldPickup>())
 			Engine.SendPhysicsMessage(view.twinSpaceshipTop.gameObject, "OnTriggerEnter", gold.GetComponent<Collider>());
@@ -299,13 +302,13 @@ public class TwoPlayerGamesTests
 		Game.Open("twinStrikeCollider", false);
 		GameObject enemyBullet = view.enemySpawnInfo[0].prefab.GetComponent<TS_EnemyWasp>().bulletPrefab;
 		float health = view.twinSpaceshipTop.GetHealth();
-		Engine.SendPhysicsMessage(view.twinSpaceshipTop.gameObject, "OnTriggerEnter", ((GameObject)Object.Instantiate(enemyBullet)).GetComponent<Collider>());
+		Shoot(view.twinSpaceshipTop, enemyBullet);
 		Assert.Equal(health - 50, view.twinSpaceshipTop.GetHealth());
 		for (int shot = 0; shot < 20 && Object.FindObjectOfType<TS_HealthPickup>() == null; shot++)
 		{
 			Assert.True(Game.RunUntil(() => Object.FindObjectsOfType<TS_EnemyWasp>().Any(w => w.GetHealth() > 0)));
 			Game.Run(1.1f);
-			Engine.SendPhysicsMessage(Object.FindObjectsOfType<TS_EnemyWasp>().First(w => w.GetHealth() > 0).gameObject, "OnTriggerEnter", ((GameObject)Object.Instantiate(view.basicBulletPrefab)).GetComponent<Collider>());
+			Shoot(Object.FindObjectsOfType<TS_EnemyWasp>().First(w => w.GetHealth() > 0), view.basicBulletPrefab);
 		}
 		float score = Game.Field<float>(view, "score");
 		Engine.SendPhysicsMessage(view.twinSpaceshipTop.gameObject, "OnTriggerEnter", Object.FindObjectOfType<TS_HealthPickup>().GetComponent<Collider>());
@@ -313,7 +316,7 @@ public class TwoPlayerGamesTests
 		Assert.Equal(score + 10, Game.Field<float>(view, "score"));
 		for (int hit = 0; hit < 12; hit++)
 			foreach (TS_TwinSpaceship ship in new[] { view.twinSpaceshipTop, view.twinSpaceshipBottom })
-				Engine.SendPhysicsMessage(ship.gameObject, "OnTriggerEnter", ((GameObject)Object.Instantiate(enemyBullet)).GetComponent<Collider>());
+				Shoot(ship, enemyBullet);
 		Game.Run(0.1f);
 		Assert.Equal(GameBaseView.State.EndGame, view.GetState());
 		Assert.Equal(1, view.GetLevel());
