@@ -325,10 +325,13 @@ public static class Scenes
 		reactor.rightAnswerTopSounds = reactor.rightAnswerBottomSounds = new[] { new AudioClip { name = "rightAnswerSound" } };
 
 		// Twin Strike: the ships fly along the middle of a field seen from above (screen x along x:
-		// a touch on the left half moves the bottom ship right, one on the right half the top ship
-		// left), firing bullets ahead (+z, screen up); wasps come in on seven paths 11 units ahead,
-		// fly in, then shoot every two seconds, drop gold or now and then health when hit, and go
-		// when they fall.
+		// a touch on the left half moves the bottom ship right, one on the right half the top one
+		// left), firing bullets ahead (+z, screen up); enemies come in on seven paths 11 units ahead,
+		// fly in, drop gold or now and then health when hit, and go when they fall. Wasps come from
+		// the start and shoot every two seconds; from a score of 10 mines come too, which blow up
+		// when killed or six seconds after they fly in; from 20 armadillos, which shoot at a ship
+		// every two seconds and after each hit take a tenth for 3 seconds; from 30 fireflies, whose
+		// shield (a part of their own) eats the bullets that meet it.
 		TwinStrikeView strike = main.twinStrikeView;
 		LookDown(strike.mainCamera);
 		strike.twinSpaceshipTop.isTop = true;
@@ -348,32 +351,53 @@ public static class Scenes
 			bullet.AddComponent<SphereCollider>();
 		}
 		strike.spaceshipShotAudioSource = strike.twinShotAudioSource = Blanks<AudioSource>("shotSound", 1);
-		GameObject wasp = (GameObject)Blank(typeof(GameObject), "waspPrefab");
-		wasp.tag = "TS_Enemy";
-		TS_EnemyWasp waspEnemy = Carry<TS_EnemyWasp>(wasp);
-		waspEnemy.availablePaths = Enumerable.Range(1, 6).Select(i => "Path" + i).ToArray();
-		waspEnemy.baseHealth = 150;
-		waspEnemy.destructionScore = 10;
-		waspEnemy.destructionCoins = 3;
-		waspEnemy.damageSoundSource = waspEnemy.shotAudioSource = Blanks<AudioSource>("waspSound", 1);
-		wasp.AddComponent<SphereCollider>();
+		TS_EnemyWasp waspEnemy = Enemy<TS_EnemyWasp>("wasp", 150, null);
+		waspEnemy.shotAudioSource = Blanks<AudioSource>("waspSound", 1);
 		Carry<TS_EnemyWasp_Bullet>(waspEnemy.bulletPrefab).velocity = new Vector3(0, 0, -5);
 		waspEnemy.bulletPrefab.GetComponent<TS_EnemyWasp_Bullet>().baseDamage = 50;
-		waspEnemy.bulletPrefab.tag = "EnemyBullet";
-		waspEnemy.bulletPrefab.AddComponent<SphereCollider>();
+		EnemyBullet(waspEnemy.bulletPrefab);
 		waspEnemy.coinPickupPrefab.tag = "GoldPickup";
 		Carry<TS_GoldPickup>(waspEnemy.coinPickupPrefab).gameObject.AddComponent<SphereCollider>();
 		waspEnemy.healthPickupPrefab.tag = "TS_HealthPickup";
 		Carry<TS_HealthPickup>(waspEnemy.healthPickupPrefab).gameObject.AddComponent<SphereCollider>();
-		RuntimeAnimatorController waspStates = waspEnemy.modelAnimator = new RuntimeAnimatorController();
-		waspStates.AddState("FlyIn", 1, "Idle");
-		waspStates.AddState("Idle", 2, "Shoot");
-		waspStates.AddState("Shoot", 0.1f, "Idle", new TS_EnemyWasp_Shoot());
-		waspStates.AddState("Die", 1, "Destroyed");
-		waspStates.AddState("Destroyed", 1, null, new TS_OnDestroyEnemy());
-		waspStates.AddTransition(null, "Die", a => !a.GetBool("IsAlive") && a.GetCurrentAnimatorStateInfo(0).IsName("Destroyed") == false);
-		waspStates.defaults["IsAlive"] = true;
-		strike.enemySpawnInfo = Enumerable.Range(0, 7).Select(i => new TS_EnemySpawnInfo { name = "Wasp", prefab = wasp, spawnEndScore = -1, spawnWeight = 1 }).ToArray();
+		waspEnemy.modelAnimator.AddState("Idle", 2, "Shoot");
+		waspEnemy.modelAnimator.AddState("Shoot", 0.1f, "Idle", new TS_EnemyWasp_Shoot());
+
+		TS_EnemyArmadillo armadillo = Enemy<TS_EnemyArmadillo>("armadillo", 300, waspEnemy);
+		armadillo.shotAudioSource = armadillo.damageShieldSoundSource = Blanks<AudioSource>("armadilloSound", 1);
+		Carry<TS_EnemyArmadillo_Bullet>(armadillo.bulletPrefab).baseDamage = 50;
+		EnemyBullet(armadillo.bulletPrefab);
+		RuntimeAnimatorController armadilloStates = armadillo.modelAnimator;
+		armadilloStates.AddState("Idle", 2, "Shoot");
+		armadilloStates.AddState("Shoot", 0.1f, "Idle", new TS_EnemyArmadillo_Shoot());
+		armadilloStates.AddState("Defensive", 1, null);
+		armadilloStates.AddState("Impact", 0.2f, "Defensive");
+		armadilloStates.transitions["OnImpact"] = "Impact";
+		armadilloStates.AddTransition("Idle", "Defensive", a => a.GetBool("IsDefensive"));
+		armadilloStates.AddTransition("Defensive", "Idle", a => !a.GetBool("IsDefensive"));
+
+		TS_EnemyFirefly firefly = Enemy<TS_EnemyFirefly>("firefly", 200, waspEnemy);
+		firefly.damageShieldSoundSource = Blanks<AudioSource>("fireflySound", 1);
+		GameObject shield = firefly.transform.Find("FireflyShield").gameObject;
+		Carry<TS_EnemyFireflyShield>(shield);
+		shield.AddComponent<SphereCollider>();
+		firefly.modelAnimator.AddState("Idle", 1, null);
+
+		TS_EnemyMine mine = Enemy<TS_EnemyMine>("mine", 100, waspEnemy);
+		mine.explosionPrefab.name = "MineExplosion";
+		mine.explosionPrefab.tag = "Explosion";
+		mine.explosionPrefab.AddComponent<SphereCollider>();
+		TS_EnemyMineExplosion mineBlast = Carry<TS_EnemyMineExplosion>(mine.explosionPrefab);
+		mineBlast.startSize = 2;
+		mineBlast.endSize = 16;
+		mineBlast.maxDamage = 200;
+		mineBlast.modelPrefab.GetComponent<Animation>().clip = new AnimationClip { name = "Explosion" };
+		mine.modelAnimator.AddState("Idle", 6, "Explode");
+		mine.modelAnimator.AddState("Explode", 0.1f, "Destroyed", new TS_EnemyMine_Destroy());
+
+		// The wasp keeps the last entry, which the tutorial and the fallback deploy.
+		strike.enemySpawnInfo = new[] { Spawn(mine, 10), Spawn(armadillo, 20), Spawn(firefly, 30) }
+			.Concat(Enumerable.Range(0, 4).Select(i => Spawn(waspEnemy, 0))).ToArray();
 		RuntimeAnimatorController pathStates = new RuntimeAnimatorController();
 		pathStates.AddState("Movement", 1, null);
 		strike.pathPrefab = Enumerable.Range(1, 7).Select(i => new TS_EnemyPath { name = "Path" + i, pathPrefab = (GameObject)Blank(typeof(GameObject), "pathPrefab"), animatorPrefab = pathStates }).ToArray();
@@ -559,6 +583,43 @@ public static class Scenes
 		for (Type t = value.GetType(); t != null && t.Namespace == null; t = t.BaseType)
 			foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				foreach (Transform part in Parts(field.GetValue(value), seen)) yield return part;
+	}
+
+	/// <summary>A Twin Strike enemy prefab, tagged its own name: it comes in on paths 1 to 6 and
+	/// falls when its health is gone (its model's states: FlyIn, then Idle as the caller gives it; Die
+	/// and Destroyed), paying score and coins, and drops the given enemy's gold and health.</summary>
+	static T Enemy<T>(string name, float health, TS_BaseEnemy drops) where T : TS_BaseEnemy
+	{
+		T enemy = Carry<T>((GameObject)Blank(typeof(GameObject), name + "Prefab"));
+		enemy.availablePaths = Enumerable.Range(1, 6).Select(i => "Path" + i).ToArray();
+		enemy.baseHealth = health;
+		enemy.destructionScore = 10;
+		enemy.destructionCoins = 3;
+		enemy.damageSoundSource = Blanks<AudioSource>(name + "Sound", 1);
+		enemy.gameObject.AddComponent<SphereCollider>();
+		if (drops != null)
+		{
+			enemy.coinPickupPrefab = drops.coinPickupPrefab;
+			enemy.healthPickupPrefab = drops.healthPickupPrefab;
+		}
+		RuntimeAnimatorController states = enemy.modelAnimator = new RuntimeAnimatorController();
+		states.AddState("FlyIn", 1, "Idle");
+		states.AddState("Die", 1, "Destroyed");
+		states.AddState("Destroyed", 1, null, new TS_OnDestroyEnemy());
+		states.AddTransition(null, "Die", a => !a.GetBool("IsAlive") && a.GetCurrentAnimatorStateInfo(0).IsName("Destroyed") == false);
+		states.defaults["IsAlive"] = true;
+		return enemy;
+	}
+
+	static void EnemyBullet(GameObject bullet)
+	{
+		bullet.tag = "EnemyBullet";
+		bullet.AddComponent<SphereCollider>();
+	}
+
+	static TS_EnemySpawnInfo Spawn(TS_BaseEnemy enemy, float beginScore)
+	{
+		return new TS_EnemySpawnInfo { name = enemy.name, prefab = enemy.gameObject, spawnBeginScore = beginScore, spawnEndScore = -1, spawnWeight = 1 };
 	}
 
 	/// <summary>A Toy Bomber building group of one building, a prefab tagged "Buildings".</summary>

@@ -300,7 +300,7 @@ public class TwoPlayerGamesTests
 		MainController main = Game.Start(() => GameBaseView.DisableTutorial("TwinStrike"));
 		TwinStrikeView view = main.twinStrikeView;
 		Game.Open("twinStrikeCollider", false);
-		GameObject enemyBullet = view.enemySpawnInfo[0].prefab.GetComponent<TS_EnemyWasp>().bulletPrefab;
+		GameObject enemyBullet = view.enemySpawnInfo[6].prefab.GetComponent<TS_EnemyWasp>().bulletPrefab;
 		float health = view.twinSpaceshipTop.GetHealth();
 		Shoot(view.twinSpaceshipTop, enemyBullet);
 		Assert.Equal(health - 50, view.twinSpaceshipTop.GetHealth());
@@ -333,6 +333,52 @@ public class TwoPlayerGamesTests
 		Assert.Equal(520 - 100 - 400, main.GetCoinsCollected());
 		main.TwinStrike_Shop_Close();
 		Assert.Equal(GameBaseView.State.EndGame, view.GetState());
+	}
+
+	/// <summary>A Twin Strike enemy of the kind, alive and past its fly-in; until one comes, each
+	/// other enemy is shot, now and then, to make room.</summary>
+	static T Enemy<T>(TwinStrikeView view) where T : TS_BaseEnemy
+	{
+		for (int i = 0; i < 40 && !Object.FindObjectsOfType<T>().Any(e => e.GetHealth() > 0); i++)
+		{
+			Game.Run(3.1f);
+			foreach (TS_BaseEnemy other in Object.FindObjectsOfType<TS_BaseEnemy>().Where(e => !(e is T) && e.GetHealth() > 0))
+				Shoot(other, view.doubleBulletPrefab);
+		}
+		Game.Run(1.1f);
+		return Object.FindObjectsOfType<T>().First(e => e.GetHealth() > 0);
+	}
+
+	[Fact]
+	public void TwinStrikeMinesHurtTheNearerShipMoreArmadillosDefendAfterAHitAndFireflyShieldsEatBullets()
+	{
+		MainController main = Game.Start(() => GameBaseView.DisableTutorial("TwinStrike"));
+		TwinStrikeView view = main.twinStrikeView;
+		Game.Open("twinStrikeCollider", false);
+		Hold(new Vector2(400, 540), 1);
+		Enemy<TS_EnemyMine>(view);
+		Assert.True(Game.RunUntil(() => Object.FindObjectOfType<TS_EnemyMineExplosion>() != null));
+		Collider blast = Object.FindObjectOfType<TS_EnemyMineExplosion>().GetComponent<Collider>();
+		TS_TwinSpaceship[] ships = new[] { view.twinSpaceshipTop, view.twinSpaceshipBottom }
+			.OrderBy(ship => Vector3.Distance(ship.transform.position, blast.transform.position)).ToArray();
+		foreach (TS_TwinSpaceship ship in ships)
+			Engine.SendPhysicsMessage(ship.gameObject, "OnTriggerEnter", blast);
+		Assert.True(ships[0].GetHealth() < ships[1].GetHealth());
+		Assert.True(ships[1].GetHealth() < 250);
+
+		TS_EnemyArmadillo armadillo = Enemy<TS_EnemyArmadillo>(view);
+		float health = armadillo.GetHealth();
+		Shoot(armadillo, view.basicBulletPrefab);
+		Game.Run(1);
+		Shoot(armadillo, view.basicBulletPrefab);
+		Assert.Equal(health - 50 - 5, armadillo.GetHealth(), 3);
+
+		TS_EnemyFirefly firefly = Enemy<TS_EnemyFirefly>(view);
+		health = firefly.GetHealth();
+		Shoot(firefly.GetComponentInChildren<TS_EnemyFireflyShield>(), view.basicBulletPrefab);
+		Assert.Equal(health, firefly.GetHealth());
+		Shoot(firefly, view.basicBulletPrefab);
+		Assert.Equal(health - 50, firefly.GetHealth());
 	}
 
 	/// <summary>Both Prita Van players drag from their starts towards their finishes, together, as
