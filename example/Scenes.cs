@@ -172,7 +172,8 @@ public static class Scenes
 		// world comes in chunks of 300 units with a city tile every 100, laid out by the tile files
 		// in src/Data/ToyBomberTiles (a building group and a place a node), with trees beside it.
 		// Houses, trees, cannons (each fires one bullet that downs the plane) and the shop's
-		// Mushroom (once bought) are buildings that a blast destroys. The plane's bombs are on the
+		// toys (once bought, one of them at each toy spot of a tile) are buildings that a blast
+		// destroys. The plane's bombs are on the
 		// "Bombs" layer, whose touch does the plane no harm.
 		ToyBomberView bomber = main.toyBomberView;
 		bomber.player.transform.position = new Vector3(0, 48.5f, 0);
@@ -189,21 +190,60 @@ public static class Scenes
 		GameObject terrain = (GameObject)Blank(typeof(GameObject), "terrainPrefab");
 		world.terrainInfo = new[] { "Tutorial0", "Default" }.Select(name => new TerrainInfo { name = name, model = terrain, length = 300,
 			availableTerrains = new[] { "Default" }, availableDecorations = new[] { "Trees" }, availableCities = new[] { "City" } }).ToArray();
-		world.groupsData = new[] { Group<TB_Building>("House", "House", false), Group<TB_Building>("Toy", "Mushroom", true), Group<TB_Building>("Tree", "Tree", false),
-			Group<TB_Cannon>("Cannon", "Cannon", false) };
+		BuildingGroup.BuildingData[] toys = new[] { "Mushroom", "Pumpkin", "Strawberry", "CactusBandit", "ChiliHouse", "PiggyBank", "Safebox", "Chest",
+			"Vault", "MoneyBank", "CoinDoubler" }.Select(toy => Building<TB_Building>(toy, true)).Concat(new[] { Building<TB_PyroBuilding>("PyroCart", true),
+			Building<TB_PyroBuilding>("PyroKiosk", true), Building<TB_PyroBuilding>("PyroShop", true), Building<TB_PyroWorkshop>("PyroWorkshop", true),
+			Building<TB_PyroFactory>("PyroFactory", true) }).ToArray();
+		world.groupsData = new[] { Group("House", Building<TB_Building>("House", false)), Group("Toy", toys), Group("Tree", Building<TB_Building>("Tree", false)),
+			Group("Cannon", Building<TB_Cannon>("Cannon", false)) };
+		// A pyro toy (the fifth from the last, with one rocket, to the last, with five) sends its
+		// rockets up as it is destroyed; each comes down 25 units from it (ahead, behind or to a
+		// side, each way once before the ways come round again) a second later, and blasts the
+		// buildings around where it lands.
+		GameObject rocketPrefab = (GameObject)Blank(typeof(GameObject), "rocketPrefab");
+		TB_PyroRocket rocket = Carry<TB_PyroRocket>(rocketPrefab);
+		rocket.fxPrefabs = new[] { Vector3.forward, Vector3.back, Vector3.left, Vector3.right }.Select(way =>
+		{
+			GameObject fx = (GameObject)Blank(typeof(GameObject), "rocketFxPrefab");
+			Transform node = fx.transform.Find("RocketRotation/RocketNode");
+			node.localPosition = new Vector3(0, 30, 0);
+			node.gameObject.AddComponent<Rigidbody>().velocity = way * 25 + new Vector3(0, -30, 0);
+			return fx;
+		}).ToArray();
+		Carry<TB_PyroRocketFireworks>(rocket.explosionPrefab).sounds = new[] { new AudioClip { name = "fireworksSound" } };
+		for (int i = 11; i < toys.Length; i++)
+		{
+			TB_PyroBuilding pyro = toys[i].prefab.GetComponent<TB_PyroBuilding>();
+			pyro.rocketPrefab = rocketPrefab;
+			pyro.rockets = i - 10;
+			pyro.destroySound = Blanks<AudioSource>("destroySound", 1);
+		}
 		TB_Cannon cannon = world.groupsData[3].buildingData[0].prefab.GetComponent<TB_Cannon>();
 		Carry<TB_CannonBullet>(cannon.bulletPrefab).damage = 100;
 		world.cityGroups = new[] { new CityGroup { name = "City", tileManager = Tiles("City0", "City1") } };
 		world.decorationGroups = new[] { new DecorationGroup { name = "Trees", tileManager = Tiles("Trees0") } };
-		bomber.toyShopView.items = new[] { new ToyBomberToyShopView.ToyShopItem { name = "Mushroom", price = 3, prefab = world.groupsData[1].buildingData[0].prefab } };
-		Camera shopCamera = bomber.toyShopView.guiCamera.GetComponent<Camera>();
+		// The toy shop sells the toys in their order, each 3 gold dearer than the one before; they
+		// sit in a row 50 pixels apart (the slider's 25 units to a toy, at a fiftieth), the chosen
+		// one in the middle and the next ones to its left.
+		ToyBomberToyShopView shop = bomber.toyShopView;
+		shop.items = toys.Select((toy, i) => new ToyBomberToyShopView.ToyShopItem { name = toy.name, price = 3 * (i + 1), prefab = toy.prefab, slot = i }).ToArray();
+		Camera shopCamera = shop.guiCamera.GetComponent<Camera>();
+		Transform sliderRow = new GameObject("sliderRow").transform;
+		Attach(sliderRow, shopCamera, new Vector3(0, 2, 10));
+		sliderRow.localScale = Vector3.one * 0.02f;
+		shop.itemSlider.SetParent(sliderRow, false);
+		foreach (ToyBomberToyShopView.ToyShopItem item in shop.items)
+		{
+			shop.itemSlider.Find("SliderNode" + item.name).localPosition = shop.itemSlider.Find("Button" + item.name).localPosition = new Vector3(-25 * item.slot, 0, 0);
+			shop.itemSlider.Find("Button" + item.name).localScale = Vector3.one * 20;
+		}
 		foreach (Camera camera in new[] { shopCamera, bomber.toyShopView.shopBackgroundCamera })
 		{
 			camera.orthographic = true;
 			camera.orthographicSize = 5.4f;
 		}
-		Attach(bomber.toyShopView.closeButton, shopCamera, new Vector3(8, 4, 10));
-		Attach(bomber.toyShopView.buyButton, bomber.toyShopView.shopBackgroundCamera, new Vector3(0, -3, 10));
+		Attach(shop.closeButton, shopCamera, new Vector3(8, 4, 10));
+		Attach(shop.buyButton, shop.shopBackgroundCamera, new Vector3(0, -3, 10));
 
 		// Baby Egg: the egg fills the middle of the screen, where a rub warms it.
 		BabyEggView babyEgg = main.babyEggView;
@@ -622,13 +662,18 @@ public static class Scenes
 		return new TS_EnemySpawnInfo { name = enemy.name, prefab = enemy.gameObject, spawnBeginScore = beginScore, spawnEndScore = -1, spawnWeight = 1 };
 	}
 
-	/// <summary>A Toy Bomber building group of one building, a prefab tagged "Buildings".</summary>
-	static BuildingGroup Group<T>(string group, string building, bool locked) where T : TB_Building
+	/// <summary>A Toy Bomber building: a prefab tagged "Buildings".</summary>
+	static BuildingGroup.BuildingData Building<T>(string building, bool locked) where T : TB_Building
 	{
 		GameObject prefab = (GameObject)Blank(typeof(GameObject), building + "Prefab");
 		prefab.tag = "Buildings";
 		Carry<TB_CoinDrop>(Carry<T>(prefab).coinDropPrefab);
-		return new BuildingGroup { name = group, buildingData = new[] { new BuildingGroup.BuildingData { name = building, prefab = prefab, isLocked = locked } } };
+		return new BuildingGroup.BuildingData { name = building, prefab = prefab, isLocked = locked };
+	}
+
+	static BuildingGroup Group(string group, params BuildingGroup.BuildingData[] buildings)
+	{
+		return new BuildingGroup { name = group, buildingData = buildings };
 	}
 
 	/// <summary>Toy Bomber tiles of one tier, from the game's tile files.</summary>

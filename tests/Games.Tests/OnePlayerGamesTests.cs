@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -303,8 +304,10 @@ public class OnePlayerGamesTests
 		Assert.Equal(GameBaseView.State.InGame, view.GetState());
 	}
 
+	static bool Destroyed(TB_Building building) { return building.transform.GetChild(0).GetComponent<Animation>().IsPlaying("destroy"); }
+
 	[Fact]
-	public void ToyBomberToyShopSellsAToyThatThenStandsAmongTheBuildings()
+	public void ToyBomberToyShopSellsAChosenToyThatThenStandsAmongTheBuildingsAndAPyroToySendsUpRockets()
 	{
 		MainController main = Game.Start(() => PlayerPrefs.SetInt("TB_TutorialEnabled", 0));
 		ToyBomberView view = main.toyBomberView;
@@ -318,20 +321,44 @@ public class OnePlayerGamesTests
 		Game.Tap(new Vector2(960, 240));
 		Assert.False(ToyBomberSettings.IsToyUnlocked("Mushroom"));
 
-		Game.Tap(new Vector2(1760, 940));
-		Assert.Equal(GameBaseView.State.EndGame, view.GetState());
-		main.SetCoinsCollected(320);
-		Game.TapEndButton(view, view.endGameView.shopRoot.GetComponent<Renderer>());
+		// The fifteenth toy, PyroWorkshop (45 gold, four rockets), is 14 places left of the chosen one.
+		main.SetCoinsCollected(4520);
+		Game.Tap(new Vector2(960 - 14 * 50, 740));
+		Game.Run(1);
 		Game.Tap(new Vector2(960, 240));
-		Assert.True(ToyBomberSettings.IsToyUnlocked("Mushroom"));
+		Assert.True(ToyBomberSettings.IsToyUnlocked("PyroWorkshop"));
+		Assert.False(ToyBomberSettings.IsToyUnlocked("Mushroom"));
 		Assert.Equal(20, main.GetCoinsCollected());
-		Assert.Equal(1, PlayerPrefs.GetInt("ToyUnlocked_Mushroom"));
+		Assert.Equal(1, PlayerPrefs.GetInt("ToyUnlocked_PyroWorkshop"));
 
 		Game.Tap(new Vector2(1760, 940));
 		Game.TapEndButton(view, view.endGameView.replayButton);
 		Game.Run(1);
-		Assert.True(Buildings("Mushroom") > 0);
+		TB_Building toy = Object.FindObjectsOfType<TB_PyroWorkshop>().Where(b => b.transform.parent == null && b.transform.position.z > view.player.transform.position.z + 30)
+			.OrderBy(b => b.transform.position.z).First();
+		Assert.True(Game.RunUntil(() => view.player.transform.position.z >= toy.transform.position.z - 20));
+		Game.Tap(new Vector2(960, 540));
+		Assert.True(Game.RunUntil(() => Object.FindObjectOfType<TB_PyroRocket>() != null));
+		Engine.Step(1 / 30f);
+		Assert.True(Destroyed(toy));
+		TB_Building[] standing = Object.FindObjectsOfType<TB_Building>().Where(b => b.transform.parent == null && !Destroyed(b)).ToArray();
+		int coins = main.GetCoinsCollected();
+		Dictionary<TB_PyroRocket, Vector2> landings = new Dictionary<TB_PyroRocket, Vector2>();
+		Assert.True(Game.RunUntil(() =>
+		{
+			TB_PyroRocket[] rockets = Object.FindObjectsOfType<TB_PyroRocket>();
+			foreach (TB_PyroRocket rocket in rockets) landings[rocket] = Ground(rocket.GetComponentInChildren<Rigidbody>());
+			return rockets.Length == 0;
+		}));
+		Assert.Equal(4, landings.Count);
+		Assert.All(landings.Values, landing => Assert.True(Vector2.Distance(Ground(toy), landing) > 20));
+		TB_Building[] blasted = standing.Where(b => b != null && Destroyed(b)).ToArray();
+		Assert.NotEmpty(blasted);
+		Assert.All(blasted, b => Assert.Contains(landings.Values, landing => Vector2.Distance(Ground(b), landing) < 18));
+		Assert.Equal(coins + blasted.Sum(b => b.coins), main.GetCoinsCollected());
 	}
+
+	static Vector2 Ground(Component thing) { return new Vector2(thing.transform.position.x, thing.transform.position.z); }
 
 	/// <summary>The six achievements that open Baby Egg in the menu.</summary>
 	static void OpenBabyEggLocks()
