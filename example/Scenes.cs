@@ -171,10 +171,9 @@ public static class Scenes
 		// behind it on its root; the
 		// world comes in chunks of 300 units with a city tile every 100, laid out by the tile files
 		// in src/Data/ToyBomberTiles (a building group and a place a node), with trees beside it.
-		// Houses, trees, cannons (each fires one bullet that downs the plane) and the shop's
-		// toys (once bought, one of them at each toy spot of a tile) are buildings that a blast
-		// destroys. The plane's bombs are on the
-		// "Bombs" layer, whose touch does the plane no harm.
+		// Houses, trees, cannons (each fires one bullet that downs the plane) and the shop's toys
+		// (once bought, one of them at each toy spot of a tile) are buildings that a blast destroys.
+		// The plane's bombs are on the "Bombs" layer, whose touch does the plane no harm.
 		ToyBomberView bomber = main.toyBomberView;
 		bomber.player.transform.position = new Vector3(0, 48.5f, 0);
 		Transform cameraNode = bomber.gameCameraRoot.transform.Find("CameraNode");
