@@ -233,8 +233,9 @@ public static class Scenes
 		shop.itemSlider.SetParent(sliderRow, false);
 		foreach (ToyBomberToyShopView.ToyShopItem item in shop.items)
 		{
-			shop.itemSlider.Find("SliderNode" + item.name).localPosition = shop.itemSlider.Find("Button" + item.name).localPosition = new Vector3(-25 * item.slot, 0, 0);
-			shop.itemSlider.Find("Button" + item.name).localScale = Vector3.one * 20;
+			Transform button = shop.itemSlider.Find("Button" + item.name);
+			shop.itemSlider.Find("SliderNode" + item.name).localPosition = button.localPosition = new Vector3(-25 * item.slot, 0, 0);
+			button.localScale = Vector3.one * 20;
 		}
 		foreach (Camera camera in new[] { shopCamera, bomber.toyShopView.shopBackgroundCamera })
 		{
