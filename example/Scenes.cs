@@ -66,7 +66,7 @@ public static class Scenes
 		// Made-up ad units, the game's name on the servers, and its version and store id.
 		AdWrapper ads = Add<AdWrapper>("AdWrapper", "AdWrapper");
 		ads.kAdMobInterstitialAndroidID = "interstitial-unit";
-		ads.kAdMobBannerID = "banner-unit";
+		ads.kAdMobBannerAndroidID = "banner-unit";
 		// The leaderboards that the games report to.
 		Add<GameCenterWrapper>("GameCenterWrapper", "GameCenterWrapper").leaderboards = new[] {
 			new GameCenterLeaderboard { leaderboardID = "grp.PaintSplash_Highscore_1" }, new GameCenterLeaderboard { leaderboardID = "grp.PritaVan_Highscore_1" } };

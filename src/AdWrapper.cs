@@ -146,7 +146,7 @@ public class AdWrapper : MonoBehaviour
 
 	string GetAdMobBannerID()
 	{
-		string rawAdMobBannerID = kAdMobBannerID;
+		string rawAdMobBannerID = kAdMobBannerAndroidID;
 
 		return rawAdMobBannerID;
 	}

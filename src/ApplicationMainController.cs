@@ -361,11 +361,11 @@ public class ApplicationMainController : UnityEngine.MonoBehaviour
 				CloseGameMenu();
 				return;
 			}
-			// Play only responds once the tutorial is idling. Both scores are reset before the new
-			// match loads.
+			// Play only responds once the tutorial, where the game has one, is idling. Both scores
+			// are reset before the new match loads.
 			if ((playGameMenuButton.bounds.IntersectRay(ray) ||
 			     playGameMenuButtonCollider.bounds.IntersectRay(ray)) &&
-				gamesInfo[selectedGame].tutorial.animation.IsPlaying("idle"))
+				(gamesInfo[selectedGame].tutorial == null || gamesInfo[selectedGame].tutorial.animation.IsPlaying("idle")))
 			{
 				SharedFunctions.PlayOneShot(base.audio, uiClickSound);
 				if(playGameMenuButton.enabled && gamesInfo[selectedGame].levelName.Length > 0)

@@ -65,10 +65,10 @@ public class BallSpawner : MonoBehaviour {
 			float chance = 1.0f;
 			// Walks the cumulative odds downward from 1. With normalized chances 0.5 and 0.5, a
 			// draw of 0.7 picks the first type and 0.3 picks the second. If the picked type is at
-			// its cap, later types are tried instead.
+			// its cap, later types are tried instead, but never one whose chance is 0.
 			for (int i = 0; i < ballInfo.Length; i++) {
 				chance -= ballInfo[i].GetNormalizedChance();
-				if (randomValue >= chance) {
+				if (randomValue >= chance && ballInfo[i].GetNormalizedChance() > 0) {
 					if (ballInfo[i].maxBalls == -1 || NumBalls(ballInfo[i].prefab.tag) < ballInfo[i].maxBalls) {
 						Instantiate(ballInfo[i].prefab, spawnPoint.position, ballInfo[i].prefab.transform.rotation);
 						break;

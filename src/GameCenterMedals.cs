@@ -247,6 +247,7 @@ public class GameCenterMedals : MonoBehaviour {
 			isPlayerWeeklyMedalWinner[i] = false;			
 		}
 		availableAchievments.Clear();		
+		currentAchievmentID = -1;
 	}
 	
 	public float	OnScore (float iScore) {

@@ -86,9 +86,7 @@ public class GameCenterTask_LoadAchievements : GameCenterTask {
 	}
 	
 	public override Type	GetType () {
-		// Reports LoadPlayerScore even though no LoadAchievments value is returned here, so code
-		// that checks the type cannot tell the two tasks apart.
-		return Type.LoadPlayerScore;
+		return Type.LoadAchievments;
 	}
 	
 	public override void 	PerformTask () {

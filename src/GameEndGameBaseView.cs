@@ -168,8 +168,8 @@ public class GameEndGameBaseView : GameStateBaseView
 		}
 		
 		// Escape works without the idle check, so it can leave to the menu during the end screen
-		// animations.
-		if ((Input.GetMouseButtonDown(0) && menuButton.bounds.IntersectRay(iCameraRay)) || Input.GetKeyDown(KeyCode.Escape))
+		// animations; a tap on the menu button waits for idle, as the other buttons do.
+		if ((Input.GetMouseButtonDown(0) && menuButton.bounds.IntersectRay(iCameraRay) && isButtonsInteractable) || Input.GetKeyDown(KeyCode.Escape))
 		{
 			OnMenuClick();
 		}

@@ -55,6 +55,8 @@ public class SurveyData
 		if (request.error != null)
 		{
     		Debug.LogError("Request:"+request.url+" Encountered an error:"+request.error);
+			// A survey that could not be fetched never reports ready.
+			yield break;
 		} 
 		else 
 		{
@@ -118,7 +120,6 @@ public class SurveyData
 			}
 		}
 		
-		// Also reached after a request error, with surveyQuestions still null.
 		isReady = true;
 		
 

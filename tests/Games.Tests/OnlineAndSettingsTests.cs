@@ -83,7 +83,14 @@ public class OnlineAndSettingsTests
 		Environment.SetEnvironmentVariable("GAMES_HOSTS", "survey-host.example=127.0.0.1:9;apps.example=127.0.0.1:9");
 		Game.Start();
 		Assert.True(Game.WaitUntil(() => Game.Log.ToString().Contains("[Error] Request:http://survey-host.example/survey/surveyGetSurveyList.php?GameName=MiniGames")));
-		Assert.False(UnityEngine.Object.FindObjectOfType<SurveyManager>().IsReady());
+		SurveyManager manager = UnityEngine.Object.FindObjectOfType<SurveyManager>();
+		Assert.False(manager.IsReady());
+		// Nor is a survey ready whose own download fails.
+		SurveyData survey = new SurveyData("1");
+		manager.StartCoroutine(survey.Load(manager));
+		Assert.True(Game.WaitUntil(() => Game.Log.ToString().Contains("[Error] Request:http://survey-host.example/survey/surveyGetSurvey.php?SurveyID=1")));
+		Game.Run(0.1f);
+		Assert.False(survey.IsReady());
 	}
 
 	[Fact]
@@ -172,5 +179,13 @@ public class OnlineAndSettingsTests
 			main.SmartApples_OnRechargeEnd();
 			Assert.Equal(!noAds, Game.Log.ToString().Contains("[Ads] interstitial interstitial-unit Show"));
 		}
+
+		// An end screen that comes before the next interstitial has loaded shows the Android banner.
+		Game.Start();
+		Game.Run(1.5f);
+		AdWrapper ads = GameObject.FindGameObjectWithTag("AdWrapper").GetComponent<AdWrapper>();
+		Assert.True(ads.ShowBanner());
+		Assert.False(ads.ShowBanner());
+		Assert.Contains("[Ads] banner banner-unit at Top LoadAd", Game.Log.ToString());
 	}
 }

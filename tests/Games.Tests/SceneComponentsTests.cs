@@ -91,6 +91,13 @@ public class SceneComponentsTests
 		Assert.Equal(1, medals.OnScore(120));
 		Assert.Equal(GameCenterMedals.AchievmentType.Highscore, medals.GetHighestGainedAchievment().achievmentType);
 
+		// A reload empties the ladder until it is built again.
+		medals.StartCoroutine(medals.Reload(0));
+		Game.Run(0.1f);
+		Assert.False(medals.IsAchievmentsAvailable());
+		Assert.Null(medals.GetCurrentAchievment());
+		Assert.Equal(0, medals.OnScore(200));
+
 		Game.Start();
 		medals = new GameObject("medals").AddComponent<GameCenterMedals>();
 		medals.leaderboardID = "grp.PaintSplash_Highscore_1";
