@@ -14,7 +14,7 @@ public class Castle : MonoBehaviour
 	void Start()						
     {
         gameCenterWrapper = FindObjectOfType(typeof(GameCenterWrapper)) as GameCenterWrapper;
-        audio.enabled = PlayerPrefs.GetInt("OptionsSound", 1) == 1;
+        GetComponent<AudioSource>().enabled = PlayerPrefs.GetInt("OptionsSound", 1) == 1;
         walls = GetComponentsInChildren<Wall>();
         UpdateStates();
     }
@@ -23,12 +23,12 @@ public class Castle : MonoBehaviour
     {
         if(currentState >= states.Length)
         {
-            mesh.renderer.enabled = false;
+            mesh.enabled = false;
             return;
         }
 
-        mesh.renderer.enabled = true;
-        mesh.renderer.material.mainTexture = states[currentState];
+        mesh.enabled = true;
+        mesh.material.mainTexture = states[currentState];
     }
 
     private void OnDamage()
@@ -75,7 +75,7 @@ public class Castle : MonoBehaviour
             UpdateStates();
             if(ApplicationSettings.IsSoundsEnabled())
             {
-                audio.Play();
+                GetComponent<AudioSource>().Play();
             }
             return true;
         }
@@ -91,7 +91,7 @@ public class Castle : MonoBehaviour
 
         if(ApplicationSettings.IsSoundsEnabled())
         {
-            audio.Play();
+            GetComponent<AudioSource>().Play();
         }
 
         OnUndamagedCastleRepair();

@@ -193,8 +193,8 @@ public class CastleCrushView : GameBaseView
 		// Call parent.
 		base.internalUpdate();
 
-		// Zoom in BG sound.
-		backgroundSoundSource.volume = Mathf.Lerp(0, 1, Time.time);
+		// Zoom in BG sound, from the 0 it is set to when the game or its intro starts.
+		backgroundSoundSource.volume = Mathf.Lerp(backgroundSoundSource.volume, 1, Time.deltaTime);
 	}
 
 	// Return current game's name.
@@ -434,7 +434,7 @@ public class CastleCrushView : GameBaseView
 						bool needOpAttach = false;
 						foreach (FingerData iPlayer2 in fingerManager.fingersData)
 						{
-							if (iPlayer2.attachedGO == iPlayer.hits)
+							if (iPlayer2.attachedGO == iPlayer.hits.transform.parent.gameObject)
 							{
 								// When a second finger touches an object that is already held, the
 								// holder lets go with zero force and the new finger does not
@@ -456,7 +456,7 @@ public class CastleCrushView : GameBaseView
 				{
 					foreach (FingerData iPlayer2 in fingerManager.fingersData)
 					{
-						if (iPlayer2.attachedGO == iPlayer.hits)
+						if (iPlayer2.attachedGO == iPlayer.hits.transform.parent.gameObject)
 						{
 							// When a second finger touches a balloon that is already held, the
 							// balloon is released at infinite force and destroyed, and all
@@ -549,10 +549,8 @@ public class CastleCrushView : GameBaseView
 		else
 		{
 			// Start intro animation.
-			float junkIndex = Random.value * junks.Length;
-			// Random.value can return exactly 1.0, and the cast would then produce an index equal
-			// to the array length.
-			float junkPosIndex = Random.value * junkNodes.Length;
+			float junkIndex = Random.Range(0, junks.Length);
+			float junkPosIndex = Random.Range(0, junkNodes.Length);
 			spawnedJunk = (GameObject)GameObject.Instantiate(junks[(int)junkIndex]);
 			// Each wave either brings a new junk pile in or plays the outro of the current one, so
 			// waves alternate between the two.

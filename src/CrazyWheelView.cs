@@ -335,9 +335,9 @@ public class CrazyWheelView : GameBaseView
                     mouseTrackingEnabled = false;
             }
 
-            // Spawn rolls happen every half second. Each of three rolls has a 22.5% chance, and
-            // the third is skipped if two cars already spawned, so at most two cars spawn per
-            // tick.
+            // Spawn rolls happen every half second, one for each lane (-2, 0 and 2). Each has a
+            // 22.5% chance, and the third is skipped if two cars already spawned, so at most two
+            // cars spawn per tick and one lane stays free.
             if(Time.time - lastSpawnTime >= 0.5f)
             {
                 lastSpawnTime = Time.time;
@@ -347,7 +347,7 @@ public class CrazyWheelView : GameBaseView
                 if(Random.value < GetSpawnChance())
                 {
                     GameObject lCar = SharedFunctions.AttachPrefab(highwayRoot.transform.parent, carPrefab[Random.Range(0, carPrefab.Length)]);
-                    // Every car starts in lane -2 and dodges to other lanes by itself.
+                    // Each roll's car starts in its own lane and dodges to other lanes by itself.
                     lCar.transform.localPosition = new Vector3(150.0f, 0.0f, -2.0f);
                     carList.Add(lCar);
                     lCount++;
@@ -356,7 +356,7 @@ public class CrazyWheelView : GameBaseView
                 if(Random.value < GetSpawnChance())
                 {
                     GameObject lCar = SharedFunctions.AttachPrefab(highwayRoot.transform.parent, carPrefab[Random.Range(0, carPrefab.Length)]);
-                    lCar.transform.localPosition = new Vector3(150.0f, 0.0f, -2.0f);
+                    lCar.transform.localPosition = new Vector3(150.0f, 0.0f, 0.0f);
                     carList.Add(lCar);
                     lCount++;
                 }
@@ -364,7 +364,7 @@ public class CrazyWheelView : GameBaseView
                 if(Random.value < GetSpawnChance() && lCount < 2)
                 {
                     GameObject lCar = SharedFunctions.AttachPrefab(highwayRoot.transform.parent, carPrefab[Random.Range(0, carPrefab.Length)]);
-                    lCar.transform.localPosition = new Vector3(150.0f, 0.0f, -2.0f);
+                    lCar.transform.localPosition = new Vector3(150.0f, 0.0f, 2.0f);
                     carList.Add(lCar);
                     lCount++;
                 }
@@ -423,8 +423,8 @@ public class CrazyWheelView : GameBaseView
         }
 
         // Segments are kept in spawn order, so only the front of the list needs checking once it
-        // scrolls past -50.
-        while(highwayArray.Count > 0 && (highwayArray[0] as GameObject).transform.localPosition.x < -50.0f)
+        // scrolls past -50 (its place under the scrolling root plus the root's own).
+        while(highwayArray.Count > 0 && (highwayArray[0] as GameObject).transform.localPosition.x + highwayRoot.transform.localPosition.x < -50.0f)
         {
             GameObject lHighway = highwayArray[0] as GameObject;
             highwayArray.Remove(lHighway);

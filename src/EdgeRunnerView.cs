@@ -329,9 +329,7 @@ public class EdgeRunnerView : GameBaseView
 				lastCoinDistance = player.transform.localPosition.z;
 				mainController.GiveCoins(coinBonus);
 				silverCoinsCounterGUI.GetComponent<Animator>().SetTrigger("GetCoin");
-				// Random.Range with ints excludes the max, so the last sound in the array is never
-				// picked.
-				SharedFunctions.PlayOneShot(inGameView.coinCounterSoundSource, inGameView.coinCounterSounds[UnityEngine.Random.Range(0, inGameView.coinCounterSounds.Length - 1)], 1);
+				SharedFunctions.PlayOneShot(inGameView.coinCounterSoundSource, inGameView.coinCounterSounds[UnityEngine.Random.Range(0, inGameView.coinCounterSounds.Length)], 1);
 				// Each payout in a run is one coin larger than the last: 1, 2, 3 and so on.
 				coinBonus ++;
 				silverCoinCounterValue.text = MainController.IsPremium() ? (coinBonus * 2).ToString() : coinBonus.ToString();

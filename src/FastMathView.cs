@@ -267,7 +267,7 @@ public class FastMathView : GameBaseView
 			// If returned from shop, no need to re-show animations
 			if (GetPreviousState() != State.Shop)
 			{
-				if (Mathf.RoundToInt(score) >= GetRequiredLevelScore(level))
+				if (Mathf.FloorToInt(score) >= GetRequiredLevelScore(level))
 					GetSelectedRunner().GetComponent<Animation>().Blend("finish", 1.0f, 0.5f);
 				
 				distanceMarkers.SetActive(false);
@@ -279,8 +279,8 @@ public class FastMathView : GameBaseView
 				if (isTutorialEnabled)
 					tutorial.SetActive(false);
 				
-				// Level only rises on success and is capped at 99.
-				if (Mathf.RoundToInt(score) >= GetRequiredLevelScore(level))
+				// Level only rises on success (the score floored, as in game) and is capped at 99.
+				if (Mathf.FloorToInt(score) >= GetRequiredLevelScore(level))
 					level = Mathf.Min(99, level + 1);
 				
 				clockGUI.SetActive(false);

@@ -167,9 +167,8 @@ public class FingerSoccerView : GameBaseView
 			break;
 		}
 		
-		// Time.time is seconds since startup, so the fade-in reaches full volume after one second
-		// of play and stays at 1 after that.
-		backgroundSoundSource.volume = Mathf.Lerp(0, 1, Time.time);
+		// The volume fades in from the 0 it is set to when the game or its intro starts.
+		backgroundSoundSource.volume = Mathf.Lerp(backgroundSoundSource.volume, 1, Time.deltaTime);
 	}
 	
 	public override string GetGameName()

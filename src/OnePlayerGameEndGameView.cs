@@ -33,9 +33,13 @@ public class OnePlayerGameEndGameView : GameEndGameBaseView
 	/// </summary>
 	public void ShowView(int iLevel, float iLevelCompletePercentage, int iGoldBonus)
 	{
-		isLevelComplete = iLevelCompletePercentage >= 1.0f;
-		// Coming back from the shop shows the view again. Skipping the payment in that case keeps
-		// the bonus from being paid twice. A bonus of 3 gives 300 coins.
+		// Coming back from the shop shows the view again, keeping the outcome of the first show (the
+		// level has been raised since). Skipping the payment in that case keeps the bonus from
+		// being paid twice. A bonus of 3 gives 300 coins.
+		if (gameBaseView.GetPreviousState() != GameBaseView.State.Shop)
+		{
+			isLevelComplete = iLevelCompletePercentage >= 1.0f;
+		}
 		if (gameBaseView.GetPreviousState() != GameBaseView.State.Shop && isLevelComplete)
 		{
 			gameBaseView.mainController.GiveCoins(iGoldBonus * 100);
@@ -45,7 +49,7 @@ public class OnePlayerGameEndGameView : GameEndGameBaseView
 		// Clamped so the percent never shows more than 100. For example, 0.734 shows as 73.
 		iLevelCompletePercentage = Mathf.Min(iLevelCompletePercentage, 1.0f);
 		
-		endGameAnimator.SetBool("IsWinner", iLevelCompletePercentage >= 1.0f);
+		endGameAnimator.SetBool("IsWinner", isLevelComplete);
 
 		// When coming back from the shop, the sounds and digits set on the first show are left as
 		// they are.

@@ -248,9 +248,11 @@ public class PaintSplashView: GameBaseView
 						{
 							fingerData.hits.GetComponent<PS_Bomb>().Splash();
 							Object.Instantiate(bombShockwavePrefab, fingerData.hits.transform.position + new Vector3(0.0f, -0.5f, 0.0f), Quaternion.identity);
-							// Touching a live bomb ends the round at once; the shockwave spawned
-							// above can still splash nearby blobs and bombs.
+							// Touching a live bomb ends the round at once, and the other fingers
+							// count no more; the shockwave spawned above can still splash nearby
+							// blobs and bombs.
 							EnterState(State.EndGame);
+							break;
 						}
 					}
 				}

@@ -87,9 +87,6 @@ public class PritaVanView : GameBaseView
 		hat.GetComponent<Animation>()["idle"].layer = 0;
 		hat.GetComponent<Animation>()["score"].layer = 1;
 		hat.GetComponent<Animation>()["end"].layer = 2;
-		// Scales the moon clip so one full pass lasts the whole match, e.g. a 10 s clip with 20 s
-		// match time plays at speed 0.5.
-		moon.GetComponent<Animation>()[moon.GetComponent<Animation>().clip.name].speed = moon.GetComponent<Animation>()[moon.GetComponent<Animation>().clip.name].length/GetInitialMatchTime();
 		
 		gameIntroView.Init(this);
 		gameInGameView.Init(this);
@@ -227,6 +224,9 @@ public class PritaVanView : GameBaseView
 			// Both values start equal so UpdateTimer does not fire the countdown tick on the first
 			// frame.
 			prievousLeftTime = leftTime = GetInitialMatchTime();
+			// Scales the moon clip so one full pass lasts the whole match, which the shop may have
+			// lengthened, e.g. a 10 s clip with 20 s match time plays at speed 0.5.
+			moon.GetComponent<Animation>()[moon.GetComponent<Animation>().clip.name].speed = moon.GetComponent<Animation>()[moon.GetComponent<Animation>().clip.name].length/GetInitialMatchTime();
 			score = 0;
 			coinsEarned = 0;		
 			starsEarned = 1;

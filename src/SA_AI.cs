@@ -467,12 +467,13 @@ public class SA_AI : MonoBehaviour
 	/// </summary>
 	public void SetHealth(float iValue)
 	{
-		if (health > 0f && iValue <= 0f && explodeSounds != null && explodeSounds.Length > 0)
+		if (health > 0f && iValue <= 0f)
 		{
-			int explosionType = UnityEngine.Random.Range(0, explodeSounds.Length);
+			bool hasExplodeSounds = explodeSounds != null && explodeSounds.Length > 0;
+			int explosionType = hasExplodeSounds ? UnityEngine.Random.Range(0, explodeSounds.Length) : 0;
 			OnKilled();
 
-			if (explodeSounds[explosionType] != null)
+			if (hasExplodeSounds && explodeSounds[explosionType] != null)
 			{
 				explodeSounds[explosionType].Play();
 			}

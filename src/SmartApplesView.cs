@@ -220,9 +220,9 @@ public class SmartApplesView : GameBaseView
             availableEnergy = Mathf.Min(GetMaxEnergyCapacity(), availableEnergy + Time.deltaTime * GetMaxEnergyCapacity() / 5.0f);
         }
 
-        // The build button is hidden from 3 droids on, the non-premium cap; the price label and
-        // interactability below use 9 for premium.
-        buildDroidButton.gameObject.SetActive((droids.Count < 3));
+        // The build button is hidden only at 9 droids, the premium cap. From 3 droids on, a player
+        // without premium sees the premium badge in place of the price, leading to the purchase.
+        buildDroidButton.gameObject.SetActive((droids.Count < 9));
 
         buildDroidButtonPrice.gameObject.SetActive((droids.Count < (MainController.IsPremium() ? 9 : 3)));
         buildDroidButtonCoin.SetActive(buildDroidButtonPrice.gameObject.activeSelf);
@@ -994,9 +994,8 @@ public class SmartApplesView : GameBaseView
         for (int i = 0; i < droids.Count; i += 1)
         {
             SA_Droid currentDroid = (droids[i] as GameObject).GetComponent<SA_Droid>();
-            // Idle or travelling droids always qualify. A digging droid counts only when it is
-            // nearer than the best droid so far; dead droids are skipped unless in one of those
-            // states.
+            // Idle, travelling and digging droids qualify, the nearest one being chosen; dead
+            // droids are skipped unless in one of those states.
             if (currentDroid.GetHealth() <= 0 || currentDroid.GetAIAnimator().GetCurrentAnimatorStateInfo(0).IsName("Idle") == false)
             {
                 if (!currentDroid.GetAIAnimator().GetCurrentAnimatorStateInfo(0).IsName("TravelToDigsite"))
@@ -1006,6 +1005,10 @@ public class SmartApplesView : GameBaseView
                         continue;
                     }
                 }
+            }
+            if (Vector3.Distance(iPosition, currentDroid.transform.position) >= closestDistance)
+            {
+                continue;
             }
 
             closestDroid = i;

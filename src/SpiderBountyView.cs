@@ -361,8 +361,9 @@ public partial class SpiderBountyView : GameBaseView {
 		// Reset current nodes.
 		spiderGreen.transform.position = currentGreenNode.GetPosition();
 		spiderYellow.transform.position = currentYellowNode.GetPosition();
-		// Only green is given a start rotation; yellow keeps whatever rotation it had.
+		// Each spider starts facing the other's side: green up the board, yellow down it.
 		spiderGreen.transform.rotation = Quaternion.Euler(0, 0, 180);
+		spiderYellow.transform.rotation = Quaternion.Euler(0, 0, 0);
 		
 		// Prepare next game for the other player.
 		isGreenPlayerTurn = !isGreenPlayerTurn;

@@ -22,7 +22,7 @@ public class TB_Explosion : MonoBehaviour
 
     int GetRandomExposionSoundID()
     {
-        // Gives an index from 0 to Length minus 1, since Random.value stays below 1 in practice.
-        return Mathf.FloorToInt(Random.value * explosionSounds.Length);
+        // Gives an index from 0 to Length minus 1.
+        return Random.Range(0, explosionSounds.Length);
     }
 }

@@ -142,10 +142,14 @@ public class TS_BaseEnemy : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Rewards count only damage up to remaining health, so overkill pays no extra.
+	/// Rewards count only damage up to remaining health, so overkill pays no extra; hits on a dead
+	/// enemy, before its colliders are switched off, do nothing.
 	/// </summary>
 	protected virtual void OnDamage ( Vector3 iDamagePosition, float iDamage, bool iEmitDamageFX = true )
 	{ 
+		if ( health <= 0f )
+			return ;
+
 		//emit VFX
 		if ( iEmitDamageFX  )
 		{

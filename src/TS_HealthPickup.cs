@@ -28,8 +28,7 @@ public class TS_HealthPickup : MonoBehaviour {
 	public void OnTake ( ){
 		
 		MainController 	mainController = GameObject.FindGameObjectWithTag("MainController").GetComponent<MainController>();
-		// Grants a fixed 10 score; the scoreBonus field is not read.
-		mainController.twinStrikeView.GiveScore ( 10f ) ;
+		mainController.twinStrikeView.GiveScore ( scoreBonus ) ;
 		mainController.twinStrikeView.GiveHealth ( healthBonus ) ;
 		
 	}

@@ -181,9 +181,8 @@ public class TS_TwinSpaceship : MonoBehaviour {
 		{
 			OnDamageSpaceship ( ) ;
 		}
-		// Destroy effects fire only below zero; landing exactly on zero plays neither sound nor
-		// effect.
-		if ( iValue < health && iValue < 0f )
+		// Destroy effects fire once health reaches zero or goes below.
+		if ( iValue < health && iValue <= 0f )
 		{
 			OnDestroySpaceship ( ) ;
 		}

@@ -174,9 +174,8 @@ public class PritaVanEndGameView : GameEndGameBaseView
 
     private void SpawnItem(Item[] iItems)
     {
-        // Random.value may return 1, which would index one past the end; the items array must also
-        // not be empty.
-        int rnd = Mathf.FloorToInt(Random.value*iItems.Length);
+        // The items array must not be empty.
+        int rnd = Random.Range(0, iItems.Length);
         item = SharedFunctions.AttachPrefab(itemNode, iItems[rnd].model);
         endGameItemSoundSource.clip = iItems[rnd].sound;
     }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using System.Globalization;
 
 [System.Serializable]
 public class TierInfo
@@ -68,8 +69,8 @@ public class TileNodeData : IComparable<object>
 
 	/// <summary>
 	/// Each node is space-separated as: group name, position x y z, then Euler rotation x y z.
-	/// float.Parse follows the current culture. An unknown group leaves groupID at -1, and that
-	/// node is skipped when building.
+	/// Numbers are read with a decimal point, whatever the device's culture. An unknown group
+	/// leaves groupID at -1, and that node is skipped when building.
 	/// </summary>
 	public TileNodeData( string iData, string[] iBuildingGroups )
 	{	
@@ -86,8 +87,8 @@ public class TileNodeData : IComparable<object>
 			}
 		}
 
-		this.position	= new Vector3 (float.Parse (values [1]), float.Parse (values [2]), float.Parse(values[3]));
-		this.rotation	= Quaternion.Euler (new Vector3 (float.Parse (values [4]), float.Parse (values [5]), float.Parse(values[6])));
+		this.position	= new Vector3 (float.Parse (values [1], CultureInfo.InvariantCulture), float.Parse (values [2], CultureInfo.InvariantCulture), float.Parse(values[3], CultureInfo.InvariantCulture));
+		this.rotation	= Quaternion.Euler (new Vector3 (float.Parse (values [4], CultureInfo.InvariantCulture), float.Parse (values [5], CultureInfo.InvariantCulture), float.Parse(values[6], CultureInfo.InvariantCulture)));
 
 		if (groupID < 0 && Application.isEditor)
 		{

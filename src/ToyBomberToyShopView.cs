@@ -226,8 +226,9 @@ public class ToyBomberToyShopView : GameStateBaseView {
 		Ray mouseRay = guiCamera.GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
 		RaycastHit hit;
 			
-		// On a miss the hit is left at its default, so point.x reads 0.
-		Physics.Raycast(mouseRay, out hit);
+		// On a miss the hit is left at its default, so point.x reads 0: a drag then holds the
+		// slider where it is.
+		bool isHit = Physics.Raycast(mouseRay, out hit);
 
 		// Dispatch input events...
 		if (Input.GetMouseButtonDown(0)) {
@@ -239,7 +240,7 @@ public class ToyBomberToyShopView : GameStateBaseView {
 			isSliderEnabled = true;
 		} 
 				
-		if(Input.GetMouseButton(0) && !isDraging && isSliderEnabled) {
+		if(Input.GetMouseButton(0) && !isDraging && isSliderEnabled && isHit) {
 			if(Mathf.Abs(dragStartPosition - hit.point.x) > 5) {
 				isDraging = true;
 			}
@@ -250,7 +251,7 @@ public class ToyBomberToyShopView : GameStateBaseView {
 		}	
 
 		// Manage dragging...
-		if(isDraging) {
+		if(isDraging && isHit) {
 			// On iPad the drag moves the slider 10% more than the pointer.
 			float dragFactor = (SharedFunctions.IsIPAD()) ? 1.1f : 1.0f;
 			

@@ -642,7 +642,8 @@ public class TwinStrikeView : GameBaseView
 	// Called when the twin spaceship is hit by an enemy attack.
 	public void OnDamageTwinSpaceship(GameObject iTwinSpaceship, float iDamage)	{
 		if (this.IsTwinsMerged())	{
-			if (!this.twinSpaceshipBottom.SetHealth(this.twinSpaceshipBottom.GetHealth() - iDamage*0.5f*this.GetMergeArmorBonus()) ||
+			// Both ships take their half of the hit: | does not stop at the first one that dies.
+			if (!this.twinSpaceshipBottom.SetHealth(this.twinSpaceshipBottom.GetHealth() - iDamage*0.5f*this.GetMergeArmorBonus()) |
 				!this.twinSpaceshipTop.SetHealth(this.twinSpaceshipTop.GetHealth() - iDamage*0.5f*this.GetMergeArmorBonus()))	{
 				this.spaceshipDestroyAudioSource.Play();
 			}
@@ -794,10 +795,13 @@ public class TwinStrikeView : GameBaseView
 			choseProbabilities[i] = Mathf.Pow(GameObject.FindGameObjectsWithTag((validEnemies[i] as TS_EnemySpawnInfo).prefab.tag).Length+1, 3) * (validEnemies[i] as TS_EnemySpawnInfo).spawnWeight;
 		}
 		
+		// A single valid enemy is the one to deploy (inverting its weight would give 0 of 0).
+		if (validEnemies.Count == 1)	{
+			return (validEnemies[0] as TS_EnemySpawnInfo).prefab;
+		}
+
 		float	weightSum = this.Sum(choseProbabilities);
 		for (int i = 0; i < choseProbabilities.Length; ++i)	{
-			// With a single valid enemy this makes its value 0 and the next normalization divides
-			// 0 by 0. The pick loop then never matches, so the fallback below is used.
 			choseProbabilities[i] = 1f - choseProbabilities[i]/weightSum;
 		}
 		

@@ -9,7 +9,7 @@ public class Wall : MonoBehaviour
 	
 	void Start()
 	{
-        audio.enabled = PlayerPrefs.GetInt("OptionsSound", 1) == 1;
+        GetComponent<AudioSource>().enabled = PlayerPrefs.GetInt("OptionsSound", 1) == 1;
 		UpdateStates();
         castle = transform.parent.gameObject.GetComponent<Castle>();
 	}
@@ -18,12 +18,12 @@ public class Wall : MonoBehaviour
 	{
 		if(currentState >= states.Length)
 		{
-			mesh.renderer.enabled = false;
+			mesh.enabled = false;
 			return;
 		}
 		
-		mesh.renderer.enabled = true;
-		mesh.renderer.material.mainTexture = states[currentState];
+		mesh.enabled = true;
+		mesh.material.mainTexture = states[currentState];
 	}
 	
 	/// <summary>
@@ -105,7 +105,7 @@ public class Wall : MonoBehaviour
             currentState--;
             UpdateStates();
             if(PlayerPrefs.GetInt("OptionsSound", 1) == 1)            
-                audio.Play();
+                GetComponent<AudioSource>().Play();
             return true;
         }
         return false;

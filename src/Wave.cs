@@ -29,12 +29,12 @@ public class Wave : MonoBehaviour
         if(timeToNextWave <= 0)
         {
             timeToNextWave = waveFrequancy;
-            wave.animation.Play();
+            wave.GetComponent<Animation>().Play();
             InstantiateJunk();
             StartCoroutine(DamageCastle());
             if(PlayerPrefs.GetInt("OptionsSound", 1) == 1)
             {
-                audio.Play();
+                GetComponent<AudioSource>().Play();
             }
         }
 	}
@@ -47,7 +47,10 @@ public class Wave : MonoBehaviour
         {
              castle.GetComponent<Castle>().OnWave();
         }
-        Handheld.Vibrate();
+        if(PlayerPrefs.GetInt("OptionsVibration", 1) == 1)
+        {
+            Handheld.Vibrate();
+        }
         ballSpawner.ClearBalls();
         SharedFunctions.LogFlurryEvent("CastleCrush_OnWave");
     }
@@ -60,10 +63,11 @@ public class Wave : MonoBehaviour
         junk.Clear();
 
         float randFactor = Random.value;
-        // Truncation picks the index. For example, 0.6 × 5 meshes gives index 3.
-        var idInMesh = randFactor * junkMesh.Length;
+        // Truncation picks the index. For example, 0.6 × 5 meshes gives index 3; a draw of exactly
+        // 1 takes the last one.
+        var idInMesh = Mathf.Min(randFactor * junkMesh.Length, junkMesh.Length - 1);
         randFactor = Random.value;
-        var idInAnim = randFactor * junkAnimations.Length;
+        var idInAnim = Mathf.Min(randFactor * junkAnimations.Length, junkAnimations.Length - 1);
 
         GameObject instance;
         instance = Instantiate(junkMesh[(int)idInMesh]) as GameObject;
@@ -72,8 +76,8 @@ public class Wave : MonoBehaviour
         instance.transform.localRotation = Quaternion.identity;
 
         // Stop then Play restarts the clip from its start even if it is still running.
-        junkAnimations[(int)idInAnim].animation.Stop();
-        junkAnimations[(int)idInAnim].animation.Play();
+        junkAnimations[(int)idInAnim].GetComponent<Animation>().Stop();
+        junkAnimations[(int)idInAnim].GetComponent<Animation>().Play();
 
         junk.Add(instance);
     }

@@ -83,7 +83,7 @@ public class BuildingGroup
         
         if (list.Count > 0)
         {
-            int randomIndex = Mathf.FloorToInt(UnityEngine.Random.value * list.Count);
+            int randomIndex = UnityEngine.Random.Range(0, list.Count);
 
             building = list[randomIndex] as BuildingData;
 
@@ -252,7 +252,7 @@ public class TileManager
 	/// </summary>
 	protected virtual int GetTileID(int iTierID)
 	{
-		return Mathf.FloorToInt(UnityEngine.Random.value * tiersInfo[iTierID].tilesData.Length);
+		return UnityEngine.Random.Range(0, tiersInfo[iTierID].tilesData.Length);
 	}
 }
 

@@ -242,7 +242,13 @@ public class WorldGenerator : MonoBehaviour
 			return list[0] as string;
 		}
 
-		int randomTerrainIndex = Mathf.FloorToInt(UnityEngine.Random.value * list.Count);
+		// With none of them reached by the score, the first one is taken, as when it is the only one.
+		if (list.Count == 0)
+		{
+			return iTerrainInfo.availableTerrains[0];
+		}
+
+		int randomTerrainIndex = UnityEngine.Random.Range(0, list.Count);
 		return (string)list[randomTerrainIndex];
 	}
 

@@ -166,16 +166,6 @@ namespace UnityEngine
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.Objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
 
-		// Older component shortcuts.
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-
 		internal override Object CloneObject() { return Engine.CloneHierarchy(this, null); }
 	}
 
@@ -199,15 +189,6 @@ namespace UnityEngine
 		public void SendMessage(string method) { owner.SendMessage(method); }
 		public void SendMessage(string method, object value) { owner.SendMessage(method, value); }
 		public void SendMessage(string method, object value, SendMessageOptions o) { owner.SendMessage(method, value, o); }
-
-		public Renderer renderer { get { return owner.renderer; } }
-		public Collider collider { get { return owner.collider; } }
-		public Rigidbody rigidbody { get { return owner.rigidbody; } }
-		public AudioSource audio { get { return owner.audio; } }
-		public Animation animation { get { return owner.animation; } }
-		public Light light { get { return owner.light; } }
-		public Camera camera { get { return owner.camera; } }
-		public ParticleSystem particleSystem { get { return owner.particleSystem; } }
 
 		/// <summary>Instantiating a component copies its GameObject's hierarchy.</summary>
 		internal override Object CloneObject()

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -90,6 +91,13 @@ public class OnePlayerGamesTests
 		Assert.Equal(2, view.GetLevel());
 		Assert.Equal(answered * (answered + 1) / 2 + 100, main.GetCoinsCollected());
 		Assert.Equal(8 + answered, Game.Field<float>(view, "runnerSpeed"));
+		// Back from the shop, the end screen still shows the level as won.
+		Game.TapEndButton(view, view.endGameView.shopRoot.GetComponent<Renderer>());
+		Game.TapEndButton(view, view.endGameView.shopRoot.GetComponent<Renderer>());
+		Assert.Equal(GameBaseView.State.Shop, view.GetState());
+		main.FastMath_Shop_Close();
+		Assert.True(Game.Field<bool>(view.endGameView, "isLevelComplete"));
+		Assert.Equal(answered * (answered + 1) / 2 + 100, main.GetCoinsCollected());
 		main.SaveData();
 		Assert.Equal(2, PlayerPrefs.GetInt("FM_Level"));
 		Assert.Equal(1, main.gamesInformation.gamesInformation.First(g => g.gameName == "FastMath").GetTimesPlayedAlltime());
@@ -151,7 +159,14 @@ public class OnePlayerGamesTests
 		Game.Drag(new Vector2(960, 540), new Vector2(660, 540));
 		Assert.Equal(1, Game.Field<int>(view, "wheelchairPosition"));
 
-		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.EndGame));
+		// Cars come up in each of the three lanes.
+		HashSet<float> lanes = new HashSet<float>();
+		Assert.True(Game.RunUntil(() =>
+		{
+			foreach (CW_Car car in Object.FindObjectsOfType<CW_Car>().Where(c => c.transform.localPosition.x > 140)) lanes.Add(car.transform.localPosition.z);
+			return view.GetState() == GameBaseView.State.EndGame;
+		}));
+		Assert.Equal(new[] { -2f, 0f, 2f }, lanes.OrderBy(z => z));
 		Assert.Equal(2, view.GetLevel());
 		Assert.Equal(1 + 2 + 3 + 100, main.GetCoinsCollected());
 		main.SaveData();
@@ -278,6 +293,12 @@ public class OnePlayerGamesTests
 		Assert.Equal(2 + 100, main.GetCoinsCollected());
 		main.SaveData();
 		Assert.Equal(2, PlayerPrefs.GetInt("TB_Level"));
+
+		// A tile layout's numbers read with a decimal point on a device whose culture has a comma.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try { Assert.Equal(new Vector3(10.5f, 0, 20), new TileNodeData("House 10.5 0 20 0 90 0", new[] { "House" }).position); }
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 
 	[Fact]
@@ -490,6 +511,9 @@ public class OnePlayerGamesTests
 		main.SmartApples_OnBuildDroid();
 		Assert.Equal(3, view.droids.Count);
 		Assert.Equal(1000 - 200 - 300, main.GetCoinsCollected());
+		Game.Run(0.1f);
+		Assert.True(view.buildDroidButton.gameObject.activeSelf);
+		Assert.True(view.buildDroidButtonPremium.activeSelf);
 		main.SmartApples_OnBuildDroid();
 		Assert.Equal(3, view.droids.Count);
 		Assert.True(main.mainMenuView.popupBuyGO.activeSelf);

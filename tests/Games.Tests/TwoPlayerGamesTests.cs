@@ -56,6 +56,18 @@ public class TwoPlayerGamesTests
 		return item != null ? item.GetComponent<Collider>() : null;
 	}
 
+	/// <summary>A Castle Crush balloon that one finger takes and a second one touches.</summary>
+	static void Pop(CastleCrushView view, GameObject balloon)
+	{
+		Vector3 at = view.mainCamera.WorldToScreenPoint(balloon.transform.position);
+		Input.SetTouches(new Touch { position = at, phase = TouchPhase.Began });
+		Engine.Step(1 / 30f);
+		Assert.Same(balloon, view.fingerManager.fingersData[0].attachedGO);
+		Input.SetTouches(new Touch { position = at, phase = TouchPhase.Stationary }, new Touch { fingerId = 1, position = at, phase = TouchPhase.Began });
+		Engine.Step(1 / 30f);
+		Input.SetTouches();
+	}
+
 	static void Hit(CC_CastleTower tower, string tag)
 	{
 		Assert.True(Game.RunUntil(() => Item(tag) != null));
@@ -71,6 +83,13 @@ public class TwoPlayerGamesTests
 		Game.Open("castleCrushCollider", false);
 		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.InGame));
 		Assert.False(GameBaseView.IsTutorialEnabled("CastleCrush"));
+
+		// A second finger on a balloon that a finger holds pops it out of both.
+		Assert.True(Game.RunUntil(() => Item("Balloon") != null));
+		GameObject balloon = Item("Balloon").transform.parent.gameObject;
+		Pop(view, balloon);
+		Assert.All(view.fingerManager.fingersData, finger => Assert.Null(finger.attachedGO));
+		Assert.True(balloon == null);
 
 		Hit(view.redTower[0], "Balloon");
 		Assert.Equal(0, view.redTower[0].GetHealth());
@@ -98,9 +117,21 @@ public class TwoPlayerGamesTests
 	{
 		MainController main = Game.Start(() => GameBaseView.DisableTutorial("CastleCrush"));
 		CastleCrushView view = main.castleCrushView;
+		// No shovel comes while both castles stand whole (the chance that the view gives them from
+		// its first frame on, here from the spawner's), also when the large balloons that a draw
+		// picks are at their cap: each balloon that comes is popped to make room.
+		view.ballSpawner.ballInfo[1].maxBalls = 0;
+		view.ballSpawner.ballInfo[2].localChance = 0;
 		Game.Open("castleCrushCollider", false);
 		Assert.True(Game.RunUntil(() => view.GetState() == GameBaseView.State.InGame));
-		Game.Run(29);
+		float start = Time.time;
+		for (int popped = 0; popped < 12; popped++)
+		{
+			Assert.True(Game.RunUntil(() => Item("Balloon") != null || Item("Resource") != null));
+			Assert.Null(Item("Resource"));
+			Pop(view, Item("Balloon").transform.parent.gameObject);
+		}
+		Game.Run(29 - (Time.time - start));
 		Assert.Equal(0, main.GetCoinsCollected());
 		Game.Run(2);
 		Assert.Equal(0, view.redTower[2].GetHealth());
@@ -279,8 +310,12 @@ public class TwoPlayerGamesTests
 		for (int shot = 0; shot < 3; shot++)
 			Shoot(wasp, view.basicBulletPrefab);
 		Assert.True(wasp.GetHealth() <= 0);
-		Game.Run(0.1f);
+		// Hits on a downed wasp, in the same step and after it, pay nothing more.
 		float score = Game.Field<float>(view, "score");
+		Shoot(wasp, view.basicBulletPrefab);
+		Assert.Equal(score, Game.Field<float>(view, "score"));
+		Game.Run(0.1f);
+		score = Game.Field<float>(view, "score");
 		Shoot(wasp, view.basicBulletPrefab);
 		Assert.Equal(score, Game.Field<float>(view, "score"));
 		foreach (TS_GoldPickup gold in Object.FindObjectsOfType<TS_GoldPickup>())
