@@ -39,10 +39,10 @@ public class OnePlayerGameEndGameView : GameEndGameBaseView
 		if (gameBaseView.GetPreviousState() != GameBaseView.State.Shop)
 		{
 			isLevelComplete = iLevelCompletePercentage >= 1.0f;
-		}
-		if (gameBaseView.GetPreviousState() != GameBaseView.State.Shop && isLevelComplete)
-		{
-			gameBaseView.mainController.GiveCoins(iGoldBonus * 100);
+			if (isLevelComplete)
+			{
+				gameBaseView.mainController.GiveCoins(iGoldBonus * 100);
+			}
 		}
 
 		ShowView();

@@ -1000,7 +1000,7 @@ public class SmartApplesView : GameBaseView
             {
                 if (!currentDroid.GetAIAnimator().GetCurrentAnimatorStateInfo(0).IsName("TravelToDigsite"))
                 {
-                    if (!currentDroid.GetAIAnimator().GetCurrentAnimatorStateInfo(0).IsName("Dig") || Vector3.Distance(iPosition, currentDroid.transform.position) >= closestDistance)
+                    if (!currentDroid.GetAIAnimator().GetCurrentAnimatorStateInfo(0).IsName("Dig"))
                     {
                         continue;
                     }

@@ -91,7 +91,7 @@ public class OnePlayerGamesTests
 		Assert.Equal(2, view.GetLevel());
 		Assert.Equal(answered * (answered + 1) / 2 + 100, main.GetCoinsCollected());
 		Assert.Equal(8 + answered, Game.Field<float>(view, "runnerSpeed"));
-		// Back from the shop, the end screen still shows the level as won.
+		// Back from the shop (the first tap takes the gift), the end screen still shows the level as won.
 		Game.TapEndButton(view, view.endGameView.shopRoot.GetComponent<Renderer>());
 		Game.TapEndButton(view, view.endGameView.shopRoot.GetComponent<Renderer>());
 		Assert.Equal(GameBaseView.State.Shop, view.GetState());
