@@ -139,16 +139,12 @@ public class AdWrapper : MonoBehaviour
 
 	string GetAdMobInterstitialID()
 	{
-		string rawAdMobInterstitialID = kAdMobInterstitialAndroidID;
-
-		return rawAdMobInterstitialID;
+		return kAdMobInterstitialAndroidID;
 	}
 
 	string GetAdMobBannerID()
 	{
-		string rawAdMobBannerID = kAdMobBannerAndroidID;
-
-		return rawAdMobBannerID;
+		return kAdMobBannerAndroidID;
 	}
 
 	void RequestAdMobInterstitial()

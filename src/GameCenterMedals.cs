@@ -276,7 +276,7 @@ public class GameCenterMedals : MonoBehaviour {
 				currentAchievmentID++;
 			}
 			
-			newCurrentAchievmentProgressPercent = Mathf.Min(1.0f, (float)currentAchievmentProgress / (float)targetScore);
+			newCurrentAchievmentProgressPercent = Mathf.Min(1.0f, currentAchievmentProgress / targetScore);
 			
 			for(int i = 0; i <= currentAchievmentID; ++i) {
 								

@@ -134,18 +134,14 @@ public class GameCenterWrapper : UnityEngine.MonoBehaviour
 
     public bool IsAuthenticated()
     {
-		bool isAuthenticated = true;
-
-		return isAuthenticated;
+		return true;
     }
 
     //================================================================================
 
     private bool IsAuthenticating()
     {
-		bool isAuthenticating = false;
-
-		return isAuthenticating;
+		return false;
     }
 
     //================================================================================

@@ -489,7 +489,7 @@ public class MainController : MonoBehaviour
 	public static int GetGoldCollected( int iCoinsCollected )
 	{
 		// Example: 250 coins gives 2 gold.
-		return Mathf.FloorToInt( ((float)iCoinsCollected)/((float)100) );
+		return Mathf.FloorToInt( iCoinsCollected / 100f );
 	}
 
 	public static int GetSilverCollected( int iCoinsCollected )

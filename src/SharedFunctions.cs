@@ -12,7 +12,7 @@ public static class SharedFunctions
 	/// </summary>
 	public static GameObject AttachPrefab(Transform iParent, GameObject iPrefab)
 	{
-		return (GameObject)Object.Instantiate(iPrefab, iParent);
+		return Object.Instantiate(iPrefab, iParent);
 	}
 
 	//================================================================================

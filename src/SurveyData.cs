@@ -46,9 +46,7 @@ public class SurveyData
 	public IEnumerator Load(MonoBehaviour iMono)
 	{
 		surveyQuestions = null;
-		string getSurveyURL = "";
-		
-		getSurveyURL = @"http://survey-host.example/survey/surveyGetSurvey.php?SurveyID=" + surveyID;
+		string getSurveyURL = SurveyManager.kServerURL + "surveyGetSurvey.php?SurveyID=" + surveyID;
 		
 		WWW request = new WWW(getSurveyURL);
 		yield return request;
@@ -62,27 +60,27 @@ public class SurveyData
 		{
 			string[] answer = request.text.Split(";"[0]);
 			
-			int newSurveyCount = 0;
+			int newQuestionCount = 0;
 			foreach(string ansr in answer)
 			{
 				if(ansr.Length>0)
-					++newSurveyCount;
+					++newQuestionCount;
 			}
 			
 			// An empty list ends the coroutine before isReady is set, so this survey never reports
 			// ready.
-			if(newSurveyCount<=0)
+			if(newQuestionCount<=0)
 				yield break;
 			
-			surveyQuestions = new SurveyQuestion[newSurveyCount];
+			surveyQuestions = new SurveyQuestion[newQuestionCount];
 			
-			newSurveyCount=0;
+			newQuestionCount=0;
 			
 			for(int i=0; i<answer.Length; ++i)
 			{
 				if(answer[i].Length>0)
 				{
-					surveyQuestions[newSurveyCount] = new SurveyQuestion();
+					surveyQuestions[newQuestionCount] = new SurveyQuestion();
 					string[] surveyQuestionAnswer = answer[i].Split("|"[0]);
 					
 					// A malformed question aborts the whole load, leaving isReady false and later
@@ -93,29 +91,29 @@ public class SurveyData
 					}
 					
 					if(surveyQuestionAnswer[0]!=null && surveyQuestionAnswer[0].Length>0)
-						surveyQuestions[newSurveyCount].title = surveyQuestionAnswer[0];
+						surveyQuestions[newQuestionCount].title = surveyQuestionAnswer[0];
 					else
 					{
 						yield break;
 					}
 					
 					if(surveyQuestionAnswer[1]!=null && surveyQuestionAnswer[1].Length>0)
-						surveyQuestions[newSurveyCount].type = surveyQuestionAnswer[1];
+						surveyQuestions[newQuestionCount].type = surveyQuestionAnswer[1];
 					else
 					{
 						yield break;
 					}
 					
 					if(surveyQuestionAnswer[2]!=null && surveyQuestionAnswer[2].Length>0)
-						surveyQuestions[newSurveyCount].answer1 = surveyQuestionAnswer[2];
+						surveyQuestions[newQuestionCount].answer1 = surveyQuestionAnswer[2];
 					
 					if(surveyQuestionAnswer[3]!=null && surveyQuestionAnswer[3].Length>0)
-						surveyQuestions[newSurveyCount].answer2 = surveyQuestionAnswer[3];
+						surveyQuestions[newQuestionCount].answer2 = surveyQuestionAnswer[3];
 
 					if(surveyQuestionAnswer[4]!=null && surveyQuestionAnswer[4].Length>0)
-						surveyQuestions[newSurveyCount].answer3 = surveyQuestionAnswer[4];
+						surveyQuestions[newQuestionCount].answer3 = surveyQuestionAnswer[4];
 					
-					++newSurveyCount;
+					++newQuestionCount;
 				}
 			}
 		}

@@ -65,7 +65,7 @@ public class SurveyManager : MonoBehaviour
 	{
 		survey = null;
 		
-		string getSurveyListURL = @"http://survey-host.example/survey/surveyGetSurveyList.php?GameName="+gameName;
+		string getSurveyListURL = kServerURL+"surveyGetSurveyList.php?GameName="+gameName;
 		
 		WWW surveyListRequest = new WWW(getSurveyListURL);
 		yield return surveyListRequest;
