@@ -205,8 +205,8 @@ public class BallSpawner : MonoBehaviour {
 		}
 		
 		float sum = 0.0f;
-		foreach (float iRawChance in rawChance) {
-			sum += iRawChance;
+		foreach (float chance in rawChance) {
+			sum += chance;
 		}
 		
 		// If every distance is 0, sum is 0 and every weight becomes NaN, so GetSpawnPoint returns

@@ -10,8 +10,8 @@ public class Balloon : BalloonBase
 		//init own parameters
 		transform.localRotation = Quaternion.Euler(0, Random.value * 360, 0);
 		// Rounding gives the first and last colors half the weight of the others.
-		float index = Mathf.RoundToInt(Random.value * (colors.Length - 1));
-		mesh.GetComponent<Renderer>().material.mainTexture = colors[(int)index];
+		int index = Mathf.RoundToInt(Random.value * (colors.Length - 1));
+		mesh.GetComponent<Renderer>().material.mainTexture = colors[index];
 	}
 
 	/// <summary>

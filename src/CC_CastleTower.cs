@@ -74,8 +74,7 @@ public class CC_CastleTower : MonoBehaviour
 		}
 		else if (collision.collider.gameObject.tag == "Resource" && collision.collider.gameObject.activeSelf)
 		{
-			bool repairGiven = false;
-			repairGiven = RepairTower();
+			bool repairGiven = RepairTower();
 			if (!repairGiven)
 			{
 				for (int i = 0; i < adjacentFriendlyTowers.Length; i++)

@@ -68,7 +68,7 @@ public class CC_LargeBalloon : CC_BalloonBase
 		// Tutorial hold state overrides the speed.
 		if (tutorialHoldState != -1)
 		{
-			mesh.GetComponent<Animation>()[mesh.GetComponent<Animation>().clip.name].speed = (float)tutorialHoldState;
+			mesh.GetComponent<Animation>()[mesh.GetComponent<Animation>().clip.name].speed = tutorialHoldState;
 		}
 	
 		// BlendValue eases toward 1 while held and toward 0 while running, about 5 per second. For

@@ -40,10 +40,10 @@ public class CastleCrushTutorialView : GameTutorialBaseView
 	public void Update()
 	{
 		// Get tutorial animation time.
-		float normalizedTime = tutorial.GetComponent<Animation>()[tutorial.GetComponent<Animation>().clip.name].time;
+		float tutorialTime = tutorial.GetComponent<Animation>()[tutorial.GetComponent<Animation>().clip.name].time;
 
 		// Create tutorial objects in "Tutorial" animation.
-		if (activeBalloon == null && normalizedTime * 30 >= 145 && normalizedTime * 30 < 155)
+		if (activeBalloon == null && tutorialTime * 30 >= 145 && tutorialTime * 30 < 155)
 		{
 			// Frames are counted at 30 per second, so frames 145 to 155 are about 4.8 to 5.2 s.
 			// The ten-frame window lets the spawn happen even if a frame is skipped.
@@ -51,47 +51,47 @@ public class CastleCrushTutorialView : GameTutorialBaseView
 		}
 		// The shovel can spawn only after the first balloon object has gone, since activeBalloon
 		// must be null here.
-		if (activeBalloon == null && normalizedTime * 30 >= 270 && normalizedTime * 30 < 280)
+		if (activeBalloon == null && tutorialTime * 30 >= 270 && tutorialTime * 30 < 280)
 		{
 			activeBalloon = (GameObject)GameObject.Instantiate(showelPrefab);
 		}
-		if (activeBalloon == null && normalizedTime * 30 >= 382 && normalizedTime * 30 < 392)
+		if (activeBalloon == null && tutorialTime * 30 >= 382 && tutorialTime * 30 < 392)
 		{
 			activeBalloon = (GameObject)GameObject.Instantiate(bigBalloonPrefab);
 		}
 
 		// Move tutorial objects to their spawn location.
-		if (activeBalloon != null && normalizedTime * 30 < 270)
+		if (activeBalloon != null && tutorialTime * 30 < 270)
 		{
 			activeBalloon.transform.position = balloonDummy.transform.position;
 		}
 		// At exactly frame 270, and from 380 to 382, no position branch applies and the object is
 		// left where it is.
-		if (activeBalloon != null && normalizedTime * 30 > 270 && normalizedTime * 30 < 380)
+		if (activeBalloon != null && tutorialTime * 30 > 270 && tutorialTime * 30 < 380)
 		{
 			activeBalloon.transform.position = showelDummy.transform.position;
 		}
-		if (activeBalloon != null && normalizedTime * 30 > 382)
+		if (activeBalloon != null && tutorialTime * 30 > 382)
 		{
 			activeBalloon.transform.position = bigBalloonDummy.transform.position;
 		}
 
 		// Hold action.
-		if (activeBalloon != null && normalizedTime * 30 >= 412 && normalizedTime * 30 < 460)
+		if (activeBalloon != null && tutorialTime * 30 >= 412 && tutorialTime * 30 < 460)
 		{
 			// The hold state switches between paused (0) and running (1) at frames 412, 460, 500
 			// and 525 to show the effect of holding the balloon.
 			activeBalloon.GetComponentInChildren<CC_LargeBalloon>().SetTutorialHoldState(0);
 		}
-		if (activeBalloon != null && normalizedTime * 30 >= 460 && normalizedTime * 30 < 500)
+		if (activeBalloon != null && tutorialTime * 30 >= 460 && tutorialTime * 30 < 500)
 		{
 			activeBalloon.GetComponentInChildren<CC_LargeBalloon>().SetTutorialHoldState(1);
 		}
-		if (activeBalloon != null && normalizedTime * 30 >= 500 && normalizedTime * 30 < 525)
+		if (activeBalloon != null && tutorialTime * 30 >= 500 && tutorialTime * 30 < 525)
 		{
 			activeBalloon.GetComponentInChildren<CC_LargeBalloon>().SetTutorialHoldState(0);
 		}
-		if (activeBalloon != null && normalizedTime * 30 >= 525)
+		if (activeBalloon != null && tutorialTime * 30 >= 525)
 		{
 			activeBalloon.GetComponentInChildren<CC_LargeBalloon>().SetTutorialHoldState(1);
 		}

@@ -420,53 +420,53 @@ public class CastleCrushView : GameBaseView
 		int appQuitButtonTouchID = ProcessAppQuitButton();
 		
 		// Process touch corresponding finger object.
-		foreach (FingerData iPlayer in fingerManager.fingersData)
+		foreach (FingerData fingerData in fingerManager.fingersData)
 		{
-			if (iPlayer.hits != null)
+			if (fingerData.hits != null)
 			{
-				if (iPlayer.hits.tag == "LargeBalloon" || iPlayer.hits.tag == "Resource")
+				if (fingerData.hits.tag == "LargeBalloon" || fingerData.hits.tag == "Resource")
 				{
 					// A finger takes a large balloon or resource only when it is free and is not
 					// the finger pressing the quit button.
-					if (iPlayer.attachedGO == null && iPlayer.fingerID != appQuitButtonTouchID)
+					if (fingerData.attachedGO == null && fingerData.fingerID != appQuitButtonTouchID)
 					{
 						// If big balloon is still attached to another finger then detach that one and attach new one.
-						bool needOpAttach = false;
-						foreach (FingerData iPlayer2 in fingerManager.fingersData)
+						bool isHeldByAnother = false;
+						foreach (FingerData otherFingerData in fingerManager.fingersData)
 						{
-							if (iPlayer2.attachedGO == iPlayer.hits.transform.parent.gameObject)
+							if (otherFingerData.attachedGO == fingerData.hits.transform.parent.gameObject)
 							{
 								// When a second finger touches an object that is already held, the
 								// holder lets go with zero force and the new finger does not
 								// attach this frame; it can take the object on a later frame.
-								iPlayer2.Release(0);
-								needOpAttach = true;
+								otherFingerData.Release(0);
+								isHeldByAnother = true;
 							}
 						}
 						
 						// Attach object to player current hover object.
-						if (!needOpAttach)
+						if (!isHeldByAnother)
 						{
-							iPlayer.Attach(iPlayer.hits.transform.parent.gameObject);
+							fingerData.Attach(fingerData.hits.transform.parent.gameObject);
 						}
 					}	
 				}
 				
-				if (iPlayer.hits != null && iPlayer.hits.tag == "Balloon" && iPlayer.attachedGO == null && iPlayer.fingerID != appQuitButtonTouchID)
+				if (fingerData.hits != null && fingerData.hits.tag == "Balloon" && fingerData.attachedGO == null && fingerData.fingerID != appQuitButtonTouchID)
 				{
-					foreach (FingerData iPlayer2 in fingerManager.fingersData)
+					foreach (FingerData otherFingerData in fingerManager.fingersData)
 					{
-						if (iPlayer2.attachedGO == iPlayer.hits.transform.parent.gameObject)
+						if (otherFingerData.attachedGO == fingerData.hits.transform.parent.gameObject)
 						{
 							// When a second finger touches a balloon that is already held, the
 							// balloon is released at infinite force and destroyed, and all
 							// remaining finger processing for this frame is skipped.
-							iPlayer2.Release(float.PositiveInfinity);
-							Object.Destroy(iPlayer.hits.transform.parent.gameObject);
+							otherFingerData.Release(float.PositiveInfinity);
+							Object.Destroy(fingerData.hits.transform.parent.gameObject);
 							return;
 						}
 					}
-					iPlayer.Attach(iPlayer.hits.transform.parent.gameObject);
+					fingerData.Attach(fingerData.hits.transform.parent.gameObject);
 	
 				}
 			}
@@ -549,12 +549,12 @@ public class CastleCrushView : GameBaseView
 		else
 		{
 			// Start intro animation.
-			float junkIndex = Random.Range(0, junks.Length);
-			float junkPosIndex = Random.Range(0, junkNodes.Length);
-			spawnedJunk = (GameObject)GameObject.Instantiate(junks[(int)junkIndex]);
+			int junkIndex = Random.Range(0, junks.Length);
+			int junkPosIndex = Random.Range(0, junkNodes.Length);
+			spawnedJunk = (GameObject)GameObject.Instantiate(junks[junkIndex]);
 			// Each wave either brings a new junk pile in or plays the outro of the current one, so
 			// waves alternate between the two.
-			spawnedJunk.transform.parent = junkNodes[(int)junkPosIndex];
+			spawnedJunk.transform.parent = junkNodes[junkPosIndex];
 			spawnedJunk.transform.localPosition = Vector3.zero;
 			spawnedJunk.transform.localRotation = Quaternion.identity;
 			junkRoot.GetComponent<Animation>().Play("intro");

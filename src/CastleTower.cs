@@ -75,10 +75,8 @@ public class CastleTower : MonoBehaviour
 		{
 			// Repairs this tower first, otherwise the first neighbor that can be repaired; one
 			// resource fixes one step.
-			bool wasRepaired = false;
-
 			//try to repair tower itself
-			wasRepaired = RepairTower();
+			bool wasRepaired = RepairTower();
 
 			//if tower was already healthy, try to repair its neighbours
 			if (!wasRepaired)

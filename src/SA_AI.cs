@@ -77,7 +77,7 @@ public class SA_AI : MonoBehaviour
 		float mineHealth = GetHealth();
         // Tile lookup rounds the world x and z to the nearest whole tile, e.g. x 3.6 and z 2.4
         // give tile (4, 2); it is null when off the map.
-        groundTile = mainController.smartApplesView.GetChip((int)Mathf.RoundToInt(transform.position.x), (int)Mathf.RoundToInt(transform.position.z));
+        groundTile = mainController.smartApplesView.GetChip(Mathf.RoundToInt(transform.position.x), Mathf.RoundToInt(transform.position.z));
 
         // Boost counts down in seconds and may go negative; any value above zero means boosted.
         boost -= Time.deltaTime;
@@ -332,7 +332,7 @@ public class SA_AI : MonoBehaviour
         // Missing keys read as 0, so a unit with no saved digsite warps to the origin.
         navAgent.Warp(new Vector3(PlayerPrefs.GetFloat("SA_" + aiType + "_" + aiID + "_DigsiteLocationX"), 0f, PlayerPrefs.GetFloat("SA_" + aiType + "_" + aiID + "_DigsiteLocationZ")));
 
-        digsiteLocation = mainController.smartApplesView.GetChip((int)Mathf.RoundToInt(transform.position.x), (int)Mathf.RoundToInt(transform.position.z));
+        digsiteLocation = mainController.smartApplesView.GetChip(Mathf.RoundToInt(transform.position.x), Mathf.RoundToInt(transform.position.z));
 
         // Health and sanity default to 100 when no value was saved.
         health = PlayerPrefs.GetFloat("SA_" + aiType + "_" + aiID + "_Health", 100f);

@@ -123,7 +123,7 @@ public class SA_Droid : SA_AI
 	/// </summary>
 	protected override void OnKilled()
 	{
-		SA_Tile tile = mainController.smartApplesView.GetChip((int)Mathf.RoundToInt(transform.position.x), (int)Mathf.RoundToInt(transform.position.z));
+		SA_Tile tile = mainController.smartApplesView.GetChip(Mathf.RoundToInt(transform.position.x), Mathf.RoundToInt(transform.position.z));
 		if (tile != null)
 		{
 			tile.SetRubble(tile.GetRubble() + 10f, false);

@@ -153,7 +153,7 @@ public class SA_Tile {
 					SharedFunctions.SplitDigit(iCoins, coinModelOneDigit, true, true);
 				} else {
 					// The display caps at 99.
-					SharedFunctions.SplitDigit(Mathf.FloorToInt((float)Mathf.Min(99,iCoins)), coinModelTwoDigits, true, true);
+					SharedFunctions.SplitDigit(Mathf.FloorToInt(Mathf.Min(99,iCoins)), coinModelTwoDigits, true, true);
 				}
 
 			}

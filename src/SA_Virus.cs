@@ -109,7 +109,7 @@ public class SA_Virus : SA_AI
 	/// </summary>
 	protected override void OnKilled()
 	{
-		SA_Tile tile = mainController.smartApplesView.GetChip((int)Mathf.RoundToInt(transform.position.x), (int)Mathf.RoundToInt(transform.position.z));
+		SA_Tile tile = mainController.smartApplesView.GetChip(Mathf.RoundToInt(transform.position.x), Mathf.RoundToInt(transform.position.z));
 		if (tile != null)
 		{
 			tile.SetCoins(tile.GetCoins() + 20f);

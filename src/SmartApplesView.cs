@@ -195,7 +195,7 @@ public class SmartApplesView : GameBaseView
         tutorialBuild.SetActive(IsTutorialEnabled("SA_Build")
                                 && !IsTutorialEnabled("SA_Recharge")
                                 && !tutorialNotifications.activeSelf
-                                && MainController.GetGoldCollected((int)mainController.GetCoinsCollected()) > 1);
+                                && MainController.GetGoldCollected(mainController.GetCoinsCollected()) > 1);
 
         // With energy left the light settles at 0.9. At zero it pulses between 0.4 and 1.2, as the
         // sine term ranges over 0..0.8, giving the alarm look.
@@ -246,8 +246,8 @@ public class SmartApplesView : GameBaseView
         bool isPointerOverUIObject = MainController.IsPointerOverUIObject();
 
         droidsLabel.text = droids.Count + "/" + (MainController.IsPremium() ? "9" : "3");
-        availableDataLabel.text = Mathf.FloorToInt(MainController.GetGoldCollected((int)mainController.GetCoinsCollected())).ToString();
-        availableDataProgress.fillAmount = Mathf.Min(1, MainController.GetSilverCollected((int)mainController.GetCoinsCollected()) / 100f);
+        availableDataLabel.text = Mathf.FloorToInt(MainController.GetGoldCollected(mainController.GetCoinsCollected())).ToString();
+        availableDataProgress.fillAmount = Mathf.Min(1, MainController.GetSilverCollected(mainController.GetCoinsCollected()) / 100f);
         // Minutes and seconds are padded to two digits, and hours are not. Example: 3725 energy
         // shows as 1:02:05.
         availableEnergyLabel.text = hours + ":" + (minutes > 9 ? minutes.ToString() : ("0" + minutes.ToString())) + ":" + (seconds > 9 ? seconds.ToString() : ("0" + seconds.ToString()));
@@ -329,7 +329,7 @@ public class SmartApplesView : GameBaseView
                 lastMousePosition = Input.mousePosition;
 
                 // The camera position is clamped to the map's playable area after every pan step.
-                mainCamera.transform.transform.localPosition = new Vector3(
+                mainCamera.transform.localPosition = new Vector3(
                     Mathf.Clamp(mainCamera.transform.localPosition.x, -19, 5),
                     mainCamera.transform.localPosition.y,
                     Mathf.Clamp(mainCamera.transform.localPosition.z, -5, 19));
@@ -375,7 +375,7 @@ public class SmartApplesView : GameBaseView
                                         if (Mathf.FloorToInt(currentChip.GetCoins()) >= 1)
                                         {
                                             int oldGoldCollected =
-                                                MainController.GetGoldCollected((int) mainController.GetCoinsCollected());
+                                                MainController.GetGoldCollected(mainController.GetCoinsCollected());
 
                                             // Rounds up, so the fractional remainder is paid out
                                             // before the tile is zeroed below.
@@ -385,7 +385,7 @@ public class SmartApplesView : GameBaseView
                                             // and animation play only when this pickup crosses a
                                             // gold boundary.
                                             if (MainController.GetGoldCollected(
-                                                    (int) mainController.GetCoinsCollected()) > oldGoldCollected)
+                                                    mainController.GetCoinsCollected()) > oldGoldCollected)
                                             {
                                                 gainGoldSoundSource.Play();
                                                 gainGoldAnimator.Play("BombRechargePlay");
@@ -529,7 +529,7 @@ public class SmartApplesView : GameBaseView
         }
 
         // Power
-        float powerRemaining = 0.05f * (float)corruptedTiles / tiles.Count;
+        float powerRemaining = 0.05f * corruptedTiles / tiles.Count;
         for (int i = 0; i < droids.Count; i += 1)
         {
             float powerRemainingForDroid = availableTime * powerRemaining;
@@ -821,10 +821,10 @@ public class SmartApplesView : GameBaseView
 
     public void OnBuildDroid()
     {
-        if (MainController.GetGoldCollected((int)mainController.GetCoinsCollected()) >= GetDroidPrice() && droids.Count < (MainController.IsPremium() ? 9 : 3))
+        if (MainController.GetGoldCollected(mainController.GetCoinsCollected()) >= GetDroidPrice() && droids.Count < (MainController.IsPremium() ? 9 : 3))
         {
             // Prices are in gold and stored coins are 100 per gold, hence the *100.
-            mainController.SetCoinsCollected((int)mainController.GetCoinsCollected() - GetDroidPrice()*100);
+            mainController.SetCoinsCollected(mainController.GetCoinsCollected() - GetDroidPrice()*100);
             // New droids always spawn at map origin X 20000, Z 0.
             DeployDroid(20000, 0);
             botSpawnSoundSource.Play();
@@ -859,12 +859,12 @@ public class SmartApplesView : GameBaseView
 
     public void OnBuyUpgradeWithData()
     {
-        if (MainController.GetGoldCollected((int)mainController.GetCoinsCollected()) < GetTimeUpgradePrice())
+        if (MainController.GetGoldCollected(mainController.GetCoinsCollected()) < GetTimeUpgradePrice())
         {
             return;
         }
 
-        mainController.SetCoinsCollected((int)mainController.GetCoinsCollected() - GetTimeUpgradePrice()*100);
+        mainController.SetCoinsCollected(mainController.GetCoinsCollected() - GetTimeUpgradePrice()*100);
         // Each upgrade adds 60 seconds of capacity and refills energy completely.
         baseEnergyTime += 60;
         availableEnergy = GetMaxEnergyCapacity();
@@ -916,12 +916,12 @@ public class SmartApplesView : GameBaseView
     {
         int returnValue = 0;
 
-        if (MainController.GetGoldCollected((int)mainController.GetCoinsCollected()) >= GetTimeUpgradePrice())
+        if (MainController.GetGoldCollected(mainController.GetCoinsCollected()) >= GetTimeUpgradePrice())
         {
             returnValue += 1;
         }
 
-        if (MainController.GetGoldCollected((int)mainController.GetCoinsCollected()) >= GetDroidPrice())
+        if (MainController.GetGoldCollected(mainController.GetCoinsCollected()) >= GetDroidPrice())
         {
             if (droids.Count < (MainController.IsPremium() ? 9 : 3))
             {
@@ -989,7 +989,7 @@ public class SmartApplesView : GameBaseView
 
     private SA_Droid GetClosestIdleDroid(Vector3 iPosition)
     {
-        int closestDroid = -1;
+        int closestDroidIndex = -1;
         float closestDistance = float.MaxValue;
         for (int i = 0; i < droids.Count; i += 1)
         {
@@ -1011,13 +1011,13 @@ public class SmartApplesView : GameBaseView
                 continue;
             }
 
-            closestDroid = i;
+            closestDroidIndex = i;
             closestDistance = Vector3.Distance(iPosition, currentDroid.transform.position);
         }
 
-        if (closestDroid >= 0)
+        if (closestDroidIndex >= 0)
         {
-            return (droids[closestDroid] as GameObject).GetComponent<SA_Droid>();
+            return (droids[closestDroidIndex] as GameObject).GetComponent<SA_Droid>();
         }
 
         return (null);
