@@ -18,9 +18,9 @@ public class FS_SoccerBall : MonoBehaviour
 		SharedFunctions.AttachPrefab(this.transform, meshPrefab);
 
 		// Instantiate item splash.
-		GameObject iSplash = (GameObject)GameObject.Instantiate(itemAppearPrefab);
+		GameObject splash = (GameObject)GameObject.Instantiate(itemAppearPrefab);
 		// The splash is raised 0.01 so that it does not sit at the same depth as the ground.
-		iSplash.transform.position = this.transform.position + new Vector3(0, 0.01f, 0);
+		splash.transform.position = this.transform.position + new Vector3(0, 0.01f, 0);
 	}
 
 	// This event is sent by the PhysX when a collider attached to this object is hit.

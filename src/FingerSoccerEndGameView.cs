@@ -76,7 +76,7 @@ public class FingerSoccerEndGameView : GameEndGameBaseView
 		Matrix4x4 matrix = GUI.matrix;
 		// The blue score reuses the red label rotated 180 degrees about the screen centre, so it
 		// faces the player on the opposite side; the saved matrix is restored afterwards.
-		GUIUtility.RotateAroundPivot(180, new Vector2((float)Screen.width, (float)Screen.height) / 2);
+		GUIUtility.RotateAroundPivot(180, new Vector2(Screen.width, Screen.height) / 2);
 		redScoreLabel.OnGUI(guiCamera, blueScore.ToString());		
 		GUI.matrix = matrix;
 	}

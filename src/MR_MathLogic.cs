@@ -47,13 +47,13 @@ public class MR_MathLogic {
             default:
                 // Division is built backwards from a product, so the quotient is always a whole
                 // number: 3 and 4 give 12 ÷ 3 = 4.
-                int secondNumberTemp = Random.Range(1, Mathf.RoundToInt(iDifficulty * (10f - iMinValue) + iMinValue));
-                int firstNumberTemp = Random.Range(1, Mathf.Min(Mathf.RoundToInt(iDifficulty * (10f - iMinValue) + iMinValue), iMaxValue / secondNumberTemp));
-                int resultTemp = secondNumberTemp * firstNumberTemp;
+                int divisor = Random.Range(1, Mathf.RoundToInt(iDifficulty * (10f - iMinValue) + iMinValue));
+                int quotient = Random.Range(1, Mathf.Min(Mathf.RoundToInt(iDifficulty * (10f - iMinValue) + iMinValue), iMaxValue / divisor));
+                int dividend = divisor * quotient;
 
-                oFirstNumber = resultTemp;
-                oSecondNumber = secondNumberTemp;
-                oResult = firstNumberTemp;
+                oFirstNumber = dividend;
+                oSecondNumber = divisor;
+                oResult = quotient;
                 break;
         }
     }

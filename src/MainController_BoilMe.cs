@@ -150,13 +150,13 @@ public class MainController_BoilMe : MainController
 
         // The ReportScore result picks the success phrase. Three or more stars, or a new
         // highscore, show the success ending.
-        bool iIsNewHighscore = gameCenterWrapper.ReportScore(score, "grp.PritaVan_Highscore_1");
-        if(nStars >= 3 || iIsNewHighscore)
+        bool isNewHighscore = gameCenterWrapper.ReportScore(score, "grp.PritaVan_Highscore_1");
+        if(nStars >= 3 || isNewHighscore)
         {
             SharedFunctions.SetRenderingEnabled(endingFailure, false);
             SharedFunctions.SetRenderingEnabled(endingSuccess, true);
             endingSuccess.animation.Play("start");
-            endingSuccessPhrase.material.mainTexture = iIsNewHighscore ? endingPhraseHighscore : endingPhraseSuccess;
+            endingSuccessPhrase.material.mainTexture = isNewHighscore ? endingPhraseHighscore : endingPhraseSuccess;
         }
         else
         {
@@ -172,16 +172,16 @@ public class MainController_BoilMe : MainController
         {
             gameCenterWrapper.ReportAchievmentProgress("grp.spellcasting", 100f);
             // An unlocked achievement is passed to the base as a highscore too.
-            iIsNewHighscore = true;
+            isNewHighscore = true;
         }                
 
         if(5 <= nStars && !gameCenterWrapper.IsAchievmentCompleted("grp.hatapproves"))
         {
             gameCenterWrapper.ReportAchievmentProgress("grp.hatapproves", 100f);
-            iIsNewHighscore = true;
+            isNewHighscore = true;
         }
 
-        base.OnMatchEnd(iIsNewHighscore);
+        base.OnMatchEnd(isNewHighscore);
     }
 
     private void InstantiatePaths()
@@ -321,11 +321,11 @@ public class MainController_BoilMe : MainController
 
     private void UpdateStars()
     {
-        bool iIsActive = 0f < leftTime;
+        bool isActive = 0f < leftTime;
         SharedFunctions.SplitDigit(starsEarned, multiplierDigits, false, true);
         // The multiplier display is hidden once time is out.
-        SharedFunctions.SetRenderingEnabled(multiplierDigits, iIsActive);
-        multiplierIcon.renderer.enabled = iIsActive;
+        SharedFunctions.SetRenderingEnabled(multiplierDigits, isActive);
+        multiplierIcon.renderer.enabled = isActive;
     }
 
     private void ResolveSorting()

@@ -636,12 +636,12 @@ public class MathReactorView : GameBaseView
 		if (GetState() == State.Intro)
 			return 0.0f;
 		if (GetState() == State.InGame)
-			return caseValue * maxValue * (1.0f - Mathf.Pow(dampen, (float)Mathf.Abs(topPlayerScore - bottomPlayerScore)));
+			return caseValue * maxValue * (1.0f - Mathf.Pow(dampen, Mathf.Abs(topPlayerScore - bottomPlayerScore)));
 		// Outside Intro and InGame the line sits at the full ±4, or at 0 on a tie.
 		if (topPlayerScore > bottomPlayerScore)
-			return 4.0f;
+			return maxValue;
 		if (topPlayerScore < bottomPlayerScore)
-			return -4.0f;
+			return -maxValue;
 		return 0.0f;
 	}
 	

@@ -23,7 +23,7 @@ public class SB_Node {
 		name = iName;
 		root = iRoot;
 		coinModel = SharedFunctions.AttachPrefab(root, iCoinPrefab);
-		coinGlowModel = ((GameObject)SharedFunctions.AttachPrefab(root, iCoinGlowPrefab)).GetComponent<Renderer>();
+		coinGlowModel = SharedFunctions.AttachPrefab(root, iCoinGlowPrefab).GetComponent<Renderer>();
 		coinModel.GetComponent<Animation>().enabled = false;
 		coinModel.transform.rotation = Quaternion.identity;
 		coinGlowModel.transform.rotation = Quaternion.identity;

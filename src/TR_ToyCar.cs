@@ -81,7 +81,7 @@ public class TR_ToyCar : MonoBehaviour {
         carDriveAudioSource.pitch = Mathf.Min(1.5f, GetComponent<Rigidbody>().velocity.magnitude / 10);
         // The carpet sound scales with wheels off the road, for example one of four wheels on road
         // at speed 5 gives 0.75 × 0.5 = 0.375.
-        carDriveCarpetAudioSource.volume = (1f - (((float)GetNumberOfWheelsOnRoad()) / 4f)) * GetComponent<Rigidbody>().velocity.magnitude / 10; // is louder if less wheels are on road
+        carDriveCarpetAudioSource.volume = (1f - (GetNumberOfWheelsOnRoad() / 4f)) * GetComponent<Rigidbody>().velocity.magnitude / 10; // is louder if less wheels are on road
         
         // animate wheels
         foreach(Renderer r in wheels) {

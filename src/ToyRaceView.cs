@@ -264,10 +264,9 @@ public class ToyRaceView : GameBaseView
         GameObject ball1 = SharedFunctions.AttachPrefab(track.GetComponent<TR_RaceTrack>().GetRaceTrack().Find("TutorialCheckpoints/TutorialCheckpoint1"), ballSpawner.ballInfo[0].prefab);
         GameObject ball2 = SharedFunctions.AttachPrefab(track.GetComponent<TR_RaceTrack>().GetRaceTrack().Find("TutorialCheckpoints/TutorialCheckpoint2"), ballSpawner.ballInfo[0].prefab);
 
-        Transform transform1 = ball1.transform;
         Quaternion localRotation = Quaternion.Euler(new Vector3(90, 0, 0));
         ball2.transform.localRotation = localRotation;
-        transform1.localRotation = localRotation;
+        ball1.transform.localRotation = localRotation;
 
         SharedFunctions.LogFlurryEvent("TR_Enter_Tutorial");
 

@@ -24,10 +24,10 @@ public class PritaVanTutorialView : GameTutorialBaseView
     {
         // Time is turned into frames at 30 fps so the drag ranges below match frames in the
         // tutorial clip.
-        float time = tutorial.GetComponent<Animation>()[tutorial.GetComponent<Animation>().clip.name].time*30f;
+        float frame = tutorial.GetComponent<Animation>()[tutorial.GetComponent<Animation>().clip.name].time*30f;
         // The red boiler is dragged for frames 50-205 and 285-339; the flags make start and end
         // fire only once each.
-        if ((time >= 50f) && (time <= 205f) || (time >= 285f) && (time < 340f))
+        if ((frame >= 50f) && (frame <= 205f) || (frame >= 285f) && (frame < 340f))
         {
             if (!finger1Draging)
             {
@@ -35,7 +35,7 @@ public class PritaVanTutorialView : GameTutorialBaseView
                 finger1Draging = true;
             }
         }
-        if ((time >= 206f) && (time < 285f) || (time >= 340f))
+        if ((frame >= 206f) && (frame < 285f) || (frame >= 340f))
         {
             if (finger1Draging)
             {
@@ -44,7 +44,7 @@ public class PritaVanTutorialView : GameTutorialBaseView
             }
         }
         // The blue boiler is dragged only for frames 64-205.
-        if ((time >= 64f) && (time <= 205f))
+        if ((frame >= 64f) && (frame <= 205f))
         {
             if (!finger2Draging)
             {
@@ -52,7 +52,7 @@ public class PritaVanTutorialView : GameTutorialBaseView
                 finger2Draging = true;
             }
         }
-        if ((time >= 206f))
+        if ((frame >= 206f))
         {
             if (finger2Draging)
             {
