@@ -83,7 +83,7 @@ public class Blob : MonoBehaviour {
 	public void Splash() {
 		// The splash sits half a unit below the blob's centre.
 		GameObject splashObj = (GameObject)Instantiate(info[selectedBlob].splashPrefab, transform.position+new Vector3(0f,-0.5f,0f), Quaternion.identity);
-		splashObj.GetComponent<Renderer>().material.mainTexture = (Texture)splashTextures[Random.Range(0, splashTextures.Length)];
+		splashObj.GetComponent<Renderer>().material.mainTexture = splashTextures[Random.Range(0, splashTextures.Length)];
 		Destroy(gameObject);
 	}
 	

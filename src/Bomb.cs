@@ -61,8 +61,8 @@ public class Bomb : MonoBehaviour {
 		if (IsAlive() && nextImpulseTime <= 0f) {
 			// Force stays at 3.3 for the first 60 seconds, then ramps to 10 by 180 seconds; at 120
 			// seconds it is lerp(3.3, 10, 0.5) = 6.65. Lerp clamps later times at 10.
-			float st = Mathf.Lerp(initialForce, finalForce, (mainController.paintSplashView.GetTime() < 60f ? 0f : (mainController.paintSplashView.GetTime()-60f)/120f));
-			GetComponent<Rigidbody>().AddForce(Random.insideUnitSphere*st*1, ForceMode.Impulse);
+			float force = Mathf.Lerp(initialForce, finalForce, (mainController.paintSplashView.GetTime() < 60f ? 0f : (mainController.paintSplashView.GetTime()-60f)/120f));
+			GetComponent<Rigidbody>().AddForce(Random.insideUnitSphere*force*1, ForceMode.Impulse);
 			nextImpulseTime = Random.Range(0.1f, 0.5f);
 		}
 	}
@@ -73,7 +73,7 @@ public class Bomb : MonoBehaviour {
 		if (IsAlive() || (iShockwave && !model.GetComponent<Animation>().IsPlaying("explode"))) {
 			model.GetComponent<Animation>().Play("explode");
 			GameObject splashObj = (GameObject)Instantiate(splashPrefab, transform.position+new Vector3(0f,-0.5f,0f), Quaternion.identity);
-			splashObj.GetComponent<Renderer>().material.mainTexture = (Texture)splashTextures[Random.Range(0, splashTextures.Length)];
+			splashObj.GetComponent<Renderer>().material.mainTexture = splashTextures[Random.Range(0, splashTextures.Length)];
 			SharedFunctions.Vibrate();
 		}
 	}

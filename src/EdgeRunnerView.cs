@@ -238,7 +238,7 @@ public class EdgeRunnerView : GameBaseView
 			// 2.
 			int roundDistance = Mathf.RoundToInt(player.transform.localPosition.z);
 			
-			endGame.ShowView(level, Mathf.Min(1, ((float)roundDistance / (float)GetRequiredLevelScore(level))), GetLevelBonusCoins(level));
+			endGame.ShowView(level, Mathf.Min(1, ((float)roundDistance / GetRequiredLevelScore(level))), GetLevelBonusCoins(level));
 			
 			inGameView.HideView();
 			silverCoinsCounterGUI.SetActive(false);
@@ -247,7 +247,7 @@ public class EdgeRunnerView : GameBaseView
 			// logging happen once per run.
 			if (GetPreviousState() != State.Shop)
 			{
-				if (Mathf.RoundToInt((float)roundDistance) >= GetRequiredLevelScore(level))
+				if (Mathf.RoundToInt(roundDistance) >= GetRequiredLevelScore(level))
 				{
 					// Level is capped at 99, so the longest goal is 19800 units.
 					level = Mathf.Min(99, level + 1);

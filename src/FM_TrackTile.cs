@@ -183,13 +183,13 @@ public class FM_TrackTile : InstantiateModel
         trackColor.SetActive(false);
         countdown.SetActive(false);
 
-        foreach(Renderer zRenderer in firstNumberDigits)
+        foreach(Renderer digit in firstNumberDigits)
         {
-            zRenderer.gameObject.SetActive(false);
+            digit.gameObject.SetActive(false);
         }
-        foreach(Renderer zRenderer in secondNumberDigits)
+        foreach(Renderer digit in secondNumberDigits)
         {
-            zRenderer.gameObject.SetActive(false);
+            digit.gameObject.SetActive(false);
         }
     }
     /// <summary>
@@ -225,9 +225,9 @@ public class FM_TrackTile : InstantiateModel
     {
         if (iValue <= 9)
         {
-            foreach (Renderer zRenderer in coinDoubleDigit)
+            foreach (Renderer digit in coinDoubleDigit)
             {
-                zRenderer.gameObject.SetActive(false);
+                digit.gameObject.SetActive(false);
             }
             SharedFunctions.SplitDigit(iValue, coinSingleDigit, true, true);
         }

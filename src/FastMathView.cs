@@ -551,20 +551,20 @@ public class FastMathView : GameBaseView
 			
 			activeTile.SetTileType(FM_TrackTile.Type.Active);
 
-			int wrongAnswer2 = activeTile.GetResult();
-			float wrongAnswerComputeHelper3 = 0.25f;
+			int wrongAnswer = activeTile.GetResult();
+			float factor = 0.25f;
 			
 			// Wrong answer is drawn from about 25%–125% of the result, clamped to 0–99; the range
 			// widens by 10% each time it repeats the result, so small results still find a
 			// different value. A result of 0 or less is treated as 1 for the range.
-			while(wrongAnswer2 == activeTile.GetResult())
+			while(wrongAnswer == activeTile.GetResult())
 			{
-				wrongAnswer2 = Random.Range(Mathf.Max(0, Mathf.RoundToInt((activeTile.GetResult() > 0 ? activeTile.GetResult() : 1) * wrongAnswerComputeHelper3)), Mathf.Min(99, Mathf.RoundToInt((activeTile.GetResult() > 0 ? activeTile.GetResult() : 1) * (1 + wrongAnswerComputeHelper3))));
-				wrongAnswerComputeHelper3 *= 1.1f;
+				wrongAnswer = Random.Range(Mathf.Max(0, Mathf.RoundToInt((activeTile.GetResult() > 0 ? activeTile.GetResult() : 1) * factor)), Mathf.Min(99, Mathf.RoundToInt((activeTile.GetResult() > 0 ? activeTile.GetResult() : 1) * (1 + factor))));
+				factor *= 1.1f;
 			}
 			
-			int leftAnswerValue = rightAnswer == 0 ? activeTile.GetResult() : wrongAnswer2;
-			int rightAnswerValue = rightAnswer == 1 ? activeTile.GetResult() : wrongAnswer2;
+			int leftAnswerValue = rightAnswer == 0 ? activeTile.GetResult() : wrongAnswer;
+			int rightAnswerValue = rightAnswer == 1 ? activeTile.GetResult() : wrongAnswer;
 			
 			// From hidden the panel needs its intro; otherwise it only swaps to the new equation.
 			if (answerGUIAnimator.GetCurrentAnimatorStateInfo(0).IsName("Hidden"))
@@ -610,7 +610,7 @@ public class FastMathView : GameBaseView
 		if (state == State.InGame)
 		{
 			tile.GetComponent<FM_TrackTile>().UpdateEquation();
-			(tile.GetComponent<FM_TrackTile>() as FM_TrackTile).SetTileType(FM_TrackTile.Type.InActive);
+			tile.GetComponent<FM_TrackTile>().SetTileType(FM_TrackTile.Type.InActive);
 		}
 	}
 	
@@ -790,7 +790,7 @@ public class FastMathView : GameBaseView
 		// The buy/select button hides when the shown runner is already the selected one, and a
 		// check mark shows in its place.
 		shopGUIBuySelectButton.image.enabled = !(IsRunnerUnlocked(shopRunnerID) && selectedRunnerID == shopRunnerID);
-		(shopGUIBuySelectButton.transform.parent.GetComponent<Image>() as Image).enabled = shopGUIBuySelectButton.image.enabled;
+		shopGUIBuySelectButton.transform.parent.GetComponent<Image>().enabled = shopGUIBuySelectButton.image.enabled;
 		shopGUIBuySelectButtonLabel.enabled = shopGUIBuySelectButton.image.enabled;
 		shopGUIBuySelectButtonLabel.text = !IsRunnerUnlocked(shopRunnerID) ? runners[shopRunnerID].price.ToString() : "SELECT";
 		shopGUIBuySelectButtonCoins.SetActive(!IsRunnerUnlocked(shopRunnerID));

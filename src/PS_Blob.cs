@@ -112,11 +112,11 @@ public class PS_Blob : MonoBehaviour
 		
 		if(nextImpulseTime <= 0.0f && closestFingerDistance < 1.0f)
 		{
-			Vector3 n3D = (transform.position - closestFingerPosition).normalized;
+			Vector3 fingerDirection = (transform.position - closestFingerPosition).normalized;
 			// Adds a fixed half-weight bias towards this point to the push away from the finger.
-			Vector3 n2D = ((new Vector3(400.0f, 0.14f, 0.0f)) - transform.position).normalized;
+			Vector3 targetDirection = ((new Vector3(400.0f, 0.14f, 0.0f)) - transform.position).normalized;
 			
-			GetComponent<Rigidbody>().AddForce((n3D + (n2D / 2.0f)).normalized * kForce, ForceMode.Impulse);
+			GetComponent<Rigidbody>().AddForce((fingerDirection + (targetDirection / 2.0f)).normalized * kForce, ForceMode.Impulse);
 			nextImpulseTime = UnityEngine.Random.Range(0.01f, 0.5f);
 		}
 	}

@@ -76,8 +76,8 @@ public class PS_Bomb : MonoBehaviour
 		{
 			// Force stays at 3.3 for the first 60 s, then rises linearly to 10 at 180 s (120 s
 			// gives 6.65). The lerp clamps it after that.
-			float kForce = Mathf.Lerp(initialForce, finalForce, (mainController.paintSplashView.GetTime() < 60.0f) ? 0.0f : ((mainController.paintSplashView.GetTime() - 60.0f) / 120.0f));
-			GetComponent<Rigidbody>().AddForce(UnityEngine.Random.insideUnitSphere * kForce, ForceMode.Impulse);
+			float force = Mathf.Lerp(initialForce, finalForce, (mainController.paintSplashView.GetTime() < 60.0f) ? 0.0f : ((mainController.paintSplashView.GetTime() - 60.0f) / 120.0f));
+			GetComponent<Rigidbody>().AddForce(UnityEngine.Random.insideUnitSphere * force, ForceMode.Impulse);
 			nextImpulseTime = UnityEngine.Random.Range(0.1f, 0.5f);
 		}
 	}

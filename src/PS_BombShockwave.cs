@@ -17,7 +17,7 @@ public class PS_BombShockwave : MonoBehaviour
 		model = SharedFunctions.AttachPrefab(transform, modelPrefab);
 		shockwave = model.transform.Find("BombShockwave").gameObject;
 		offsetUNode = model.transform.Find("BombShockwaveOffsetU");
-		sCollider = (SphereCollider)(gameObject.GetComponent<SphereCollider>());
+		sCollider = gameObject.GetComponent<SphereCollider>();
 	}
 	
 	void Start()

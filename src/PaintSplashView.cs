@@ -147,12 +147,12 @@ public class PaintSplashView: GameBaseView
 				break;
 			
 			case State.EndGame:
-				// isTie is true when a stored leaderboard score exists and ReportScore accepts
-				// this round's count; a failed report clears it.
-				bool isTie = ((gameCenterWrapper.GetScore("grp.PaintSplash_Highscore_1") == 0) ? false : true);
+				// isNewHighscore is true when a stored leaderboard score exists and ReportScore
+				// accepts this round's count; a failed report clears it.
+				bool isNewHighscore = ((gameCenterWrapper.GetScore("grp.PaintSplash_Highscore_1") == 0) ? false : true);
 				
 				if(!gameCenterWrapper.ReportScore(blobsDestroyed, "grp.PaintSplash_Highscore_1"))
-					isTie = false;
+					isNewHighscore = false;
 				
 				fingerManager.ReleaseAll();
 				fingerManager.gameObject.SetActive(false);
@@ -160,7 +160,7 @@ public class PaintSplashView: GameBaseView
 				appQuitButton.SetActive(false);
 				
 				gameInGameView.HideView();
-				gameEndGameView.ShowView(blobsDestroyed, EndGameStarsEarned(), isTie);
+				gameEndGameView.ShowView(blobsDestroyed, EndGameStarsEarned(), isNewHighscore);
 				SharedFunctions.LogFlurryEvent("PS_Enter_EndGame", "BlobsDestroyed", blobsDestroyed.ToString(), "Time", Mathf.RoundToInt(time).ToString());
 				break;
 			
