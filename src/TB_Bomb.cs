@@ -25,8 +25,8 @@ public class TB_Bomb : MonoBehaviour
             foreach (GameObject building in buildings)
             {
                 // The blast is measured on the ground plane only (x and z), so building height
-                // does not matter; with radius 18, a building 10 across and 15 ahead gets 325 <
-                // 324? no, so it survives.
+                // does not matter; with radius 18, a building 10 across and 15 ahead is at a
+                // squared distance of 325, beyond 324, so it survives.
                 if (Vector2.SqrMagnitude(new Vector2(building.transform.position.x, building.transform.position.z) - origin) < explosionRadius * explosionRadius)
                 {
                     building.GetComponent<TB_Building>().Destroy();

@@ -57,10 +57,10 @@ public class TB_Building : MonoBehaviour
             mesh.GetComponent<Animation>().enabled = true;
             mesh.GetComponent<Animation>().Play("destroy");
 
-            GameObject ret = (GameObject)Instantiate(coinDropPrefab, transform.position, Quaternion.identity);
+            GameObject coinDrop = (GameObject)Instantiate(coinDropPrefab, transform.position, Quaternion.identity);
             // The coin shown is doubled with the premium purchase, while the amount given below is
             // the base count.
-            ret.GetComponent<TB_CoinDrop>().Init(StoreKitWrapper.IsPurchased("FingerFights_Premium") ? coins * 2 : coins);
+            coinDrop.GetComponent<TB_CoinDrop>().Init(StoreKitWrapper.IsPurchased("FingerFights_Premium") ? coins * 2 : coins);
 
             mainController.GiveCoins(coins);
             mainController.toyBomberView.player.GiveScore(score);

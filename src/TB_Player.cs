@@ -67,8 +67,8 @@ public class TB_Player : MonoBehaviour
         mainController = GameObject.FindGameObjectWithTag("MainController").GetComponent<MainController>();
         speed = kInitialSpeed;
 
-        smokeDummy = aeroplane.transform.Find("DummyPlane/DummySmoke") as Transform;
-        fxDummy = aeroplane.transform.Find("DummyPlane/DummySpriteFX") as Transform;
+        smokeDummy = aeroplane.transform.Find("DummyPlane/DummySmoke");
+        fxDummy = aeroplane.transform.Find("DummyPlane/DummySpriteFX");
 
         this.aeroplaneHitSmoke = SharedFunctions.AttachPrefab(smokeDummy, smokePrefab).GetComponent<ParticleSystem>();
     }
@@ -76,8 +76,7 @@ public class TB_Player : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Counts time even while disabled by death or the end screen? No, only while this
-        // component is enabled.
+        // Counts time only while this component is enabled.
         playTime += Time.deltaTime;
 
         // repair time end, start healing
@@ -180,11 +179,11 @@ public class TB_Player : MonoBehaviour
     void KinematicBehavior()
     {
         // Roll follows the tilt, smoothed over time; a full-speed tilt gives about 62 degrees.
-        float z = Mathf.LerpAngle(transform.eulerAngles.z, GetGyroHorizontal() * kInitialSpeed * -1f, Time.deltaTime * kGyroSmoother);
+        float z = Mathf.LerpAngle(transform.eulerAngles.z, GetGyroHorizontal() * 50f * -1f, Time.deltaTime * kGyroSmoother);
         float newPositionX = Mathf.Lerp(transform.position.x, GetGyroHorizontal() * 150f * -1, Time.deltaTime * 2f);
 
         // Sideways position is kept between -40 and 40.
-        newPositionX = Mathf.Clamp(newPositionX, -40f, kMaxPositionX);
+        newPositionX = Mathf.Clamp(newPositionX, -kMaxPositionX, kMaxPositionX);
 
         // While another clip plays (repair, win), the pose is blended fast instead of set
         // directly.

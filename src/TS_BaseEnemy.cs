@@ -43,7 +43,7 @@ public class TS_BaseEnemy : MonoBehaviour {
 	public string				selectedPathID ;
 
 	/// <summary>
-	/// Also serves as the red-colour threshold of the health bar, so changing it moves both.
+	/// Chance that a hit which earns coins drops a health pickup in their place.
 	/// </summary>
 	private const float			kHealthSpawnChance	= 0.33f ;
 	
@@ -112,7 +112,7 @@ public class TS_BaseEnemy : MonoBehaviour {
 
 		for( int j = 0 ; j < healthBarScaled.Length ; j++ ){
 			healthBarScaled[j].localScale	= new Vector3( 1f * healthRatio, 1f, 1f ) ;
-			healthBarScaled[j].gameObject.GetComponent<Renderer>().material.color = healthRatio <= kHealthSpawnChance ? new Color ( 1f, 0.243137255f, 0.164705882f, 1f ) : healthRatio <= 0.66f ? new Color ( 1f, 0.756862745f, 0.054901961f ) : new Color ( 0.431372549f, 0.682352941f, 0.054901961f ) ;
+			healthBarScaled[j].gameObject.GetComponent<Renderer>().material.color = healthRatio <= 0.33f ? new Color ( 1f, 0.243137255f, 0.164705882f, 1f ) : healthRatio <= 0.66f ? new Color ( 1f, 0.756862745f, 0.054901961f ) : new Color ( 0.431372549f, 0.682352941f, 0.054901961f ) ;
 
 		}
 

@@ -76,9 +76,9 @@ public class TS_EnemyArmadillo : TS_BaseEnemy
   {
     if (defensiveTime > 0f)
     {
-      foreach (GameObject ambientNodeFXPrefab in damageShieldFXPrefabs)
+      foreach (GameObject damageShieldFXPrefab in damageShieldFXPrefabs)
       {
-        Destroy(GameObject.Instantiate(ambientNodeFXPrefab, iDamagePosition, Quaternion.identity), 3.5f);
+        Destroy(GameObject.Instantiate(damageShieldFXPrefab, iDamagePosition, Quaternion.identity), 3.5f);
       }
     }
 

@@ -26,9 +26,9 @@ public class TS_EnemyFirefly : TS_BaseEnemy
 
     damageShieldSoundSource[Random.Range(0, damageShieldSoundSource.Length)].Play();
 
-    foreach (GameObject ambientNodeFXPrefab in damageShieldFXPrefabs)
+    foreach (GameObject damageShieldFXPrefab in damageShieldFXPrefabs)
     {
-      Destroy(Instantiate(ambientNodeFXPrefab, iDamagePosition, Quaternion.identity), 3.5f);
+      Destroy(Instantiate(damageShieldFXPrefab, iDamagePosition, Quaternion.identity), 3.5f);
     }
 
     // The impact flash starts at full alpha and fades in the update.

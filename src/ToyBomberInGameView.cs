@@ -143,7 +143,7 @@ public class ToyBomberInGameView : OnePlayerGameInGameView {
 
 		// Bombs refill continuously at 0.625 per second, about 1.6 s per bomb, capped at maxBombs.
 		if(availableBombs < maxBombs) {
-			availableBombs = Mathf.Min((float) maxBombs, (float) availableBombs + (Time.deltaTime) * 0.625f);
+			availableBombs = Mathf.Min(maxBombs, availableBombs + (Time.deltaTime) * 0.625f);
 		}
 
 		// Lerp clamps t to 0..1, so the button reads full whenever at least one whole bomb is

@@ -108,7 +108,7 @@ public class ToyBomberView : GameBaseView
 	{
 		base.internalUpdate();
 
-		if (state == default(State) && !mainController.IsInTransition())
+		if (state == State.None && !mainController.IsInTransition())
 		{
 			EnterState(State.Intro);
 		}

@@ -141,7 +141,7 @@ public class TwinStrikeView : GameBaseView
 		
 		
 		// Init all the children components.
-		((Transform)this.guiShopSpaceship.transform.Find("SpaceshipRotate")).GetComponent<Animation>()["Idle"].normalizedSpeed = 0.15f;
+		this.guiShopSpaceship.transform.Find("SpaceshipRotate").GetComponent<Animation>()["Idle"].normalizedSpeed = 0.15f;
 	}
 
 	protected override void internalShowView()	{
@@ -268,14 +268,14 @@ public class TwinStrikeView : GameBaseView
 				this.twinTurbineAudiosSource.Stop();
 				this.spaceshipTurbineAudioSource.Stop();
 				
-				// Destroy gold pickups
-				GameObject[] goldObjects = GameObject.FindGameObjectsWithTag("GoldPickup");
-				for (int i = 0; i < goldObjects.Length; ++i)	{
-					UnityEngine.Object.Destroy(goldObjects[i]);
+				// Destroy gold and health pickups
+				GameObject[] pickupObjects = GameObject.FindGameObjectsWithTag("GoldPickup");
+				for (int i = 0; i < pickupObjects.Length; ++i)	{
+					UnityEngine.Object.Destroy(pickupObjects[i]);
 				}
-				goldObjects = GameObject.FindGameObjectsWithTag("TS_HealthPickup");
-				for (int i = 0; i < goldObjects.Length; ++i)	{
-					UnityEngine.Object.Destroy(goldObjects[i]);
+				pickupObjects = GameObject.FindGameObjectsWithTag("TS_HealthPickup");
+				for (int i = 0; i < pickupObjects.Length; ++i)	{
+					UnityEngine.Object.Destroy(pickupObjects[i]);
 				}
 
 				SharedFunctions.LogFlurryEvent("TS_Enter_EndGame", "Time", Mathf.RoundToInt(this.time).ToString(), "Score", Mathf.RoundToInt(this.score).ToString());
@@ -428,25 +428,25 @@ public class TwinStrikeView : GameBaseView
 			if (this.twinSpaceshipBottomIsMoving)	{
 				this.twinSpaceshipBottom.transform.localPosition = Vector3.Lerp(
 					this.twinSpaceshipBottom.transform.localPosition, 
-					new Vector3(this.twinSpaceshipBottom.transform.localPosition.x + Time.deltaTime*6f, 0, 0), 
+					new Vector3(this.twinSpaceshipBottom.transform.localPosition.x + Time.deltaTime*kTwinSpaceshipMovementSpeed, 0, 0), 
 					Time.deltaTime*25f);
 			}
 			else	{
 				this.twinSpaceshipBottom.transform.localPosition = Vector3.Lerp(
 					this.twinSpaceshipBottom.transform.localPosition,
-					new Vector3(this.twinSpaceshipBottom.transform.localPosition.x - Time.deltaTime*6f, 0, 0),
+					new Vector3(this.twinSpaceshipBottom.transform.localPosition.x - Time.deltaTime*kTwinSpaceshipMovementSpeed, 0, 0),
 					Time.deltaTime*25f);
 			}
 			if (this.twinSpaceshipTopIsMoving)	{
 				this.twinSpaceshipTop.transform.localPosition = Vector3.Lerp(
 					this.twinSpaceshipTop.transform.localPosition,
-					new Vector3(this.twinSpaceshipTop.transform.localPosition.x - Time.deltaTime*6f, 0, 0),
+					new Vector3(this.twinSpaceshipTop.transform.localPosition.x - Time.deltaTime*kTwinSpaceshipMovementSpeed, 0, 0),
 					Time.deltaTime*25f);
 			}
 			else	{
 				this.twinSpaceshipTop.transform.localPosition = Vector3.Lerp(
 					this.twinSpaceshipTop.transform.localPosition, 
-					new Vector3(this.twinSpaceshipTop.transform.localPosition.x + Time.deltaTime*6f, 0, 0), 
+					new Vector3(this.twinSpaceshipTop.transform.localPosition.x + Time.deltaTime*kTwinSpaceshipMovementSpeed, 0, 0), 
 					Time.deltaTime*25f);
 			}
 		}
@@ -745,7 +745,7 @@ public class TwinStrikeView : GameBaseView
 		this.twinSpaceshipBottom.gameObject.SetActive(true);
 		// The ships start at opposite edges: top at +4.3, bottom at -4.3.
 		this.twinSpaceshipTop.transform.localPosition = new Vector3(kMaxTwinSpaceshipMovementDistance, 0, 0);
-		this.twinSpaceshipBottom.transform.localPosition = new Vector3(-4.3f, 0, 0);
+		this.twinSpaceshipBottom.transform.localPosition = new Vector3(-kMaxTwinSpaceshipMovementDistance, 0, 0);
 		
 		// Reset animations.
 		this.backgroundBackground.GetComponent<Animation>().Play("Idle");

@@ -322,7 +322,7 @@ public class WorldGenerator : MonoBehaviour
 
 		// Fills the chunk with city tiles every tilesLength units. Example: length 300 with
 		// tilesLength 100 gives tiles at 0, 100 and 200.
-		for (int yOffset = 0; yOffset < iTerrainInfo.length; yOffset += iTerrainInfo.tilesLength)
+		for (int zOffset = 0; zOffset < iTerrainInfo.length; zOffset += iTerrainInfo.tilesLength)
 		{
 			foreach (string cityGroupName in iTerrainInfo.availableCities)
 			{
@@ -335,7 +335,7 @@ public class WorldGenerator : MonoBehaviour
 				}
 
 				// Hack to have always the first city starting with the standard ground tile
-				cityGroup.tileManager.GenerateTileList(cityObjectList, new Vector3(0, 0, iOffsetZ + yOffset), iRawScore, numCityTilesCreated < 3 ? 0 : -1);
+				cityGroup.tileManager.GenerateTileList(cityObjectList, new Vector3(0, 0, iOffsetZ + zOffset), iRawScore, numCityTilesCreated < 3 ? 0 : -1);
 				numCityTilesCreated++;
 			}
 		}
