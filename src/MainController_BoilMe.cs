@@ -338,7 +338,7 @@ public class MainController_BoilMe : MainController
                         mainCamera.transform.position.y - mainCamera.nearClipPlane);
     }
 
-    private bool IsLastTear()                   {return currentTier + 1 >= tiers.Length;}
+    private bool IsLastTier()                   {return currentTier + 1 >= tiers.Length;}
     /// <summary>
     /// Rounding (n-1)*value gives the end indices half the weight of inner ones. With 3 paths, 0
     /// comes from roughly [0,0.25), 1 from [0.25,0.75), and 2 from [0.75,1].

@@ -420,7 +420,7 @@ public class PritaVanView : GameBaseView
 	}
 
 
-	bool IsLastTear()
+	bool IsLastTier()
 	{
 		return currentTier + 1 >= tiers.Length;
 	}

@@ -118,7 +118,7 @@ public class SmartApplesView : GameBaseView
 
         // Droids must be loaded before FastForward, since the catch-up step spends their cleaning
         // power and may destroy some of them.
-        LoatAI("Droid", droidPrefab, droids);
+        LoadAI("Droid", droidPrefab, droids);
 
         FastForward();
     }
@@ -144,9 +144,9 @@ public class SmartApplesView : GameBaseView
 
         root.SetActive(true);
 
-        Color c2 = new Color(51.0f / 255.0f, 54.0f / 255.0f, 64.0f / 255.0f);
-        RenderSettings.ambientGroundColor = c2;
-        RenderSettings.ambientSkyColor = c2;
+        Color ambientColor = new Color(51.0f / 255.0f, 54.0f / 255.0f, 64.0f / 255.0f);
+        RenderSettings.ambientGroundColor = ambientColor;
+        RenderSettings.ambientSkyColor = ambientColor;
         RenderSettings.ambientIntensity = 1.0f;
         RenderSettings.fog = false;
 
@@ -627,7 +627,7 @@ public class SmartApplesView : GameBaseView
     {
         Vector3 spawnPoint = new Vector3(iPositionX, 0, iPositionZ);
         GameObject tmp = Object.Instantiate(droidPrefab, spawnPoint, Quaternion.identity) as GameObject;
-        tmp.GetComponent<SA_AI>().SetPosition(new Vector3(iPositionX, 0, iPositionZ));
+        tmp.GetComponent<SA_AI>().SetPosition(spawnPoint);
         droids.Add(tmp);
         tmp.transform.parent = root.transform;
 
@@ -637,7 +637,7 @@ public class SmartApplesView : GameBaseView
         DisableTutorial("SA_Build");
     }
 
-    public void LoatAI(string iAIType, GameObject iPrefab, ArrayList iList)
+    public void LoadAI(string iAIType, GameObject iPrefab, ArrayList iList)
     {
         // Slots are scanned up to kMaxAI; only slots with saved health above zero are loaded, so a
         // destroyed droid stays gone.
